@@ -1,0 +1,501 @@
+using System;
+using System.Threading.Tasks;
+using Acr.UserDialogs;
+using DLToolkit.Forms.Controls;
+using Plugin.FirebasePushNotification;
+using Prism;
+using Prism.Events;
+using Prism.Ioc;
+using Prism.Navigation;
+using Prism.Unity;
+using JalreVo.Helpers;
+using JalreVo.Helpers.Events;
+using JalreVo.Models.Requests;
+using JalreVo.Services;
+using Xamarin.Forms;
+
+namespace JalreVo
+{
+    public partial class App : PrismApplication
+    {
+        public static double ScreenHeight;
+        public static double ScreenWidth;
+        /// <summary>
+        /// Set true in OnStart and OnResume and false in OnSleep. The notification handler reads it
+        /// to tell whether the app is on screen.
+        /// </summary>
+        private static bool isForeground;
+
+        public App(IPlatformInitializer initializer = null) : base(initializer)
+        {
+        }
+
+        protected override void OnInitialized()
+        {
+            Syncfusion.Licensing.SyncfusionLicenseProvider.RegisterLicense("YOUR_SYNCFUSION_LICENSE_KEY");
+            InitializeComponent();
+            FlowListView.Init();
+            // The first launch always shows the tour, whether or not a token is stored.
+            if (Settings.IsFirstTime)
+            {
+                NavigationService.NavigateAsync("QuickTourPage");
+            }
+            else
+            {
+                if (string.IsNullOrEmpty(Settings.UserAuthToken))
+                {
+                    NavigationService.NavigateAsync(new Uri("/NavigationPage/LoginPage"));
+                }
+                else
+                {
+                    // A stored token is not checked for expiry at launch. That check happens in
+                    // OnResume.
+                    NavigationService.NavigateAsync(new Uri("/MasterDetailMenuPage/NavigationPage/HomePage"));
+                }
+            }
+        }
+        protected override void OnStart()
+        {
+            base.OnStart();
+            isForeground = true;
+            Microsoft.AppCenter.AppCenter.Start(Config.AppCenter, typeof(Microsoft.AppCenter.Analytics.Analytics), typeof(Microsoft.AppCenter.Crashes.Crashes));
+
+            var pushNotificationInstance = Container.Resolve<IFirebasePushNotification>();
+            pushNotificationInstance.OnTokenRefresh += (s, p) => { };
+            // Subscribes to a topic named after the platform in lower case, such as "android".
+            // OnResume later restores this same topic.
+            pushNotificationInstance.Subscribe(Device.RuntimePlatform.ToLower());
+            pushNotificationInstance.OnNotificationReceived += (s, p) =>
+            {
+                var type = string.Empty;
+                var message = string.Empty;
+                //if the app is in foreground and there is silent key in the data, donot show the pushnotification
+                if (isForeground && !p.Data.ContainsKey("silent"))
+                {
+                    // Adding the key marks this payload as handled. If the same data reaches the
+                    // handler again, the check above skips it, so the refresh events fire only
+                    // once per message.
+                    p.Data.Add("silent", "true");
+                    foreach (var data in p.Data)
+                    {
+                        if (data.Key.Equals("type"))
+                        {
+                            type = data.Value.ToString();
+                        }
+
+                        if (data.Key.Equals("message"))
+                        {
+                            message = data.Value.ToString();
+                        }
+                    }
+
+                    // A payload without a "type" key triggers no refresh.
+                    if (!string.IsNullOrEmpty(type))
+                    {
+                        // Event subscribers update the UI, so publishing happens on the main
+                        // thread.
+                        Device.BeginInvokeOnMainThread(() =>
+                        {
+                            switch (type)
+                            {
+                                case "agreements":
+                                    Container.Resolve<IEventAggregator>().GetEvent<UpdateAgreementDetailsEvent>().Publish(true);
+                                    // Only agreement updates show a toast. The other types just
+                                    // refresh their lists. A missing message gives an empty toast.
+                                    Container.Resolve<IUserDialogs>().Toast($"{message ?? ""}", TimeSpan.FromSeconds(3));
+                                    break;
+                                case "contacts":
+                                    Container.Resolve<IEventAggregator>().GetEvent<UpdatePeopleListEvent>().Publish(true);
+                                    break;
+                                case "discussion":
+                                    Container.Resolve<IEventAggregator>().GetEvent<UpdateDiscussionBoardEvent>().Publish(true);
+                                    break;
+                                // Any unknown type refreshes the activity list.
+                                default:
+                                    Container.Resolve<IEventAggregator>().GetEvent<UpdateActivityListEvent>().Publish(true);
+                                    break;
+                            }
+                        });
+                    }
+                }
+            };
+            pushNotificationInstance.OnNotificationOpened += (s, p) =>
+            {
+                var type = string.Empty;
+                var agreementId = string.Empty;
+                foreach (var data in p.Data)
+                {
+                    if (data.Key.Equals("type"))
+                    {
+                        type = data.Value.ToString();
+                    }
+
+                    if (data.Key.Equals("agreement_id"))
+                    {
+                        agreementId = data.Value.ToString();
+                    }
+                }
+
+                // A tapped notification without a "type" leads to no navigation.
+                if (!string.IsNullOrEmpty(type))
+                {
+                    Device.BeginInvokeOnMainThread(async () =>
+                    {
+                        switch (type)
+                        {
+                            // This route does not check UserAuthToken, unlike the contacts and
+                            // default routes.
+                            case "agreements":
+                                NavigationParameters _pn = new NavigationParameters();
+                                // The page receives only an Id. The agreement itself has to be
+                                // loaded by the page.
+                                AgreementGetResponse _e = new AgreementGetResponse()
+                                {
+                                    Id = agreementId,
+                                };
+                                _pn.Add("Agreement", _e);
+
+                                // The absolute URI rebuilds the whole stack, so Back leads to
+                                // HomePage.
+                                await NavigationService.NavigateAsync(new Uri("/MasterDetailMenuPage/NavigationPage/HomePage/AgreementDetailsPage"), _pn);
+                                break;
+                            case "contacts":
+                                //Navigate to People Tab
+                                if (string.IsNullOrEmpty(Settings.UserAuthToken))
+                                {
+                                    // Without a token, the people tab cannot be shown, so the
+                                    // login page opens instead.
+                                    await NavigationService.NavigateAsync(new Uri("/NavigationPage/LoginPage", UriKind.Relative));
+                                }
+                                else
+                                {
+                                    await NavigationService.NavigateAsync(new Uri("/MasterDetailMenuPage/NavigationPage/HomePage?selectedTab=PeoplePage", UriKind.Relative));
+                                }
+                                break;
+                            case "discussion":
+                                //Navigate to Discussion Tab
+                                NavigationParameters _nd = new NavigationParameters();
+                                AgreementGetResponse _f = new AgreementGetResponse()
+                                {
+                                    Id = agreementId,
+                                };
+                                _nd.Add("Agreement", _f);
+                                // The same object goes under both keys. The discussion board gets
+                                // the agreement, and the "LoadAgreement" key is passed along with
+                                // it.
+                                _nd.Add("LoadAgreement", _f);
+
+                                await NavigationService.NavigateAsync(new Uri("/MasterDetailMenuPage/NavigationPage/HomePage/AgreementDetailsPage/DiscussionBoardPage"), _nd);
+                                break;
+                            default:
+                                //Navigate to Activity Tab
+                                if (string.IsNullOrEmpty(Settings.UserAuthToken))
+                                {
+                                    await NavigationService.NavigateAsync(new Uri("/NavigationPage/LoginPage", UriKind.Relative));
+                                }
+                                else
+                                {
+                                    await NavigationService.NavigateAsync(new Uri("/MasterDetailMenuPage/NavigationPage/HomePage?selectedTab=ActivityPage", UriKind.Relative));
+                                }
+                                break;
+                        }
+                    });
+                }
+            };
+        }
+
+        protected override async void OnResume()
+        {
+            base.OnResume();
+            isForeground = true;
+
+            // The session ends here only when a token exists and its expiry time has passed.
+            if (!string.IsNullOrEmpty(Settings.UserAuthToken) && Settings.UserAuthTokenExpiration < DateTime.Now)
+            {
+                var pushNotificationInstance = Container.Resolve<IFirebasePushNotification>();
+                // Every topic is dropped first, then the platform topic is added back. The device
+                // keeps receiving platform-wide pushes but loses any per-user topics.
+                pushNotificationInstance.UnsubscribeAll();
+                pushNotificationInstance.Subscribe(Device.RuntimePlatform.ToLower());
+                // The token is cleared before navigating. Later checks of UserAuthToken then treat
+                // the user as logged out.
+                Settings.UserAuthToken = string.Empty;
+                await NavigationService.NavigateAsync(new Uri("/NavigationPage/LoginPage", UriKind.Relative));
+            }
+        }
+        protected override void OnSleep()
+        {
+            base.OnSleep();
+            isForeground = false;
+        }
+
+        protected override async void OnAppLinkRequestReceived(Uri uri)
+        {
+            // Only links whose host ends with the app's domain are handled. Other links are
+            // ignored.
+            if (uri.Host.EndsWith("jalrevo.example", StringComparison.OrdinalIgnoreCase))
+            {
+                // A single-segment path such as "/invite" gives Segments ["/", "invite"], so the
+                // length is 2.
+                if (uri.Segments != null && uri.Segments.Length == 2)
+                {
+                    //in case of main pages
+                    var type = uri.Segments[1].Replace("/", "");
+                    if (type.Equals("invite"))
+                    {
+                        //Check logged in status
+                        if (string.IsNullOrEmpty(Settings.UserAuthToken))
+                        {
+                            await NavigationService.NavigateAsync(new Uri("/NavigationPage/LoginPage", UriKind.Relative));
+                        }
+                        else
+                        {
+                            await NavigationService.NavigateAsync(new Uri("/MasterDetailMenuPage/NavigationPage/HomePage?selectedTab=ActivityPage", UriKind.Relative));
+                        }
+                    }
+                    else
+                    {
+                        await NavigationService.NavigateAsync(new Uri("/NavigationPage/LoginPage", UriKind.Relative));
+                    }
+                }
+                else if (uri.Segments != null && uri.Segments.Length == 3)
+                {
+                    var type = uri.Segments[1].Replace("/", "");
+                    // This is the last segment, so it has no trailing slash to remove.
+                    var value = uri.Segments[2];
+
+                    var navigationLogin = new NavigationParameters();
+                    // The whole link goes to the login page so it can act on the link after
+                    // sign-in.
+                    navigationLogin.Add("Login", uri);
+
+                    switch (type)
+                    {
+                        case "invite":
+                            //Open Invite Page
+                            var navigationParameters = new NavigationParameters();
+                            // The invite value goes to HomePage only when signed in. Otherwise
+                            // only the link itself reaches login.
+                            navigationParameters.Add("Invite", value);
+                            //Check logged in status
+                            if (string.IsNullOrEmpty(Settings.UserAuthToken))
+                            {
+                                await NavigationService.NavigateAsync(new Uri("/NavigationPage/LoginPage", UriKind.Relative), navigationLogin);
+                            }
+                            else
+                            {
+                                //Open invitation page
+                                await NavigationService.NavigateAsync(new Uri("/MasterDetailMenuPage/NavigationPage/HomePage?selectedTab=ActivityPage", UriKind.Relative), navigationParameters);
+                            }
+                            break;
+                        case "acceptInvite":
+                            //Accept Invite
+                            var navigationAcceptParameters = new NavigationParameters();
+                            navigationAcceptParameters.Add("AcceptInvite", value);
+                            if (string.IsNullOrEmpty(Settings.UserAuthToken))
+                            {
+                                await NavigationService.NavigateAsync(new Uri("/NavigationPage/LoginPage", UriKind.Relative), navigationLogin);
+                            }
+                            else
+                            {
+                                await NavigationService.NavigateAsync(new Uri("/MasterDetailMenuPage/NavigationPage/HomePage?selectedTab=ActivityPage", UriKind.Relative), navigationAcceptParameters);
+                            }
+                            break;
+                        case "declineInvite":
+                            //Decline Invite
+                            var navigationDeclineParameters = new NavigationParameters();
+                            navigationDeclineParameters.Add("DeclineInvite", value);
+                            if (string.IsNullOrEmpty(Settings.UserAuthToken))
+                            {
+                                await NavigationService.NavigateAsync(new Uri("/NavigationPage/LoginPage", UriKind.Relative), navigationLogin);
+                            }
+                            else
+                            {
+                                await NavigationService.NavigateAsync(new Uri("/MasterDetailMenuPage/NavigationPage/HomePage?selectedTab=ActivityPage", UriKind.Relative), navigationDeclineParameters);
+                            }
+                            break;
+                        case "confirm":
+                            //Confirm Invite
+                            if (string.IsNullOrEmpty(Settings.UserAuthToken))
+                            {
+                                await NavigationService.NavigateAsync(new Uri("/NavigationPage/LoginPage", UriKind.Relative), navigationLogin);
+                            }
+                            break;
+                        case "agreementDetails":
+                            //Navigate to Agreement Details
+                            NavigationParameters _nd = new NavigationParameters();
+                            AgreementGetResponse _e = new AgreementGetResponse()
+                            {
+                                Id = value,
+                            };
+                            _nd.Add("Agreement", _e);
+
+                            await NavigationService.NavigateAsync(new Uri("/MasterDetailMenuPage/NavigationPage/HomePage/AgreementDetailsPage"), _nd);
+                            break;
+                        case "discussionBoard":
+                            //Navigate to Discussion Tab
+                            NavigationParameters _nb = new NavigationParameters();
+                            AgreementGetResponse _f = new AgreementGetResponse()
+                            {
+                                Id = value,
+                            };
+                            _nb.Add("Agreement", _f);
+                            _nb.Add("LoadAgreement", _f);
+
+                            await NavigationService.NavigateAsync(new Uri("/MasterDetailMenuPage/NavigationPage/HomePage/AgreementDetailsPage/DiscussionBoardPage"), _nb);
+                            break;
+                        // Any path this app does not handle is handed back to the system to open.
+                        default:
+                            Device.OpenUri(uri);
+                            break;
+                    }
+                }
+                else if (uri.Segments != null && uri.Segments.Length > 3)
+                {
+                    // A path of more than three segments carries a code and a user id, as in
+                    // /resetPassword/{code}/{userId}.
+                    var type = uri.Segments[1].Replace("/", "");
+                    var end = uri.PathAndQuery;
+                    var slashCount = 0;
+                    var slashPosition = 0;
+                    // The loop stops at the second '/' in the path. That leaves slashPosition at
+                    // the slash that ends the type segment. For "/resetPassword/abc/42",
+                    // slashPosition is 14.
+                    for (var i = 0; i < end.Length; i++)
+                    {
+                        if (end[i].Equals('/'))
+                        {
+                            slashCount += 1;
+                            slashPosition = i;
+                        }
+
+                        if (slashCount > 1)
+                        {
+                            break;
+                        }
+                    }
+
+                    // The code runs from just after the second slash up to the last slash. For
+                    // "/resetPassword/abc/42": endIndex 18, startPoint 19, length 19 - 14 - 2 = 3.
+                    // So userId is "42" and code is "abc". With more segments, any inner slashes
+                    // stay inside code.
+                    var endIndex = end.LastIndexOf('/');
+                    var startPoint = endIndex + 1;
+                    var length = startPoint - slashPosition - 2;
+
+                    var userId = end.Substring(startPoint);
+                    var code = end.Substring((slashPosition + 1), length);
+
+                    // Both requests are built from the same userId and code. The switch below
+                    // decides which one is passed on.
+                    var resetParameter = new ResetPasswordPostRequest()
+                    {
+                        UserId = userId,
+                        Code = code,
+                    };
+
+                    var confirmParameter = new ConfirmUserEmailPostRequest()
+                    {
+                        UserId = userId,
+                        Code = code,
+                    };
+
+                    var navigationParameterConfirm = new NavigationParameters();
+                    navigationParameterConfirm.Add("ConfirmUserEmail", confirmParameter);
+
+                    var navigationParameterReset = new NavigationParameters();
+                    navigationParameterReset.Add("ResetPassword", resetParameter);
+
+                    switch (type)
+                    {
+                        case "resetPassword":
+                            // The reset page opens at the root without a NavigationPage wrapper.
+                            await NavigationService.NavigateAsync(new Uri("/ResetPasswordPage", UriKind.Relative), navigationParameterReset);
+                            break;
+                        // A three-part confirm link carries both a code and a user id. It always
+                        // opens login with the confirm request, unlike the short form above.
+                        case "confirm":
+                            await NavigationService.NavigateAsync(new Uri("/NavigationPage/LoginPage", UriKind.Relative), navigationParameterConfirm);
+                            break;
+                        default:
+                            Device.OpenUri(uri);
+                            break;
+                    }
+                }
+                else
+                {
+                    // A link with no usable segments is also passed on to the system.
+                    Device.OpenUri(uri);
+                }
+            }
+        }
+
+        private async Task<bool> CheckSubscriptionStatus()
+        {
+            var hasSubscription = false;
+
+            // Each store product is checked in order. The loop stops at the first one that was
+            // purchased.
+            foreach (var appPurchase in AppConstants.SubscriptionsAvailable)
+            {
+                var breakLoop = false;
+                // If the user cancels the store login, the flag is set. The loop then ends without
+                // checking the remaining products.
+                Container.Resolve<IEventAggregator>().GetEvent<UserCancelStoreLoginEvent>().Subscribe(e =>
+                {
+                    breakLoop = true;
+                });
+                var result = await Container.Resolve<IAppPurchaseManager>().WasItemPurchased(appPurchase);
+                // After a cancel, hasSubscription stays false. The downgrade below can then still
+                // run if UserSubscription is above 1.
+                if (breakLoop)
+                {
+                    break;
+                }
+
+                if (result)
+                {
+                    hasSubscription = true;
+                    break;
+                }
+            }
+
+            // The downgrade only runs when no store purchase was found and the stored level is
+            // above 1.
+            if (!hasSubscription && Settings.UserSubscription > 1)
+            {
+                //Force Unsubscription
+                await SubscribeUser();
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// Moves the current user to the free store product on the server.
+        /// </summary>
+        private async Task SubscribeUser()
+        {
+            var request = new SubscribeUserRequest()
+            {
+                SubscriptionStoreProductId = "jalrevo.free.subscription",
+            };
+
+            try
+            {
+                var subscribeUserResponse = await Container.Resolve<IApiManager>().SubscribeCurrentUser(request);
+                var content = await subscribeUserResponse.Content.ReadAsStringAsync();
+                // Local levels change only when the server accepts the request. A failed call or
+                // an exception leaves them as they were.
+                if (subscribeUserResponse.IsSuccessStatusCode)
+                {
+                    // Both settings are set to 0 so they stay in step with each other.
+                    Settings.UserSubscriptionLevel = Settings.UserSubscription = 0;
+                }
+            }
+            catch (Exception)
+            {
+            }
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace JalreVo.Views.AddOnAttachmentPages
+{
+    public partial class AddImagePage : ContentPage
+    {
+        public AddImagePage()
+        {
+            // Builds the XAML tree; its bindings stay empty until a BindingContext is assigned.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using JalreVo.Models.Requests;
+using JalreVo.ViewModels.AddOnAttachmentPagesViewModel;
+using Prism.Navigation;
+using Xamarin.Forms;
+
+namespace JalreVo.Views.AddOnAttachmentPages
+{
+    public partial class AudioPreviewPage : ContentPage, IInitialize
+    {
+        public AudioPreviewPage()
+        {
+            InitializeComponent();
+        }
+
+        public void Initialize(INavigationParameters parameters)
+        {
+            if (parameters.ContainsKey("AttachmentPreview"))
+            {
+                ((AttachmentPreviewPageViewModel)BindingContext).Agreement = parameters["AttachmentPreview"] as AttachmentGetResponse;
+                AttachmentGetResponse paramAgreementDetail = ((AttachmentPreviewPageViewModel)BindingContext).Agreement;
+                Title = paramAgreementDetail.Text;
+            }
+        }
+    }
+}
