@@ -12,6 +12,8 @@ using JalreVo.Helpers;
 using JalreVo.Helpers.Events;
 using JalreVo.Models.Requests;
 using JalreVo.Services;
+using JalreVo.ViewModels;
+using JalreVo.Views;
 using Xamarin.Forms;
 
 namespace JalreVo
@@ -54,6 +56,69 @@ namespace JalreVo
                 }
             }
         }
+        /// <summary>
+        /// Registers every page under the name its callers navigate to, and the services the view
+        /// models take in their constructors.
+        /// </summary>
+        protected override void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            containerRegistry.RegisterInstance(UserDialogs.Instance);
+            containerRegistry.RegisterInstance(CrossFirebasePushNotification.Current);
+            containerRegistry.RegisterSingleton<IValidationService, ValidationService>();
+            containerRegistry.RegisterSingleton<IApiService<IJalreVoApi>, ApiService<IJalreVoApi>>();
+            containerRegistry.RegisterSingleton<IApiManager, ApiManager>();
+            containerRegistry.RegisterInstance(Plugin.VersionTracking.CrossVersionTracking.Current);
+            containerRegistry.RegisterInstance(Plugin.Media.CrossMedia.Current);
+            containerRegistry.RegisterInstance(Plugin.FilePicker.CrossFilePicker.Current);
+            containerRegistry.RegisterInstance(Plugin.FileUploader.CrossFileUploader.Current);
+            containerRegistry.RegisterInstance(Plugin.Geolocator.CrossGeolocator.Current);
+
+            containerRegistry.RegisterForNavigation<NavigationPage>();
+            containerRegistry.RegisterForNavigation<QuickTourPage, QuickTourPageViewModel>();
+            containerRegistry.RegisterForNavigation<LoginPage, LoginPageViewModel>();
+            containerRegistry.RegisterForNavigation<RegisterPage, RegisterPageViewModel>();
+            containerRegistry.RegisterForNavigation<ForgotPasswordPage, ForgotPasswordPageViewModel>();
+            containerRegistry.RegisterForNavigation<ResetPasswordPage, ResetPasswordPageViewModel>();
+            containerRegistry.RegisterForNavigation<MasterDetailMenuPage, MasterDetailMenuPageViewModel>();
+            containerRegistry.RegisterForNavigation<HomePage>();
+            // The tabs are selected by these names (?selectedTab=), so they must be registered so.
+            containerRegistry.RegisterForNavigation<ActivityPage, ActivityPageViewModel>(NavigationConstants.ActivityTabbedPage);
+            containerRegistry.RegisterForNavigation<PeoplePage, PeoplePageViewModel>(NavigationConstants.PeopleTabbedPage);
+            containerRegistry.RegisterForNavigation<HistoryPage>();
+            containerRegistry.RegisterForNavigation<CalendarPage, CalendarPageViewModel>();
+            containerRegistry.RegisterForNavigation<AboutUsPage, AboutUsPageViewModel>();
+            containerRegistry.RegisterForNavigation<AccountSettingsPage>();
+            containerRegistry.RegisterForNavigation<InvitePeoplePage>();
+            containerRegistry.RegisterForNavigation<TipsAndTricksPage>();
+            containerRegistry.RegisterForNavigation<JalreVoStorePage>();
+            containerRegistry.RegisterForNavigation<UserProfilePage>();
+            containerRegistry.RegisterForNavigation<UserProfileTimeSheetPage>();
+            containerRegistry.RegisterForNavigation<ChangePasswordPage, ChangePasswordPageViewModel>();
+            containerRegistry.RegisterForNavigation<AddMemberPage, AddMemberPageViewModel>();
+            containerRegistry.RegisterForNavigation<SelectMemberPage, SelectMemberPageViewModel>();
+            containerRegistry.RegisterForNavigation<SelectPlacePage>();
+            containerRegistry.RegisterForNavigation<PreviewPage>();
+            containerRegistry.RegisterForNavigation<AgreedAgreementPage>();
+            containerRegistry.RegisterForNavigation<CounterAgreementPage>();
+            containerRegistry.RegisterForNavigation<UserContactProfilePage>();
+            containerRegistry.RegisterForNavigation<Views.Timesheet.AgreementTimesheetPage>();
+            containerRegistry.RegisterForNavigation<Views.Membership.MembershipPage>();
+            containerRegistry.RegisterForNavigation<Views.Membership.MembershipDetailsPage>();
+            // The attachment pages' view models live in a namespace of their own, and the five
+            // previews share one view model.
+            containerRegistry.RegisterForNavigation<Views.AddOnAttachmentPages.AddImagePage, ViewModels.AddOnAttachmentPagesViewModel.AddImagePageViewModel>();
+            containerRegistry.RegisterForNavigation<Views.AddOnAttachmentPages.AddPdfPage, ViewModels.AddOnAttachmentPagesViewModel.AddPdfPageViewModel>();
+            containerRegistry.RegisterForNavigation<Views.AddOnAttachmentPages.AddTextPage, ViewModels.AddOnAttachmentPagesViewModel.AddTextPageViewModel>();
+            containerRegistry.RegisterForNavigation<Views.AddOnAttachmentPages.RecordAudioPage, ViewModels.AddOnAttachmentPagesViewModel.RecordAudioPageViewModel>();
+            containerRegistry.RegisterForNavigation<Views.AddOnAttachmentPages.BriefCasePage, ViewModels.AddOnAttachmentPagesViewModel.BriefCasePageViewModel>();
+            containerRegistry.RegisterForNavigation<Views.AddOnAttachmentPages.AddPlacePage>();
+            containerRegistry.RegisterForNavigation<Views.AddOnAttachmentPages.ImagePreviewPage, ViewModels.AddOnAttachmentPagesViewModel.AttachmentPreviewPageViewModel>();
+            containerRegistry.RegisterForNavigation<Views.AddOnAttachmentPages.PlacePreviewPage, ViewModels.AddOnAttachmentPagesViewModel.AttachmentPreviewPageViewModel>();
+            containerRegistry.RegisterForNavigation<Views.AddOnAttachmentPages.AddOnAttachmentPreviewPages.PdfPreviewPage, ViewModels.AddOnAttachmentPagesViewModel.AttachmentPreviewPageViewModel>();
+            containerRegistry.RegisterForNavigation<Views.AddOnAttachmentPages.AddOnAttachmentPreviewPages.TextPreviewPage, ViewModels.AddOnAttachmentPagesViewModel.AttachmentPreviewPageViewModel>();
+            containerRegistry.RegisterForNavigation<Views.AddOnAttachmentPages.AudioPreviewPage, ViewModels.AddOnAttachmentPagesViewModel.AddOnAttachmentPreviewPagesViewModels.AudioPreviewPageViewModel>();
+        }
+
         protected override void OnStart()
         {
             base.OnStart();

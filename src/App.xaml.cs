@@ -893,5 +893,13 @@ namespace JalreVo
 			global::Xamarin.Forms.Xaml.Diagnostics.VisualDiagnostics.RegisterSourceInfo(__resources1, new System.Uri("App.xaml;assembly=JalreVo.Android", System.UriKind.Relative), 12, 10);
 			global::Xamarin.Forms.Xaml.Diagnostics.VisualDiagnostics.RegisterSourceInfo(__app1, new System.Uri("App.xaml;assembly=JalreVo.Android", System.UriKind.Relative), 2, 2);
 		}
+
+		/// <summary>
+		/// The runtime path of InitializeComponent, taken only when App.xaml itself can be loaded.
+		/// </summary>
+		private void __InitComponentRuntime()
+		{
+			global::Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(App));
+		}
 	}
 }

@@ -11,6 +11,9 @@ namespace JalreVo.Helpers
         Countered = 4,
         Deleted = 5,
         Drafted = 6,
-        Suspended = 7
+        Suspended = 7,
+        // Only DataLists' sample agreements use these two; the server sends 1 to 7.
+        Inactive = 8,
+        Rejected = 9
     }
 }

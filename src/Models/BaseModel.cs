@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Runtime.CompilerServices;
 
 namespace JalreVo.Models
 {
@@ -65,5 +66,10 @@ namespace JalreVo.Models
 		{
 			PropertyChanged?.Invoke(this, eventArgs);
 		}
+
+		// Subclasses raise by name, under both spellings.
+		protected void OnPropertyChanged([CallerMemberName] string propertyName = null) => OnPropertyChanged(new PropertyChangedEventArgs(propertyName));
+
+		protected void RaisePropertyChanged([CallerMemberName] string propertyName = null) => OnPropertyChanged(new PropertyChangedEventArgs(propertyName));
 	}
 }

@@ -9,7 +9,6 @@ using JalreVo.Models;
 using JalreVo.Models.Requests;
 using JalreVo.Services;
 using Newtonsoft.Json;
-using JalreVo.Android;
 using JalreVo.Helpers;
 using JalreVo.Resx;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using JalreVo.Android;
 using JalreVo.Models;
 
 namespace JalreVo.ViewModels

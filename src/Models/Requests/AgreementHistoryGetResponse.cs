@@ -2,6 +2,7 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
+using JalreVo.Helpers;
 
 namespace JalreVo.Models.Requests
 {

@@ -9,6 +9,7 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using JalreVo.Helpers;
 using JalreVo.Models.Requests;
+using JalreVo.Services;
 
 namespace JalreVo.ViewModels.AddOnAttachmentPagesViewModel
 {

@@ -4,7 +4,6 @@ using static Xamarin.Forms.Grid;
 using JalreVo.Services.GraphqlService;
 using Microsoft.AppCenter.Analytics;
 using JalreVo.Models;
-using JalreVo.Services.Settings;
 
 namespace JalreVo.Views.AddOns
 {

@@ -1,0 +1,129 @@
+using System.Collections;
+using Xamarin.Forms;
+using Xamarin.Forms.GoogleMaps;
+
+namespace JalreVo.Controls
+{
+    /// <summary>
+    /// The members' participation pie chart. Microcharts' ChartView is not available, so this holds
+    /// the chart entries (ChartData) for whoever draws them.
+    /// </summary>
+    public class CustomMicroChart : View
+    {
+        public static readonly BindableProperty ItemsSourceProperty =
+            BindableProperty.Create(nameof(ItemsSource), typeof(IEnumerable), typeof(CustomMicroChart));
+
+        public IEnumerable ItemsSource
+        {
+            get { return (IEnumerable)GetValue(ItemsSourceProperty); }
+            set { SetValue(ItemsSourceProperty, value); }
+        }
+    }
+
+    /// <summary>
+    /// Syncfusion's auto-complete with the text centred (CenterText was read by the renderer).
+    /// </summary>
+    public class CustomSfAutoComplete : Syncfusion.SfAutoComplete.XForms.SfAutoComplete
+    {
+        public static readonly BindableProperty CenterTextProperty =
+            BindableProperty.Create(nameof(CenterText), typeof(bool), typeof(CustomSfAutoComplete), false);
+
+        public bool CenterText
+        {
+            get { return (bool)GetValue(CenterTextProperty); }
+            set { SetValue(CenterTextProperty, value); }
+        }
+    }
+
+    /// <summary>
+    /// Map that shows the chosen place: setting ActualPin (a MapPin with Position, Description and
+    /// Address, or a ready Pin) replaces the pins with it and centres the map on it.
+    /// </summary>
+    public class ExtendedMap : Map
+    {
+        public static readonly BindableProperty ActualPinProperty =
+            BindableProperty.Create(nameof(ActualPin), typeof(object), typeof(ExtendedMap), null,
+                propertyChanged: (b, o, n) => ((ExtendedMap)b).ShowPin(n));
+
+        public object ActualPin
+        {
+            get { return GetValue(ActualPinProperty); }
+            set { SetValue(ActualPinProperty, value); }
+        }
+
+        void ShowPin(object value)
+        {
+            Pins.Clear();
+            if (value == null)
+            {
+                return;
+            }
+
+            var pin = value as Pin;
+            if (pin == null)
+            {
+                // Read by name: the model's Position may be any type with Latitude and Longitude.
+                dynamic place = value;
+                pin = new Pin
+                {
+                    Type = PinType.Place,
+                    Position = new Position((double)place.Position.Latitude, (double)place.Position.Longitude),
+                    Label = (string)place.Description ?? string.Empty,
+                    Address = (string)place.Address ?? string.Empty
+                };
+            }
+
+            Pins.Add(pin);
+            MoveToRegion(MapSpan.FromCenterAndRadius(pin.Position, Distance.FromMiles(0.5)));
+        }
+    }
+}
+
+namespace JalreVo.Controls.Animations
+{
+    /// <summary>
+    /// Image that pulses while Blink is true (the microphone while recording). A timer toggles the
+    /// opacity so it needs no animation ticker.
+    /// </summary>
+    public class BlinkImageView : Image
+    {
+        public static readonly BindableProperty BlinkProperty =
+            BindableProperty.Create(nameof(Blink), typeof(bool), typeof(BlinkImageView), false,
+                propertyChanged: (b, o, n) => ((BlinkImageView)b).OnBlinkChanged((bool)n));
+
+        public bool Blink
+        {
+            get { return (bool)GetValue(BlinkProperty); }
+            set { SetValue(BlinkProperty, value); }
+        }
+
+        bool _timerRunning;
+
+        void OnBlinkChanged(bool blink)
+        {
+            if (!blink)
+            {
+                Opacity = 1;
+                return;
+            }
+
+            if (_timerRunning)
+            {
+                return;
+            }
+
+            _timerRunning = true;
+            Device.StartTimer(System.TimeSpan.FromMilliseconds(500), () =>
+            {
+                if (!Blink)
+                {
+                    Opacity = 1;
+                    _timerRunning = false;
+                    return false;
+                }
+                Opacity = Opacity < 1 ? 1 : 0.3;
+                return true;
+            });
+        }
+    }
+}

@@ -1,0 +1,103 @@
+using System;
+using System.Threading.Tasks;
+using Acr.UserDialogs;
+using Microsoft.AppCenter.Crashes;
+using Prism.Mvvm;
+using Prism.Navigation;
+using Prism.Services;
+using JalreVo.Services;
+using Xamarin.Forms;
+
+namespace JalreVo.ViewModels
+{
+    /// <summary>
+    /// Base of the page view models: the services every page uses, the busy flag, title and icon,
+    /// and RunSafe, through which pages run their server calls.
+    /// </summary>
+    public class BaseViewModel : BindableBase
+    {
+        #region Services
+
+        protected INavigationService NavigationService { get; }
+
+        protected IApiManager _apiManager;
+
+        protected IUserDialogs AcrPageDialog { get; }
+
+        protected IPageDialogService PageDialogService { get; }
+
+        #endregion
+
+        public BaseViewModel(INavigationService navigationService, IApiManager apiManager, IUserDialogs userDialogs, IPageDialogService pageDialogService)
+        {
+            NavigationService = navigationService;
+            _apiManager = apiManager;
+            AcrPageDialog = userDialogs;
+            // Some pages pass null although they were given a dialog service, yet still show
+            // alerts, so fall back to the app's own.
+            PageDialogService = pageDialogService
+                ?? ((Prism.Unity.PrismApplication)Application.Current).Container.Resolve<IPageDialogService>();
+        }
+
+        #region Properties
+
+        private bool _isBusy;
+        public bool IsBusy
+        {
+            get => _isBusy;
+            set => SetProperty(ref _isBusy, value);
+        }
+
+        private string _title;
+        public string Title
+        {
+            get => _title;
+            set => SetProperty(ref _title, value);
+        }
+
+        private string _icon;
+        public string Icon
+        {
+            get => _icon;
+            set => SetProperty(ref _icon, value);
+        }
+
+        #endregion
+
+        /// <summary>
+        /// Awaits a page's work with the loading mask shown (unless showLoading is false). A
+        /// failure is tracked and told to the user with an alert once the mask is gone; either way
+        /// IsBusy ends false, since the work often sets it and a failure skips its own reset.
+        /// </summary>
+        public async Task RunSafe(Task task, bool showLoading = true, string loadingMessage = null)
+        {
+            Exception failure = null;
+            try
+            {
+                if (showLoading)
+                {
+                    AcrPageDialog.ShowLoading(loadingMessage);
+                }
+                await task;
+            }
+            catch (Exception ex)
+            {
+                failure = ex;
+                Crashes.TrackError(ex);
+            }
+            finally
+            {
+                if (showLoading)
+                {
+                    AcrPageDialog.HideLoading();
+                }
+                IsBusy = false;
+            }
+
+            if (failure != null)
+            {
+                await PageDialogService.DisplayAlertAsync(AppResources.ErrorTitle, AppResources.ErrorLoadingData, AppResources.OkAlertButton);
+            }
+        }
+    }
+}

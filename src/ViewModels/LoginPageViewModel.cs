@@ -1,0 +1,259 @@
+using System;
+using System.Linq;
+using System.Net.Http;
+using System.Threading.Tasks;
+using Acr.UserDialogs;
+using Microsoft.AppCenter.Analytics;
+using Newtonsoft.Json;
+using Plugin.FirebasePushNotification;
+using Plugin.VersionTracking.Abstractions;
+using Prism.Commands;
+using Prism.Navigation;
+using Prism.Services;
+using JalreVo.Helpers;
+using JalreVo.Models;
+using JalreVo.Models.Requests;
+using JalreVo.Services;
+using Xamarin.Forms;
+
+namespace JalreVo.ViewModels
+{
+    /// <summary>
+    /// View model for the sign-in screen: checks e-mail and password locally, signs in and keeps
+    /// the session in Settings. It also confirms an e-mail from a confirmation link, and replays a
+    /// link that was opened while signed out once the user has signed in.
+    /// </summary>
+    public class LoginPageViewModel : BaseViewModel, INavigatedAware
+    {
+        #region Private Fields
+
+        private readonly IValidationService _validationService;
+        private readonly IVersionTracking _versionTracking;
+        private readonly IFirebasePushNotification _firebasePushNotification;
+
+        /// <summary>
+        /// The app link that brought the user here while signed out; kept across a visit to the
+        /// register or forgot-password page, since coming back passes no parameters.
+        /// </summary>
+        private Uri _pendingAppLink;
+
+        #endregion
+
+        #region Properties
+
+        private UserProfile _user = new UserProfile();
+        public UserProfile User
+        {
+            get => _user;
+            set => SetProperty(ref _user, value);
+        }
+
+        /// <summary>
+        /// Shown as, for example, "v1.2.3", as on the About us page.
+        /// </summary>
+        public string CurrentVersion => "v" + _versionTracking.CurrentVersion;
+
+        #endregion
+
+        #region Commands
+
+        private DelegateCommand _onValidationCommand;
+        public DelegateCommand OnValidationCommand
+        {
+            get => _onValidationCommand;
+            set => SetProperty(ref _onValidationCommand, value);
+        }
+
+        private DelegateCommand _onRegisterCommand;
+        public DelegateCommand OnRegisterCommand
+        {
+            get => _onRegisterCommand;
+            set => SetProperty(ref _onRegisterCommand, value);
+        }
+
+        private DelegateCommand _onForgotPasswordCommand;
+        public DelegateCommand OnForgotPasswordCommand
+        {
+            get => _onForgotPasswordCommand;
+            set => SetProperty(ref _onForgotPasswordCommand, value);
+        }
+
+        private DelegateCommand _onLoginWithFacebookCommand;
+        public DelegateCommand OnLoginWithFacebookCommand
+        {
+            get => _onLoginWithFacebookCommand;
+            set => SetProperty(ref _onLoginWithFacebookCommand, value);
+        }
+
+        private DelegateCommand _onLoginWithGoogleCommand;
+        public DelegateCommand OnLoginWithGoogleCommand
+        {
+            get => _onLoginWithGoogleCommand;
+            set => SetProperty(ref _onLoginWithGoogleCommand, value);
+        }
+
+        private DelegateCommand _onLoginWithLinkedInCommand;
+        public DelegateCommand OnLoginWithLinkedInCommand
+        {
+            get => _onLoginWithLinkedInCommand;
+            set => SetProperty(ref _onLoginWithLinkedInCommand, value);
+        }
+
+        #endregion
+
+        public LoginPageViewModel(INavigationService navigationService, IApiManager apiManager, IUserDialogs userDialogs, IPageDialogService pageDialogService,
+            IValidationService validationService, IVersionTracking versionTracking, IFirebasePushNotification firebasePushNotification)
+            : base(navigationService, apiManager, userDialogs, pageDialogService)
+        {
+            Analytics.TrackEvent("User Navigated to Login Page");
+
+            _validationService = validationService;
+            _versionTracking = versionTracking;
+            _firebasePushNotification = firebasePushNotification;
+
+            User.PasswordField.NotValidMessageError = AppResources.PasswordRequired;
+
+            OnValidationCommand = new DelegateCommand(async () => await Validate());
+            OnRegisterCommand = new DelegateCommand(async () => await NavigationService.NavigateAsync(NavigationConstants.Register));
+            OnForgotPasswordCommand = new DelegateCommand(async () => await NavigationService.NavigateAsync(NavigationConstants.ForgotPassword));
+            // The provider sign-in SDKs are not part of this build, so these buttons only say so.
+            OnLoginWithFacebookCommand = new DelegateCommand(async () => await SocialLoginNotAvailable(AppResources.SignInWithFacebook));
+            OnLoginWithGoogleCommand = new DelegateCommand(async () => await SocialLoginNotAvailable(AppResources.SignInWithGoogle));
+            OnLoginWithLinkedInCommand = new DelegateCommand(async () => await SocialLoginNotAvailable(AppResources.SignInWithLinkedIn));
+        }
+
+        /// <summary>
+        /// Marks each field from its own value, so a field fixed on a later try is cleared; nothing
+        /// is sent while either one is wrong.
+        /// </summary>
+        private async Task Validate()
+        {
+            if (IsBusy)
+            {
+                return;
+            }
+
+            var email = User.EmailField.Data?.Trim();
+            User.EmailField.NotValidMessageError = string.IsNullOrEmpty(email) ? AppResources.EmailRequired : AppResources.EmailValidation;
+            User.EmailField.IsNotValid = !_validationService.ValidateEmail(email);
+            User.PasswordField.IsNotValid = string.IsNullOrEmpty(User.PasswordField.Data);
+
+            if (User.EmailField.IsNotValid || User.PasswordField.IsNotValid)
+            {
+                return;
+            }
+
+            IsBusy = true;
+            await RunSafe(Login(email));
+        }
+
+        private async Task Login(string email)
+        {
+            var loginResponse = await _apiManager.PostUserAuthentication(new UserAuthRequest
+            {
+                Email = email,
+                Password = User.PasswordField.Data
+            });
+
+            var response = await loginResponse.Content.ReadAsStringAsync();
+
+            if (!loginResponse.IsSuccessStatusCode)
+            {
+                // No token is kept from a failed try, so App still treats the user as signed out.
+                await ShowServerError(response);
+                return;
+            }
+
+            var token = await Task.Run(() => JsonConvert.DeserializeObject<UserAuthResponse>(response));
+
+            // The expiry must be stored too: its default is the first read's "now", which would
+            // make App.OnResume sign the user out on the next resume.
+            Settings.UserAuthToken = token.Token;
+            Settings.UserAuthTokenExpiration = token.Expiration;
+            Settings.UserId = token.UserId;
+
+            // The same per-user topic the agreements list subscribes, so pushes about the user's
+            // agreements arrive before that list is first loaded.
+            _firebasePushNotification.Subscribe("user_" + token.UserId);
+
+            Analytics.TrackEvent("User Logged In");
+
+            AcrPageDialog.HideLoading();
+
+            await NavigationService.NavigateAsync(new Uri(NavigationConstants.MasterDetail, UriKind.Relative));
+
+            // Home comes first so that a link App has no signed-in target for (a short /confirm
+            // link) still leaves the user at home; App then routes the link as if just opened.
+            if (_pendingAppLink != null)
+            {
+                var appLink = _pendingAppLink;
+                _pendingAppLink = null;
+                Application.Current.SendOnAppLinkRequestReceived(appLink);
+            }
+        }
+
+        private async Task ConfirmEmail(ConfirmUserEmailPostRequest confirmUserEmail)
+        {
+            var confirmResponse = await _apiManager.PostConfirmEmail(confirmUserEmail.UserId, confirmUserEmail.Code);
+
+            var response = await confirmResponse.Content.ReadAsStringAsync();
+
+            if (confirmResponse.IsSuccessStatusCode)
+            {
+                AcrPageDialog.HideLoading();
+
+                await PageDialogService.DisplayAlertAsync(AppResources.EmailConfirmedTitle, AppResources.EmailConfirmedMessage, AppResources.OkAlertButton);
+            }
+            else
+            {
+                await ShowServerError(response);
+            }
+        }
+
+        /// <summary>
+        /// Shows the first entry of the server's {"Errors":[…]} body.
+        /// </summary>
+        private async Task ShowServerError(string response)
+        {
+            AcrPageDialog.HideLoading();
+
+            var errors = await Task.Run(() => JsonConvert.DeserializeObject<JalreVoApiError>(response));
+
+            await PageDialogService.DisplayAlertAsync(AppResources.ErrorTitle, errors?.Errors?.FirstOrDefault() ?? AppResources.ErrorLoadingData, AppResources.OkAlertButton);
+        }
+
+        private async Task SocialLoginNotAvailable(string provider)
+        {
+            await PageDialogService.DisplayAlertAsync(provider, AppResources.SocialLoginNotAvailable, AppResources.OkAlertButton);
+        }
+
+        public void OnNavigatedFrom(INavigationParameters parameters)
+        {
+        }
+
+        public async void OnNavigatedTo(INavigationParameters parameters)
+        {
+            if (parameters.TryGetValue(NavigationDataConstants.Login, out Uri appLink))
+            {
+                _pendingAppLink = appLink;
+            }
+
+            if (parameters.TryGetValue(NavigationDataConstants.ConfirmUserEmail, out ConfirmUserEmailPostRequest confirmUserEmail) && confirmUserEmail != null)
+            {
+                await RunSafe(ConfirmEmail(confirmUserEmail));
+            }
+        }
+
+        /// <summary>
+        /// The part of the sign-in answer the app keeps.
+        /// </summary>
+        private class UserAuthResponse
+        {
+            public string Token { get; set; }
+
+            public DateTime Expiration { get; set; }
+
+            public string UserId { get; set; }
+        }
+    }
+}

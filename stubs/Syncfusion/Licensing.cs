@@ -1,0 +1,39 @@
+// Stand-in for Syncfusion.Licensing and Syncfusion.SfChart.XForms (ChartColorCollection): written from
+// the app's calls; not the real package.
+using System.Collections.Generic;
+using Xamarin.Forms;
+
+namespace Syncfusion.Licensing
+{
+    public static class SyncfusionLicenseProvider
+    {
+        // The app passes a placeholder; nothing is checked.
+        public static void RegisterLicense(string licenseKey)
+        {
+        }
+    }
+}
+
+namespace Syncfusion.SfChart.XForms
+{
+    // A list of colours, as the app casts the resource back to List<Color>.
+    public class ChartColorCollection : List<Color>
+    {
+    }
+}
+
+// src/Views/ContentViews/ActivityPage.*View.cs import these two namespaces (absent from the real package);
+// a placeholder type each makes them exist.
+namespace Syncfusion.SfListView.XForms
+{
+    internal static class NamespacePlaceholder
+    {
+    }
+}
+
+namespace Syncfusion.SfListView.XForms.Helper
+{
+    internal static class NamespacePlaceholder
+    {
+    }
+}
