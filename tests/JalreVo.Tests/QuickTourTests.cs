@@ -1,0 +1,29 @@
+using JalreVo.Helpers;
+using Xunit;
+
+namespace JalreVo.Tests
+{
+    public class QuickTourTests
+    {
+        [Fact]
+        public void TourOnFirstLaunchThenSkipOpensLogin()
+        {
+            using var host = new AppHost();
+            host.Launch();
+
+            var first = host.Screen("show");
+            Assert.Contains("1/3: [image quicktour_welcome.png]", first);
+            Assert.Contains("[tap SkipView]", first);
+            Assert.DoesNotContain("Go to my agreements", first);
+
+            var last = host.Screen("pick CarouselQuicktour 3");
+            Assert.Contains("3/3: [image quicktour_finish.png]", last);
+            Assert.Contains("Go to my agreements", last);
+            Assert.DoesNotContain("[tap SkipView]", last);
+
+            var after = host.Screen("tap Go to my agreements");
+            Assert.Contains("== LoginPage", after);
+            Assert.False(Settings.IsFirstTime);
+        }
+    }
+}
