@@ -1,9 +1,11 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Android.Runtime;
 using JalreVo.Droid;
 using JalreVo.Helpers;
+using Microsoft.AspNetCore.Builder;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
@@ -14,18 +16,28 @@ using Xunit;
 namespace JalreVo.Tests
 {
     /// <summary>
-    /// Starts the app the way MainActivity is started, with its own settings folder.
+    /// Starts the app the way example/ does, with its own settings folder and, when asked, its own
+    /// stand-in back end on a free local port.
     /// </summary>
     public sealed class AppHost : IDisposable
     {
+        private readonly WebApplication server;
+
         public string DataFolder { get; }
 
-        public AppHost()
+        public AppHost(bool withServer = false)
         {
             DataFolder = Path.Combine(Path.GetTempPath(), "jalrevo-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(DataFolder);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataFolder);
+            if (withServer)
+            {
+                server = JalreVoApi.Server.Start("http://127.0.0.1:0");
+                Config.JalreVoApiUrl = server.Urls.First();
+            }
         }
+
+        public WebApplication Server => server;
 
         /// <summary>
         /// Android's part: the application object, then the launcher activity.
@@ -64,6 +76,11 @@ namespace JalreVo.Tests
 
         public void Dispose()
         {
+            // Off the app's main thread: its synchronization context is not pumped any more.
+            if (server != null)
+            {
+                Task.Run(() => server.StopAsync()).GetAwaiter().GetResult();
+            }
         }
     }
 }

@@ -7,9 +7,8 @@ namespace JalreVo.Views.ContentViews
 {
     /// <summary>
     /// A row of tabs, one button per string in Children, with a line under the selected one.
-    /// Selecting a tab (tap, or ItemSelected set) raises SelectedItemChanged and runs
-    /// SelectedItemChangedCommand with the tab's text. Without a valid selection the first tab is
-    /// selected.
+    /// Tapping a tab raises SelectedItemChanged and runs SelectedItemChangedCommand with the tab's
+    /// text. Without a valid selection the first tab is selected.
     /// </summary>
     public class SegmentedBarControl : ContentView
     {
@@ -19,7 +18,7 @@ namespace JalreVo.Views.ContentViews
 
         public static readonly BindableProperty ItemSelectedProperty =
             BindableProperty.Create(nameof(ItemSelected), typeof(string), typeof(SegmentedBarControl), null, BindingMode.TwoWay,
-                propertyChanged: (b, o, n) => ((SegmentedBarControl)b).OnItemSelectedChanged());
+                propertyChanged: (b, o, n) => ((SegmentedBarControl)b).Colour());
 
         public static readonly BindableProperty SelectedItemChangedCommandProperty =
             BindableProperty.Create(nameof(SelectedItemChangedCommand), typeof(ICommand), typeof(SegmentedBarControl));
@@ -111,7 +110,7 @@ namespace JalreVo.Views.ContentViews
             foreach (var text in tabs)
             {
                 var button = new Button { Text = text, BackgroundColor = Color.Transparent, StyleId = text };
-                button.Clicked += (sender, e) => ItemSelected = text;
+                button.Clicked += (sender, e) => Select(text);
                 var line = new BoxView { HeightRequest = 2 };
                 _tabs.Children.Add(new StackLayout
                 {
@@ -133,9 +132,15 @@ namespace JalreVo.Views.ContentViews
             }
         }
 
-        void OnItemSelectedChanged()
+        // Only a tap reports the change: a bound or default selection comes while the page is still
+        // loading its XAML, before its x:Name fields are set, and the pages' handlers read them.
+        void Select(string text)
         {
-            Colour();
+            if (text == ItemSelected)
+            {
+                return;
+            }
+            ItemSelected = text;
             var index = Children?.IndexOf(ItemSelected) ?? -1;
             SelectedItemChanged?.Invoke(this, new SelectedItemChangedEventArgs(ItemSelected, index));
             if (SelectedItemChangedCommand?.CanExecute(ItemSelected) == true)

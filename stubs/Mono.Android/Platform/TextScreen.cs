@@ -335,6 +335,7 @@ namespace Xamarin.Forms.Platform.Android
                     return;
                 case Entry entry:
                     Add("entry", entry.Placeholder, Tag("entry", name ?? entry.Placeholder) + " \"" + (entry.IsPassword ? new string('*', (entry.Text ?? "").Length) : entry.Text) + "\"");
+                    AddError(entry, lines);
                     return;
                 case Editor editor:
                     Add("entry", editor.Placeholder, Tag("editor", name ?? editor.Placeholder) + " \"" + editor.Text + "\"");
@@ -352,6 +353,7 @@ namespace Xamarin.Forms.Platform.Android
                     var choices = picker.Items.Take(8).Select((c, i) => (i + 1) + " " + c);
                     Add("pick", picker.Title, Tag("picker", name ?? picker.Title) + " " + (picker.SelectedIndex >= 0 && picker.SelectedIndex < picker.Items.Count ? picker.Items[picker.SelectedIndex] : "-")
                         + " (" + string.Join(", ", choices) + (picker.Items.Count > 8 ? ", …" : "") + ")");
+                    AddError(picker, lines);
                     return;
                 case DatePicker date:
                     Add("date", null, Tag("date", name) + " " + date.Date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture));
@@ -530,6 +532,25 @@ namespace Xamarin.Forms.Platform.Android
             // The first match is the most derived one, so a property hidden with "new" is no ambiguity.
             var property = target.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(p => p.Name == name);
             return property != null && property.GetIndexParameters().Length == 0 && property.GetValue(target) is T value ? value : default(T);
+        }
+
+        /// <summary>The value of a bindable property an app control declares (the stand-in can't name its type), or null.</summary>
+        /// <summary>
+        /// The Droid head's renderers show an app entry's or picker's ErrorText while its
+        /// IsBorderErrorVisible is on.
+        /// </summary>
+        private static void AddError(BindableObject view, List<string> lines)
+        {
+            if (BindableValue(view, "IsBorderErrorVisible") is true && BindableValue(view, "ErrorText") is string error && error.Length > 0)
+            {
+                lines.Add("  ! " + error);
+            }
+        }
+
+        private static object BindableValue(BindableObject target, string name)
+        {
+            var field = target.GetType().GetField(name + "Property", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy);
+            return field?.GetValue(null) is BindableProperty property ? target.GetValue(property) : null;
         }
 
         /// <summary>x:Name: XAML sets it as StyleId; for views built in C#, the field that holds it.</summary>
