@@ -56,10 +56,14 @@ namespace JalreVo.Tests
         {
             using var host = SignedOut();
             Register(host, null);
+            host.Screen("type Confirm password Passw0rd2");
 
             var refused = host.Screen("tap CREATE ACCOUNT");
             Assert.Contains("! The email is required.", refused);
+            Assert.Contains("! " + AppResources.PasswordsMustMatchError, refused);
             Assert.Empty(StoreOf(host).Users);
+
+            host.Screen("type Confirm password " + Password);
 
             host.Screen("type Email ann@x.example");
             var created = host.Screen("tap CREATE ACCOUNT");
@@ -105,6 +109,18 @@ namespace JalreVo.Tests
 
             host.Launch();
             Assert.IsType<MasterDetailMenuPage>(Application.Current.MainPage);
+        }
+
+        [Fact]
+        public void SignInWithoutTheServerShowsAnErrorAndKeepsNoToken()
+        {
+            using var host = SignedOut();
+            Config.JalreVoApiUrl = "http://127.0.0.1:9";
+
+            var shown = SignIn(host, "ann@x.example", Password);
+
+            Assert.Contains($"!! alert \"{AppResources.ErrorTitle}\": {AppResources.ErrorLoadingData}", shown);
+            Assert.Equal(string.Empty, Settings.UserAuthToken);
         }
 
         [Fact]
