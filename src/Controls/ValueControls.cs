@@ -1,6 +1,7 @@
 using System.Collections;
 using Xamarin.Forms;
 using Xamarin.Forms.GoogleMaps;
+using JalreVo.Models;
 
 namespace JalreVo.Controls
 {
@@ -36,43 +37,36 @@ namespace JalreVo.Controls
     }
 
     /// <summary>
-    /// Map that shows the chosen place: setting ActualPin (a MapPin with Position, Description and
-    /// Address, or a ready Pin) replaces the pins with it and centres the map on it.
+    /// Map that shows the chosen place: setting ActualPin replaces the pins with it and centres the
+    /// map on it.
     /// </summary>
     public class ExtendedMap : Map
     {
         public static readonly BindableProperty ActualPinProperty =
-            BindableProperty.Create(nameof(ActualPin), typeof(object), typeof(ExtendedMap), null,
-                propertyChanged: (b, o, n) => ((ExtendedMap)b).ShowPin(n));
+            BindableProperty.Create(nameof(ActualPin), typeof(MapPin), typeof(ExtendedMap), null,
+                propertyChanged: (b, o, n) => ((ExtendedMap)b).ShowPin((MapPin)n));
 
-        public object ActualPin
+        public MapPin ActualPin
         {
-            get { return GetValue(ActualPinProperty); }
+            get { return (MapPin)GetValue(ActualPinProperty); }
             set { SetValue(ActualPinProperty, value); }
         }
 
-        void ShowPin(object value)
+        void ShowPin(MapPin place)
         {
             Pins.Clear();
-            if (value == null)
+            if (place == null)
             {
                 return;
             }
 
-            var pin = value as Pin;
-            if (pin == null)
+            var pin = new Pin
             {
-                // Read by name: the model's Position may be any type with Latitude and Longitude.
-                dynamic place = value;
-                pin = new Pin
-                {
-                    Type = PinType.Place,
-                    Position = new Position((double)place.Position.Latitude, (double)place.Position.Longitude),
-                    Label = (string)place.Description ?? string.Empty,
-                    Address = (string)place.Address ?? string.Empty
-                };
-            }
-
+                Type = PinType.Place,
+                Position = place.Position,
+                Label = place.Description ?? string.Empty,
+                Address = place.Address ?? string.Empty
+            };
             Pins.Add(pin);
             MoveToRegion(MapSpan.FromCenterAndRadius(pin.Position, Distance.FromMiles(0.5)));
         }

@@ -46,11 +46,6 @@ namespace Android.Runtime
         public bool Conditional;
     }
 
-    [AttributeUsage(AttributeTargets.Parameter | AttributeTargets.ReturnValue)]
-    public sealed class GeneratedEnumAttribute : Attribute
-    {
-    }
-
     public static class ResourceIdManager
     {
         // Android renumbers library resource ids at start-up; ids mean nothing without Android.
@@ -123,108 +118,23 @@ namespace Android.Content
     {
     }
 
-    public class Intent : Java.Lang.Object
-    {
-        public const string ActionView = "android.intent.action.VIEW";
-        public const string CategoryDefault = "android.intent.category.DEFAULT";
-        public const string CategoryBrowsable = "android.intent.category.BROWSABLE";
-    }
-}
-
-namespace Android.Content.PM
-{
-    public enum Permission
-    {
-        Denied = -1,
-        Granted = 0
-    }
-
-    [Flags]
-    public enum ConfigChanges
-    {
-        Mcc = 1,
-        Mnc = 2,
-        Locale = 4,
-        Touchscreen = 8,
-        Keyboard = 16,
-        KeyboardHidden = 32,
-        Navigation = 64,
-        Orientation = 128,
-        ScreenLayout = 256,
-        UiMode = 512,
-        ScreenSize = 1024,
-        SmallestScreenSize = 2048,
-        Density = 4096,
-        LayoutDirection = 8192,
-        FontScale = 1073741824
-    }
-
-    public enum LaunchMode
-    {
-        Multiple = 0,
-        SingleTop = 1,
-        SingleTask = 2,
-        SingleInstance = 3
-    }
-
-    public enum ScreenOrientation
-    {
-        Unspecified = -1,
-        Landscape = 0,
-        Portrait = 1,
-        User = 2,
-        Behind = 3,
-        Sensor = 4,
-        Nosensor = 5,
-        FullSensor = 10,
-        Locked = 14
-    }
 }
 
 namespace Android.App
 {
     using Android.Content;
-    using Android.Content.PM;
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ApplicationAttribute : Attribute
     {
         public bool Debuggable { get; set; }
-        public string Label { get; set; }
-        public string Icon { get; set; }
-        public string Theme { get; set; }
-        public bool AllowBackup { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ActivityAttribute : Attribute
     {
         public string Label { get; set; }
-        public string Icon { get; set; }
-        public string RoundIcon { get; set; }
-        public string Theme { get; set; }
         public bool MainLauncher { get; set; }
-        public bool NoHistory { get; set; }
-        public bool Exported { get; set; }
-        public ConfigChanges ConfigurationChanges { get; set; }
-        public LaunchMode LaunchMode { get; set; }
-        public ScreenOrientation ScreenOrientation { get; set; }
-    }
-
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class IntentFilterAttribute : Attribute
-    {
-        public IntentFilterAttribute(string[] actions)
-        {
-            Actions = actions;
-        }
-
-        public string[] Actions { get; }
-        public string[] Categories { get; set; }
-        public string DataScheme { get; set; }
-        public string DataHost { get; set; }
-        public string DataPathPrefix { get; set; }
-        public bool AutoVerify { get; set; }
     }
 
     public class Application : ContextWrapper
@@ -330,10 +240,6 @@ namespace Android.App
         public virtual void OnBackPressed()
         {
             Finish();
-        }
-
-        public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults)
-        {
         }
 
         protected virtual void OnCreate(Bundle savedInstanceState)

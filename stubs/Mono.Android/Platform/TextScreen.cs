@@ -754,8 +754,14 @@ namespace Xamarin.Forms.Platform.Android
 
         private static void Tap(string name)
         {
-            var target = Find(name) ?? throw new ArgumentException("nothing named '" + name + "' here");
-            switch (target.Element)
+            var target = Find(name);
+            // "<name> is an x:Name, else the visible text": an x:Name reaches its view even while
+            // the view is hidden.
+            if (target == null && Look().Page?.FindByName<Element>(name) is Element named)
+            {
+                target = new Target { Element = named };
+            }
+            switch (target?.Element ?? throw new ArgumentException("nothing named '" + name + "' here"))
             {
                 case ToolbarItem item:
                     ((IMenuItemController)item).Activate();
