@@ -82,6 +82,7 @@ namespace JalreVo
             containerRegistry.RegisterForNavigation<MasterDetailMenuPage, MasterDetailMenuPageViewModel>();
             containerRegistry.RegisterForNavigation<HomePage>();
             // The tabs are selected by these names (?selectedTab=), so they must be registered so.
+            containerRegistry.RegisterForNavigation<AgreementsPage, AgreementsPageViewModel>();
             containerRegistry.RegisterForNavigation<ActivityPage, ActivityPageViewModel>(NavigationConstants.ActivityTabbedPage);
             containerRegistry.RegisterForNavigation<PeoplePage, PeoplePageViewModel>(NavigationConstants.PeopleTabbedPage);
             containerRegistry.RegisterForNavigation<HistoryPage>();

@@ -119,6 +119,7 @@ namespace JalreVo
         public static string AgreementLoadError => ResourceManager.GetString("AgreementLoadError", resourceCulture);
         public static string AgreementNameRequired => ResourceManager.GetString("AgreementNameRequired", resourceCulture);
         public static string AgreementRequiredFieldsError => ResourceManager.GetString("AgreementRequiredFieldsError", resourceCulture);
+        public static string AgreementsTitle => ResourceManager.GetString("AgreementsTitle", resourceCulture);
         public static string AgreementTimeFrameEndingLabel => ResourceManager.GetString("AgreementTimeFrameEndingLabel", resourceCulture);
         public static string AgreementTimeFrameStartingLabel => ResourceManager.GetString("AgreementTimeFrameStartingLabel", resourceCulture);
         public static string AgreementUpdateError => ResourceManager.GetString("AgreementUpdateError", resourceCulture);

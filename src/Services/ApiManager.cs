@@ -32,8 +32,7 @@ namespace JalreVo.Services
         private IJalreVoApi Api => _jalreVoApi.GetApi(Priority.UserInitiated);
 
         // Read on every call, as it changes on login and logout; already holds "Bearer …".
-        // Qualified because the namespace JalreVo.Services.Settings would hide Helpers.Settings.
-        private static string Token => Helpers.Settings.UserAuthBearerToken;
+        private static string Token => Settings.UserAuthBearerToken;
 
         public Task<HttpResponseMessage> PostUserAuthentication(UserAuthRequest userAuthRequest) => Api.AuthenticateUser(userAuthRequest);
 

@@ -29,6 +29,7 @@ namespace JalreVoApi
             Profile.Map(app, store);
             Activity.Map(app, store);
             Contacts.Map(app, store);
+            Agreements.Map(app, store);
             return app;
         }
 

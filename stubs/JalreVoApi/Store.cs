@@ -95,6 +95,7 @@ namespace JalreVoApi
         public List<Notification> Notifications { get; } = new List<Notification>();
         public List<Invite> Invites { get; } = new List<Invite>();
         public List<Contact> Contacts { get; } = new List<Contact>();
+        public List<Agreement> Agreements { get; } = new List<Agreement>();
 
         public User FindUser(string id)
         {

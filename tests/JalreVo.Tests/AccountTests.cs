@@ -102,7 +102,9 @@ namespace JalreVo.Tests
             Assert.Equal(string.Empty, Settings.UserAuthToken);
             host.Screen("answer OK");
 
-            SignIn(host, "ann@x.example", Password);
+            var home = SignIn(host, "ann@x.example", Password);
+            Assert.Contains("== AgreementsPage", home);
+            Assert.DoesNotContain("toast", home);
             Assert.NotEmpty(Settings.UserAuthToken);
             Assert.IsType<MasterDetailMenuPage>(Application.Current.MainPage);
             Assert.IsType<HomePage>(((FlyoutPage)Application.Current.MainPage).Detail.Navigation.NavigationStack.Last());

@@ -1,0 +1,47 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+using JalreVo.ViewModels;
+
+namespace JalreVo.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class AgreementsPage : ContentPage
+    {
+        AgreementsPageViewModel context;
+
+        AgreementsPageViewModel Context
+        {
+            set
+            {
+                if (Equals(context, value))
+                    return;
+
+                context = value;
+                OnPropertyChanged(nameof(Context));
+            }
+
+            get { return context; }
+        }
+
+        public AgreementsPage()
+        {
+            InitializeComponent();
+        }
+
+        protected override void OnBindingContextChanged()
+        {
+            base.OnBindingContextChanged();
+            Context = BindingContext as AgreementsPageViewModel;
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+
+            // The view model neither loads in its constructor nor on navigation, so showing the
+            // tab is what loads the first page (and reloads it each time, like PeoplePage).
+            Context?.OnRefreshCommand.Execute();
+        }
+    }
+}
