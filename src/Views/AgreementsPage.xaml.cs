@@ -8,31 +8,9 @@ namespace JalreVo.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AgreementsPage : ContentPage
     {
-        AgreementsPageViewModel context;
-
-        AgreementsPageViewModel Context
-        {
-            set
-            {
-                if (Equals(context, value))
-                    return;
-
-                context = value;
-                OnPropertyChanged(nameof(Context));
-            }
-
-            get { return context; }
-        }
-
         public AgreementsPage()
         {
             InitializeComponent();
-        }
-
-        protected override void OnBindingContextChanged()
-        {
-            base.OnBindingContextChanged();
-            Context = BindingContext as AgreementsPageViewModel;
         }
 
         protected override void OnAppearing()
@@ -41,7 +19,7 @@ namespace JalreVo.Views
 
             // The view model neither loads in its constructor nor on navigation, so showing the
             // tab is what loads the first page (and reloads it each time, like PeoplePage).
-            Context?.OnRefreshCommand.Execute();
+            (BindingContext as AgreementsPageViewModel)?.OnRefreshCommand.Execute();
         }
     }
 }
