@@ -320,7 +320,7 @@ namespace JalreVo
         public static string PhoneValidation => ResourceManager.GetString("PhoneValidation", resourceCulture);
         public static string RegisterSuccessMessage => ResourceManager.GetString("RegisterSuccessMessage", resourceCulture);
         public static string RegisterSuccessTitle => ResourceManager.GetString("RegisterSuccessTitle", resourceCulture);
-        public static string SocialLoginNotAvailable => ResourceManager.GetString("SocialLoginNotAvailable", resourceCulture);
+        public static string PasswordSetSuccessMessage => ResourceManager.GetString("PasswordSetSuccessMessage", resourceCulture);
         public static string StateRequired => ResourceManager.GetString("StateRequired", resourceCulture);
     }
 }

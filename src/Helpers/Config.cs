@@ -37,5 +37,17 @@ namespace JalreVo.Helpers
         public static string LinkedInAuthorizeUrl = "https://www.linkedin.com/oauth/v2/authorization";
         public static string LinkedInRedirectUrl = "https://portal-beta.app.example/linkedin-callback";
         public static string LinkedInAccessTokenUrl = "https://www.linkedin.com/oauth/v2/accessToken";
+
+        /// <summary>
+        /// Facebook and Google go through the same OAuth2 service in the implicit flow: the token
+        /// comes back with the redirect, so no secret or token URL is kept on the device.
+        /// </summary>
+        public static string FacebookClientID = "<FACEBOOK_APP_ID>";
+        public static string FacebookAuthorizeUrl = "https://www.facebook.com/dialog/oauth";
+        public static string FacebookRedirectUrl = "https://portal-beta.app.example/facebook-callback";
+
+        public static string GoogleClientID = "<GOOGLE_CLIENT_ID>";
+        public static string GoogleAuthorizeUrl = "https://accounts.google.com/o/oauth2/auth";
+        public static string GoogleRedirectUrl = "https://portal-beta.app.example/google-callback";
     }
 }

@@ -30,6 +30,12 @@ namespace JalreVo.ViewModels
         private readonly IValidationService _validationService;
         private readonly IVersionTracking _versionTracking;
         private readonly IFirebasePushNotification _firebasePushNotification;
+        private readonly IOAuth2Service _oAuth2Service;
+
+        /// <summary>
+        /// The provider whose sign-in is open; the service's events do not say which one.
+        /// </summary>
+        private SocialAuthTypes _socialAuthType;
 
         /// <summary>
         /// The app link that brought the user here while signed out; kept across a visit to the
@@ -102,7 +108,7 @@ namespace JalreVo.ViewModels
         #endregion
 
         public LoginPageViewModel(INavigationService navigationService, IApiManager apiManager, IUserDialogs userDialogs, IPageDialogService pageDialogService,
-            IValidationService validationService, IVersionTracking versionTracking, IFirebasePushNotification firebasePushNotification)
+            IValidationService validationService, IVersionTracking versionTracking, IFirebasePushNotification firebasePushNotification, IOAuth2Service oAuth2Service)
             : base(navigationService, apiManager, userDialogs, pageDialogService)
         {
             Analytics.TrackEvent("User Navigated to Login Page");
@@ -110,16 +116,24 @@ namespace JalreVo.ViewModels
             _validationService = validationService;
             _versionTracking = versionTracking;
             _firebasePushNotification = firebasePushNotification;
+            _oAuth2Service = oAuth2Service;
+
+            // Attached before any Authenticate call, as the service asks. A cancel leaves the
+            // user here, signed out.
+            _oAuth2Service.OnSuccess += async (sender, accessToken) => await SocialLogin(accessToken);
+            _oAuth2Service.OnError += async (sender, message) => await PageDialogService.DisplayAlertAsync(AppResources.ErrorTitle, message, AppResources.OkAlertButton);
 
             User.PasswordField.NotValidMessageError = AppResources.PasswordRequired;
 
             OnValidationCommand = new DelegateCommand(async () => await Validate());
             OnRegisterCommand = new DelegateCommand(async () => await NavigationService.NavigateAsync(NavigationConstants.Register));
             OnForgotPasswordCommand = new DelegateCommand(async () => await NavigationService.NavigateAsync(NavigationConstants.ForgotPassword));
-            // The provider sign-in SDKs are not part of this build, so these buttons only say so.
-            OnLoginWithFacebookCommand = new DelegateCommand(async () => await SocialLoginNotAvailable(AppResources.SignInWithFacebook));
-            OnLoginWithGoogleCommand = new DelegateCommand(async () => await SocialLoginNotAvailable(AppResources.SignInWithGoogle));
-            OnLoginWithLinkedInCommand = new DelegateCommand(async () => await SocialLoginNotAvailable(AppResources.SignInWithLinkedIn));
+            OnLoginWithFacebookCommand = new DelegateCommand(() => Authenticate(SocialAuthTypes.FacebookAuth, Config.FacebookClientID, null, "email",
+                Config.FacebookAuthorizeUrl, Config.FacebookRedirectUrl, null));
+            OnLoginWithGoogleCommand = new DelegateCommand(() => Authenticate(SocialAuthTypes.GoogleAuth, Config.GoogleClientID, null, "email profile",
+                Config.GoogleAuthorizeUrl, Config.GoogleRedirectUrl, null));
+            OnLoginWithLinkedInCommand = new DelegateCommand(() => Authenticate(SocialAuthTypes.LinkedInAuth, Config.LinkedInClientID, Config.LinkedInClientSecret, "r_liteprofile r_emailaddress",
+                Config.LinkedInAuthorizeUrl, Config.LinkedInRedirectUrl, Config.LinkedInAccessTokenUrl));
         }
 
         /// <summary>
@@ -155,6 +169,54 @@ namespace JalreVo.ViewModels
                 Password = User.PasswordField.Data
             });
 
+            await SignIn(loginResponse, null);
+        }
+
+        private void Authenticate(SocialAuthTypes socialAuthType, string clientId, string clientSecret, string scope, string authorizeUrl, string redirectUrl, string accessTokenUrl)
+        {
+            if (IsBusy)
+            {
+                return;
+            }
+
+            _socialAuthType = socialAuthType;
+            _oAuth2Service.Authenticate(clientId, clientSecret, scope, new Uri(authorizeUrl), new Uri(redirectUrl), accessTokenUrl == null ? null : new Uri(accessTokenUrl));
+        }
+
+        private async Task SocialLogin(string accessToken)
+        {
+            IsBusy = true;
+            await RunSafe(PostSocialLogin(new UserSocialAuthRequest { AccessToken = accessToken, SocialAuthType = _socialAuthType }));
+        }
+
+        private async Task PostSocialLogin(UserSocialAuthRequest socialAuthRequest)
+        {
+            HttpResponseMessage loginResponse;
+            switch (socialAuthRequest.SocialAuthType)
+            {
+                case SocialAuthTypes.FacebookAuth:
+                    loginResponse = await _apiManager.PostAuthenticateFacebookUser(socialAuthRequest);
+                    break;
+                case SocialAuthTypes.GoogleAuth:
+                    // Google tells the server apart by the client it signed in through.
+                    loginResponse = Device.RuntimePlatform == Device.Android
+                        ? await _apiManager.PostAuthenticateGoogleAndroidUser(socialAuthRequest)
+                        : await _apiManager.PostAuthenticateGoogleUser(socialAuthRequest);
+                    break;
+                default:
+                    loginResponse = await _apiManager.PostAuthenticateLinkedInUser(socialAuthRequest);
+                    break;
+            }
+
+            await SignIn(loginResponse, socialAuthRequest);
+        }
+
+        /// <summary>
+        /// Keeps the session from a sign-in answer and opens home. A social user without a
+        /// password is then asked to set one, on top of home.
+        /// </summary>
+        private async Task SignIn(HttpResponseMessage loginResponse, UserSocialAuthRequest socialAuthRequest)
+        {
             var response = await loginResponse.Content.ReadAsStringAsync();
 
             if (!loginResponse.IsSuccessStatusCode)
@@ -180,7 +242,15 @@ namespace JalreVo.ViewModels
 
             AcrPageDialog.HideLoading();
 
-            await NavigationService.NavigateAsync(new Uri(NavigationConstants.MasterDetail, UriKind.Relative));
+            if (socialAuthRequest != null && !token.HasPassword)
+            {
+                var parameters = new NavigationParameters { { NavigationDataConstants.UserSocialAuthRequest, socialAuthRequest } };
+                await NavigationService.NavigateAsync(new Uri(NavigationConstants.MasterDetail + NavigationConstants.ResetPassword, UriKind.Relative), parameters);
+            }
+            else
+            {
+                await NavigationService.NavigateAsync(new Uri(NavigationConstants.MasterDetail, UriKind.Relative));
+            }
 
             // Home comes first so that a link App has no signed-in target for (a short /confirm
             // link) still leaves the user at home; App then routes the link as if just opened.
@@ -222,11 +292,6 @@ namespace JalreVo.ViewModels
             await PageDialogService.DisplayAlertAsync(AppResources.ErrorTitle, errors?.Errors?.FirstOrDefault() ?? AppResources.ErrorLoadingData, AppResources.OkAlertButton);
         }
 
-        private async Task SocialLoginNotAvailable(string provider)
-        {
-            await PageDialogService.DisplayAlertAsync(provider, AppResources.SocialLoginNotAvailable, AppResources.OkAlertButton);
-        }
-
         public void OnNavigatedFrom(INavigationParameters parameters)
         {
         }
@@ -254,6 +319,8 @@ namespace JalreVo.ViewModels
             public DateTime Expiration { get; set; }
 
             public string UserId { get; set; }
+
+            public bool HasPassword { get; set; }
         }
     }
 }

@@ -18,6 +18,7 @@ namespace JalreVo.ViewModels
     /// View model for the reset-password screen opened from the e-mailed link: takes the user id
     /// and code from the link, checks the new password locally and sends it. Either way out leads
     /// to sign in, since the page was opened at the root with nothing to go back to.
+    /// After a social sign-in it sets a first password instead, and either way out goes back home.
     /// </summary>
     public class ResetPasswordPageViewModel : BaseViewModel, INavigatedAware
     {
@@ -34,6 +35,16 @@ namespace JalreVo.ViewModels
         #endregion
 
         #region Properties
+
+        /// <summary>
+        /// True when opened after a social sign-in: the page then shows the set-password view.
+        /// </summary>
+        private bool _isSocialProfile;
+        public bool IsSocialProfile
+        {
+            get => _isSocialProfile;
+            set => SetProperty(ref _isSocialProfile, value);
+        }
 
         private Field _password = new Field();
         public Field Password
@@ -79,7 +90,17 @@ namespace JalreVo.ViewModels
             ConfirmPassword.NotValidMessageError = AppResources.PasswordsMustMatchError;
 
             OnResetPasswordCommand = new DelegateCommand(async () => await Validate());
-            OnCancelCommand = new DelegateCommand(async () => await NavigationService.NavigateAsync(new Uri(NavigationConstants.Login, UriKind.Relative)));
+            OnCancelCommand = new DelegateCommand(async () =>
+            {
+                if (IsSocialProfile)
+                {
+                    await NavigationService.GoBackAsync();
+                }
+                else
+                {
+                    await NavigationService.NavigateAsync(new Uri(NavigationConstants.Login, UriKind.Relative));
+                }
+            });
         }
 
         private async Task Validate()
@@ -100,7 +121,31 @@ namespace JalreVo.ViewModels
             }
 
             IsBusy = true;
-            await RunSafe(ResetPassword());
+            await RunSafe(IsSocialProfile ? SetPassword() : ResetPassword());
+        }
+
+        private async Task SetPassword()
+        {
+            var setPasswordResponse = await _apiManager.PostSetPassword(new SetPasswordRequest
+            {
+                NewPassword = Password.Data,
+                ConfirmPassword = ConfirmPassword.Data
+            });
+
+            var response = await setPasswordResponse.Content.ReadAsStringAsync();
+
+            AcrPageDialog.HideLoading();
+
+            if (setPasswordResponse.IsSuccessStatusCode)
+            {
+                await PageDialogService.DisplayAlertAsync(AppResources.SetPasswordTitle, AppResources.PasswordSetSuccessMessage, AppResources.OkAlertButton);
+
+                await NavigationService.GoBackAsync();
+            }
+            else
+            {
+                await ShowServerError(response);
+            }
         }
 
         private async Task ResetPassword()
@@ -125,10 +170,18 @@ namespace JalreVo.ViewModels
             }
             else
             {
-                var errors = await Task.Run(() => JsonConvert.DeserializeObject<JalreVoApiError>(response));
-
-                await PageDialogService.DisplayAlertAsync(AppResources.ErrorTitle, errors?.Errors?.FirstOrDefault() ?? AppResources.ErrorLoadingData, AppResources.OkAlertButton);
+                await ShowServerError(response);
             }
+        }
+
+        /// <summary>
+        /// Shows the first entry of the server's {"Errors":[…]} body.
+        /// </summary>
+        private async Task ShowServerError(string response)
+        {
+            var errors = await Task.Run(() => JsonConvert.DeserializeObject<JalreVoApiError>(response));
+
+            await PageDialogService.DisplayAlertAsync(AppResources.ErrorTitle, errors?.Errors?.FirstOrDefault() ?? AppResources.ErrorLoadingData, AppResources.OkAlertButton);
         }
 
         public void OnNavigatedFrom(INavigationParameters parameters)
@@ -140,6 +193,11 @@ namespace JalreVo.ViewModels
             if (parameters.TryGetValue(NavigationDataConstants.ResetPassword, out ResetPasswordPostRequest resetPassword) && resetPassword != null)
             {
                 _resetPassword = resetPassword;
+            }
+
+            if (parameters.ContainsKey(NavigationDataConstants.UserSocialAuthRequest))
+            {
+                IsSocialProfile = true;
             }
         }
     }

@@ -26,6 +26,7 @@ namespace JalreVoApi
 
             var app = builder.Build();
             Account.Map(app, store);
+            Social.Map(app, store);
             Profile.Map(app, store);
             Activity.Map(app, store);
             Contacts.Map(app, store);
