@@ -20,7 +20,8 @@ namespace JalreVo.ViewModels
 {
     /// <summary>
     /// View model for the sign-in screen: checks e-mail and password locally, signs in and keeps
-    /// the session in Settings. It also confirms an e-mail from a confirmation link, and replays a
+    /// the session in Settings; or signs in with a Facebook, Google or LinkedIn token from the
+    /// OAuth2 service. It also confirms an e-mail from a confirmation link, and replays a
     /// link that was opened while signed out once the user has signed in.
     /// </summary>
     public class LoginPageViewModel : BaseViewModel, INavigatedAware
