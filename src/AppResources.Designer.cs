@@ -150,6 +150,7 @@ namespace JalreVo
         public static string ConfirmPasswordPlaceholder => ResourceManager.GetString("ConfirmPasswordPlaceholder", resourceCulture);
         public static string ConfirmPasswordRequired => ResourceManager.GetString("ConfirmPasswordRequired", resourceCulture);
         public static string ContextActionDelete => ResourceManager.GetString("ContextActionDelete", resourceCulture);
+        public static string DeleteAgreementConfirmation => ResourceManager.GetString("DeleteAgreementConfirmation", resourceCulture);
         public static string Copyright => ResourceManager.GetString("Copyright", resourceCulture);
         public static string CounterAgreementDoneTitle => ResourceManager.GetString("CounterAgreementDoneTitle", resourceCulture);
         public static string CounterAgreementSubTitle => ResourceManager.GetString("CounterAgreementSubTitle", resourceCulture);

@@ -236,6 +236,12 @@ public class AgreementsPageViewModel : BaseListViewModel<AgreementGetResponse>
                 if (OnRefreshCommand.CanExecute())
                     OnRefreshCommand.Execute();
             });
+            // App publishes this one when an agreements push arrives while the app is open.
+            _eventAggregator.GetEvent<UpdateAgreementDetailsEvent>().Subscribe(obj =>
+            {
+                if (OnRefreshCommand.CanExecute())
+                    OnRefreshCommand.Execute();
+            });
 
             CreateAgreementCommand = new DelegateCommand(async () =>
             {
@@ -304,6 +310,8 @@ public class AgreementsPageViewModel : BaseListViewModel<AgreementGetResponse>
             OnDeleteCommand = new DelegateCommand<AgreementGetResponse>(async (AgreementGetResponse agreement) =>
             {
                 if (IsBusy) return;
+                if (!await PageDialogService.DisplayAlertAsync(AppResources.ContextActionDelete, AppResources.DeleteAgreementConfirmation, AppResources.YesButton, AppResources.NoButton))
+                    return;
                 await RunSafe(DeleteAgreement(agreement), true);
                 if (OnRefreshCommand.CanExecute())
                     OnRefreshCommand.Execute();

@@ -1,4 +1,4 @@
-// Stand-in for the JalreVo back end: the signed-in user's agreements list (api.md §3.3 G1).
+// Stand-in for the JalreVo back end: the signed-in user's agreements: list, create, get one, duplicate, delete, favourite.
 namespace JalreVoApi
 {
     /// <summary>
@@ -49,6 +49,121 @@ namespace JalreVoApi
                     return Server.Page(sorted.Select(a => ToRow(a, user, store)), req);
                 }
             });
+
+            // Create: a draft owned by the caller, who is its first member.
+            app.MapPost("/api/Agreements", async (HttpRequest req) =>
+            {
+                var user = store.Authorize(req);
+                if (user == null)
+                {
+                    return Server.Unauthorized();
+                }
+                var body = await Server.ReadBody(req);
+                if (string.IsNullOrWhiteSpace(body.Str("Name")))
+                {
+                    return Server.Error("The name is required.");
+                }
+                DateTimeOffset.TryParse(body.Str("StartDate"), out var start);
+                DateTimeOffset.TryParse(body.Str("EndDate"), out var end);
+                var agreement = new Agreement { CreatorId = user.Id, Name = body.Str("Name"), Description = body.Str("Description"), StartDate = start, EndDate = end };
+                agreement.MemberIds.Add(user.Id);
+                lock (store)
+                {
+                    store.Agreements.Add(agreement);
+                    return Results.Json(ToDetails(agreement, user, store));
+                }
+            });
+
+            app.MapGet("/api/Agreements/{id}", (string id, HttpRequest req) =>
+                WithAgreement(store, req, id, (agreement, user) => Results.Json(ToDetails(agreement, user, store))));
+
+            // A copy is a new draft of the caller's, with the same terms and members.
+            app.MapPost("/api/Agreements/{id}/Duplicate", (string id, HttpRequest req) =>
+                WithAgreement(store, req, id, (agreement, user) =>
+                {
+                    var copy = new Agreement
+                    {
+                        CreatorId = user.Id,
+                        Name = "Copy of " + agreement.Name,
+                        Description = agreement.Description,
+                        Picture = agreement.Picture,
+                        StartDate = agreement.StartDate,
+                        EndDate = agreement.EndDate,
+                    };
+                    copy.MemberIds.AddRange(agreement.MemberIds);
+                    store.Agreements.Add(copy);
+                    return Results.Json(ToDetails(copy, user, store));
+                }));
+
+            // Only the creator deletes; the agreement stays stored as Deleted and leaves every list.
+            app.MapDelete("/api/Agreements/{id}", (string id, HttpRequest req) =>
+                WithAgreement(store, req, id, (agreement, user) =>
+                {
+                    if (agreement.CreatorId != user.Id)
+                    {
+                        return Server.Error("Only the creator can delete the agreement.", 403);
+                    }
+                    agreement.Status = Deleted;
+                    return Results.Json(new { agreement.Id });
+                }));
+
+            // The app writes the bool into the path as True or False.
+            app.MapPost("/api/UserAgreements/{id}/SetFavorite/{isFavorite}", (string id, string isFavorite, HttpRequest req) =>
+                WithAgreement(store, req, id, (agreement, user) =>
+                {
+                    if (!bool.TryParse(isFavorite, out var favorite))
+                    {
+                        return Server.Error("isFavorite must be True or False.");
+                    }
+                    agreement.FavoriteIds.Remove(user.Id);
+                    if (favorite)
+                    {
+                        agreement.FavoriteIds.Add(user.Id);
+                    }
+                    return Results.Json(ToRow(agreement, user, store));
+                }));
+        }
+
+        /// <summary>
+        /// Runs the action inside the store lock on one of the caller's agreements: 401 without a
+        /// valid token, 404 for an unknown or deleted agreement or one the caller is no member of.
+        /// </summary>
+        private static IResult WithAgreement(Store store, HttpRequest req, string id, Func<Agreement, User, IResult> action)
+        {
+            var user = store.Authorize(req);
+            if (user == null)
+            {
+                return Server.Unauthorized();
+            }
+            lock (store)
+            {
+                var agreement = store.Agreements.FirstOrDefault(a => a.Id == id && a.Status != Deleted && a.MemberIds.Contains(user.Id));
+                return agreement == null ? Server.Error("Agreement not found.", 404) : action(agreement, user);
+            }
+        }
+
+        /// <summary>
+        /// The shape of Models/Requests/UserAgreementDetailsGetResponse.cs: the creator and members as
+        /// profiles, and the lists the details page counts, never null.
+        /// </summary>
+        private static object ToDetails(Agreement agreement, User user, Store store)
+        {
+            return new
+            {
+                agreement.Id,
+                agreement.Name,
+                agreement.Description,
+                agreement.Picture,
+                agreement.StartDate,
+                agreement.EndDate,
+                agreement.Status,
+                IsOwner = agreement.CreatorId == user.Id,
+                Creator = store.FindUser(agreement.CreatorId)?.ToProfile(),
+                Members = agreement.MemberIds.Select(store.FindUser).Where(u => u != null).Select(u => u.ToProfile()).ToList(),
+                Addons = new object[0],
+                Attachments = new object[0],
+                DiscussionBoards = new object[0],
+            };
         }
 
         /// <summary>

@@ -188,6 +188,7 @@ namespace Xamarin.Forms.Platform.Android
             public string Kind;
             public string Name;
             public string Text;
+            public int Row;
         }
 
         private class Walk
@@ -388,7 +389,8 @@ namespace Xamarin.Forms.Platform.Android
                             AppearedCells.Add(cell, null);
                             cell.SendAppearing();
                         }
-                        lines.Add("  " + ++number + ". " + ItemLine(cell, walk));
+                        AddRow(list, number, ItemLine(cell, walk), walk, lines);
+                        number++;
                     }
                     if (((IListViewController)list).FooterElement is Element footer)
                     {
@@ -443,8 +445,15 @@ namespace Xamarin.Forms.Platform.Android
             lines.Add(Tag("list", name) + " " + items.Count + " items");
             for (var i = 0; i < items.Count; i++)
             {
-                lines.Add("  " + (i + 1) + ". " + ItemLine(Realise(list, items[i], template), walk));
+                AddRow(list, i, ItemLine(Realise(list, items[i], template), walk), walk, lines);
             }
+        }
+
+        /// <summary>A list's row, printed and tappable by its text as "item list n" taps it.</summary>
+        private static void AddRow(Element list, int index, string line, Walk walk, List<string> lines)
+        {
+            walk.Targets.Add(new Target { Element = list, Kind = "row", Text = line, Row = index });
+            lines.Add("  " + (index + 1) + ". " + line);
         }
 
         /// <summary>One list item on one line: its texts and controls joined by " | ".</summary>
@@ -685,11 +694,12 @@ namespace Xamarin.Forms.Platform.Android
 
         /// <summary>
         /// Finds what a name means on the visible page: an x:Name first, then the visible text
-        /// (equal, then containing). A trailing number picks the n-th of several matches.
+        /// (equal, then containing) of a control, else of a list row. A trailing number picks the n-th of several matches.
         /// </summary>
         private static Target Find(string name, string kinds = null)
         {
-            var targets = Look().Targets.Where(t => kinds == null || kinds.Split(' ').Contains(t.Kind)).ToList();
+            // Rows come last, so a control's own text wins over the row that holds it.
+            var targets = Look().Targets.Where(t => kinds == null || kinds.Split(' ').Contains(t.Kind)).OrderBy(t => t.Kind == "row").ToList();
             Target First(string wanted, int nth)
             {
                 var matches = targets.Where(t => t.Name == wanted).ToList();
@@ -760,6 +770,11 @@ namespace Xamarin.Forms.Platform.Android
             if (target == null && Look().Page?.FindByName<Element>(name) is Element named)
             {
                 target = new Target { Element = named };
+            }
+            if (target?.Kind == "row")
+            {
+                Item(target.Element, target.Row);
+                return;
             }
             switch (target?.Element ?? throw new ArgumentException("nothing named '" + name + "' here"))
             {
