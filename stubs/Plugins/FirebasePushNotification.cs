@@ -79,6 +79,9 @@ namespace Plugin.FirebasePushNotification
         public static void Initialize(Context context, bool resetToken, bool createDefaultNotificationChannel = true, bool autoRegistration = true)
         {
             var push = (FirebasePushNotificationImplementation)CrossFirebasePushNotification.Current;
+            // On Android this runs once per process; a host that starts the application again in
+            // one process (the tests) starts it with no listeners, as a new process would.
+            push.ClearListeners();
             // Initialize runs once per MainApplication; listen only once however often it runs.
             MessagingCenter.Unsubscribe<object, IDictionary<string, object>>(push, "Push.Received");
             MessagingCenter.Unsubscribe<object, IDictionary<string, object>>(push, "Push.Opened");
@@ -135,6 +138,13 @@ namespace Plugin.FirebasePushNotification
             {
                 _topics.Clear();
             }
+        }
+
+        internal void ClearListeners()
+        {
+            OnTokenRefresh = null;
+            OnNotificationReceived = null;
+            OnNotificationOpened = null;
         }
 
         // Each message gets its own writable copy, as the app adds a "silent" key to it.
