@@ -694,7 +694,8 @@ namespace Xamarin.Forms.Platform.Android
 
         /// <summary>
         /// Finds what a name means on the visible page: an x:Name first, then the visible text
-        /// (equal, then containing) of a control, else of a list row. A trailing number picks the n-th of several matches.
+        /// (equal, then containing) of a control, else of a list row. A trailing number picks the
+        /// n-th of several matches.
         /// </summary>
         private static Target Find(string name, string kinds = null)
         {
