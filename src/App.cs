@@ -92,7 +92,9 @@ namespace JalreVo
             containerRegistry.RegisterForNavigation<InvitePeoplePage>();
             containerRegistry.RegisterForNavigation<TipsAndTricksPage>();
             containerRegistry.RegisterForNavigation<JalreVoStorePage>();
-            containerRegistry.RegisterForNavigation<UserProfilePage>();
+            containerRegistry.RegisterForNavigation<UserProfilePage, UserProfilePageViewModel>();
+            containerRegistry.RegisterForNavigation<EditProfilePage, EditProfilePageViewModel>();
+            containerRegistry.RegisterForNavigation<ChangeSecretQuestionPage, ChangeSecretQuestionPageViewModel>();
             containerRegistry.RegisterForNavigation<UserProfileTimeSheetPage>();
             containerRegistry.RegisterForNavigation<ChangePasswordPage, ChangePasswordPageViewModel>();
             containerRegistry.RegisterForNavigation<AddMemberPage, AddMemberPageViewModel>();

@@ -273,6 +273,8 @@ namespace JalreVo
         public static string SaveButton => ResourceManager.GetString("SaveButton", resourceCulture);
         public static string SaveChangesButton => ResourceManager.GetString("SaveChangesButton", resourceCulture);
         public static string SearchBarPlaceholder => ResourceManager.GetString("SearchBarPlaceholder", resourceCulture);
+        public static string SecretAnswerPlaceholder => ResourceManager.GetString("SecretAnswerPlaceholder", resourceCulture);
+        public static string SecretQuestionChangedTitle => ResourceManager.GetString("SecretQuestionChangedTitle", resourceCulture);
         public static string SelectMember => ResourceManager.GetString("SelectMember", resourceCulture);
         public static string SendButton => ResourceManager.GetString("SendButton", resourceCulture);
         public static string SendInvitationButton => ResourceManager.GetString("SendInvitationButton", resourceCulture);

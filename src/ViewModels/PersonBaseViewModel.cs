@@ -47,8 +47,7 @@ namespace JalreVo.ViewModels
                 }
                 _userProfile = value;
                 // Every derived property reads through UserProfile, so each one is re-announced
-                // when the profile object is swapped. Location is not listed because it does not
-                // depend on the profile.
+                // when the profile object is swapped.
                 RaisePropertyChanged(PropertyNames.FullName);
                 RaisePropertyChanged(PropertyNames.Image);
                 RaisePropertyChanged(PropertyNames.Email);
@@ -57,6 +56,7 @@ namespace JalreVo.ViewModels
                 RaisePropertyChanged(PropertyNames.Country);
                 RaisePropertyChanged(PropertyNames.City);
                 RaisePropertyChanged(PropertyNames.State);
+                RaisePropertyChanged(nameof(Location));
                 // UserProfile itself is announced last, after its derived values, so a handler on
                 // it sees the other bindings already notified.
                 RaisePropertyChanged(PropertyNames.UserProfile);
@@ -75,7 +75,7 @@ namespace JalreVo.ViewModels
         /// </summary>
         public string Image => UserProfile.Image ?? "ic_people_secondary";
 
-        public string Location => "Brooklyn NY";
+        public string Location => UserProfile.Location;
 
         public string Email => UserProfile.EmailField.Data;
 

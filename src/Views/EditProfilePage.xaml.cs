@@ -72,6 +72,7 @@ namespace JalreVo.Views {
 			Grid.SetColumn(profileImage, 0);
 			profileImage.SetBinding(CachedImage.SourceProperty, "UserProfile.ProfilePicture");
 			profileImage.Transformations.Add(new RoundedTransformation());
+			profileImage.StyleId = "profileImage";
 			Helpers.Behaviors.ViewTappedButtonBehavior choosePhotoBehavior = new Helpers.Behaviors.ViewTappedButtonBehavior();
 			choosePhotoBehavior.SetBinding(Helpers.Behaviors.ViewTappedButtonBehavior.CommandProperty, "OnChoosePhotoCommand");
 			profileImage.Behaviors.Add(choosePhotoBehavior);

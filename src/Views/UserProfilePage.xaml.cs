@@ -7,8 +7,8 @@ namespace JalreVo.Views
 	public partial class UserProfilePage : ContentPage
 	{
 		/// <summary>
-		/// Toolbar text, edit command and view swap bind to BindingContext, which this page never
-		/// sets.
+		/// Toolbar text, edit command and view swap bind to the view model Prism sets as
+		/// BindingContext.
 		/// </summary>
 		public UserProfilePage()
 		{

@@ -18,6 +18,8 @@ namespace JalreVoApi
         public DateTimeOffset EndDate { get; set; }
         // Helpers/AgreementStatus.cs; a new agreement is a draft (6).
         public int Status { get; set; } = 6;
+        // Each member's responsibilities in this agreement, by user id.
+        public Dictionary<string, List<string>> Responsibilities { get; } = new Dictionary<string, List<string>>();
     }
 
     public static class Agreements

@@ -14,7 +14,78 @@ namespace JalreVoApi
                 }
                 lock (store)
                 {
-                    return Results.Json(user.ToProfile());
+                    return Results.Json(user.ToProfile(store));
+                }
+            });
+
+            app.MapPost("/api/UserProfile", async (HttpRequest req) =>
+            {
+                var user = store.Authorize(req);
+                if (user == null)
+                {
+                    return Server.Unauthorized();
+                }
+                var body = await Server.ReadBody(req);
+                var firstname = body.Str("Firstname", "FirstName") ?? user.Firstname;
+                var surname = body.Str("Surname", "LastName") ?? user.Surname;
+                if (string.IsNullOrWhiteSpace(firstname) || string.IsNullOrWhiteSpace(surname))
+                {
+                    return Server.Error("The first and last name are required.");
+                }
+                lock (store)
+                {
+                    // A key that is not sent keeps what the user has.
+                    user.Firstname = firstname;
+                    user.Surname = surname;
+                    user.Occupation = body.Str("Occupation") ?? user.Occupation;
+                    user.Organization = body.Str("Organization") ?? user.Organization;
+                    user.PhoneNumber = body.Str("PhoneNumber", "Phone") ?? user.PhoneNumber;
+                    user.CountryId = body.Str("CountryId", "Country") ?? user.CountryId;
+                    user.StateName = body.Str("StateName", "State") ?? user.StateName;
+                    user.Region = body.Str("Region", "City") ?? user.Region;
+                    return Results.Json(user.ToProfile(store));
+                }
+            });
+
+            app.MapPost("/api/UserProfile/UpdateSecretQuestion", async (HttpRequest req) =>
+            {
+                var user = store.Authorize(req);
+                if (user == null)
+                {
+                    return Server.Unauthorized();
+                }
+                var body = await Server.ReadBody(req);
+                var question = body.Str("SecretQuestion");
+                var answer = body.Str("SecretAnswer");
+                if (string.IsNullOrWhiteSpace(question) || string.IsNullOrWhiteSpace(answer))
+                {
+                    return Server.Error("The secret question and its answer are required.");
+                }
+                lock (store)
+                {
+                    user.SecretQuestion = question;
+                    user.SecretAnswer = answer;
+                }
+                return Results.Json(new { Message = "Secret question updated." });
+            });
+
+            app.MapPost("/api/UserProfile/UploadProfilePicture", async (HttpRequest req) =>
+            {
+                var user = store.Authorize(req);
+                if (user == null)
+                {
+                    return Server.Unauthorized();
+                }
+                // The app's field is "profilePicture" (AppConstants.UploadProfilePictureFilePath).
+                var upload = await Media.ReadUpload(req, "profilePicture");
+                if (upload == null || upload.Value.Bytes.Length == 0)
+                {
+                    return Server.Error("A picture is required.");
+                }
+                lock (store)
+                {
+                    user.ProfilePicture = Media.Save(store, req, upload.Value.Bytes, upload.Value.Name);
+                    return Results.Json(new { Id = user.Id, Path = user.ProfilePicture });
                 }
             });
         }

@@ -44,10 +44,13 @@ namespace JalreVoApi
         };
 
         /// <summary>
-        /// The profile shape of Models/Requests/Member.cs (api.md §3.2); counters are ints.
+        /// The profile shape of Models/Requests/Member.cs (api.md §3.2); counters are ints. With the
+        /// store, the counters and lists are counted from the user's agreements that are not deleted.
         /// </summary>
-        public object ToProfile()
+        public object ToProfile(Store store = null)
         {
+            // Helpers/AgreementStatus.cs: 1 Active, 4 Countered, 5 Deleted.
+            var mine = store?.Agreements.Where(a => a.Status != 5 && a.MemberIds.Contains(Id)).ToList() ?? new List<Agreement>();
             return new
             {
                 UserId = Id,
@@ -70,9 +73,10 @@ namespace JalreVoApi
                 SecretQuestion,
                 EmailConfirmed,
                 HasPassword,
-                Counters = new { AgreementsCounter = 0, AverageResponseTime = 0, MessagesCounter = 0, Counter = 0 },
-                ActiveBonds = new string[0],
-                Responsibilities = new string[0],
+                // No discussion messages or response times are held here, so those two stay 0.
+                Counters = new { AgreementsCounter = mine.Count, AverageResponseTime = 0, MessagesCounter = 0, Counter = mine.Count(a => a.Status == 4) },
+                ActiveBonds = mine.Where(a => a.Status == 1).Select(a => a.Name).ToList(),
+                Responsibilities = mine.SelectMany(a => a.Responsibilities.TryGetValue(Id, out var list) ? list : new List<string>()).ToList(),
             };
         }
     }
@@ -96,6 +100,8 @@ namespace JalreVoApi
         public List<Invite> Invites { get; } = new List<Invite>();
         public List<Contact> Contacts { get; } = new List<Contact>();
         public List<Agreement> Agreements { get; } = new List<Agreement>();
+        // Uploaded files by id (Media.cs).
+        public Dictionary<string, StoredFile> Files { get; } = new Dictionary<string, StoredFile>();
 
         public User FindUser(string id)
         {

@@ -77,9 +77,10 @@ namespace Plugin.Media
         public static IMedia Current { get; } = new MediaImplementation();
 
         /// <summary>
-        /// The photo the stand-in camera and gallery hand back; null means the user cancelled.
+        /// The photo the stand-in camera and gallery hand back; null means the user cancelled. A
+        /// user on the text screen names it in JALREVO_PHOTO.
         /// </summary>
-        public static string PhotoPath { get; set; }
+        public static string PhotoPath { get; set; } = Environment.GetEnvironmentVariable("JALREVO_PHOTO");
     }
 
     internal class MediaImplementation : IMedia

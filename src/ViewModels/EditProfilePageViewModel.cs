@@ -1,0 +1,226 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Acr.UserDialogs;
+using Microsoft.AppCenter.Analytics;
+using Microsoft.AppCenter.Crashes;
+using Newtonsoft.Json;
+using Plugin.FileUploader.Abstractions;
+using Plugin.Media.Abstractions;
+using Prism.Commands;
+using Prism.Navigation;
+using Prism.Services;
+using JalreVo.Helpers;
+using JalreVo.Models.Requests;
+using JalreVo.Services;
+
+namespace JalreVo.ViewModels
+{
+    /// <summary>
+    /// View model for the profile form: starts from the profile the profile page loaded, posts the
+    /// changed fields, then uploads a newly chosen photo, and shows the submitted state.
+    /// </summary>
+    public class EditProfilePageViewModel : PersonBaseViewModel, INavigatedAware
+    {
+        #region Private Fields
+
+        private readonly IMedia _mediaService;
+        private readonly IFileUploader _fileUploader;
+
+        #endregion
+
+        #region Properties
+
+        private Member _userProfileGetRequest = new Member();
+        public Member UserProfileGetRequest
+        {
+            get => _userProfileGetRequest;
+            set => SetProperty(ref _userProfileGetRequest, value);
+        }
+
+        private bool _isSubmitted;
+        public bool IsSubmitted
+        {
+            get => _isSubmitted;
+            set => SetProperty(ref _isSubmitted, value);
+        }
+
+        #endregion
+
+        #region Commands
+
+        public DelegateCommand OnChoosePhotoCommand { get; }
+
+        public DelegateCommand OnSaveProfileCommand { get; }
+
+        public DelegateCommand OnDoneCommand { get; }
+
+        public DelegateCommand OnCancelCommand { get; }
+
+        public DelegateCommand OnChangePasswordCommand { get; }
+
+        public DelegateCommand OnEditSignatureCommand { get; }
+
+        #endregion
+
+        public EditProfilePageViewModel(INavigationService navigationService, IApiManager apiManager, IUserDialogs userDialogs, IPageDialogService pageDialogService,
+            IMedia media, IFileUploader fileUploader)
+            : base(navigationService, apiManager, userDialogs, pageDialogService)
+        {
+            Analytics.TrackEvent("User Navigated to " + AppConstants.EditProfilePageName);
+
+            _mediaService = media;
+            _fileUploader = fileUploader;
+
+            OnChoosePhotoCommand = new DelegateCommand(async () => await ChoosePhoto());
+            OnSaveProfileCommand = new DelegateCommand(async () => await SaveProfile());
+            OnDoneCommand = new DelegateCommand(async () => await NavigationService.GoBackAsync());
+            OnCancelCommand = new DelegateCommand(async () => await Cancel());
+            OnChangePasswordCommand = new DelegateCommand(async () => await NavigationService.NavigateAsync(NavigationConstants.ChangePassword));
+            OnEditSignatureCommand = new DelegateCommand(async () => await NavigationService.NavigateAsync(NavigationConstants.EditSignature));
+        }
+
+        /// <summary>
+        /// The names are required, as at registration; nothing is sent while one is empty.
+        /// </summary>
+        private async Task SaveProfile()
+        {
+            if (IsBusy)
+            {
+                return;
+            }
+
+            UserProfile.FirstNameField.IsNotValid = string.IsNullOrWhiteSpace(UserProfile.FirstName);
+            UserProfile.LastNameField.IsNotValid = string.IsNullOrWhiteSpace(UserProfile.LastName);
+            if (UserProfile.FirstNameField.IsNotValid || UserProfile.LastNameField.IsNotValid)
+            {
+                await PageDialogService.DisplayAlertAsync(AppResources.ErrorTitle, AppResources.RequiredFieldsError, AppResources.OkAlertButton);
+                return;
+            }
+
+            IsBusy = true;
+            await RunSafe(PostProfile());
+        }
+
+        private async Task PostProfile()
+        {
+            var response = await _apiManager.PostUserProfile(new UserProfilePostRequest
+            {
+                Firstname = UserProfile.FirstName.Trim(),
+                Surname = UserProfile.LastName.Trim(),
+                Occupation = UserProfile.Occupation,
+                Organization = UserProfile.Organization,
+                PhoneNumber = UserProfile.Phone,
+                CountryId = UserProfile.Country,
+                StateName = UserProfile.State,
+                Region = UserProfile.City
+            });
+            if (!response.IsSuccessStatusCode)
+            {
+                await ShowError(await response.Content.ReadAsStringAsync());
+                return;
+            }
+
+            // The picture goes up only with the saved profile, so cancelling the form drops it too.
+            if (!string.IsNullOrEmpty(FilePath))
+            {
+                var upload = await _fileUploader.UploadFileAsync(Config.JalreVoApiUrl + Config.UploadImageUrl,
+                    new FilePathItem(AppConstants.UploadProfilePictureFilePath, FilePath),
+                    new Dictionary<string, string> { { AppConstants.AuthorizationHeader, Settings.UserAuthBearerToken } });
+                if (upload.StatusCode != 200)
+                {
+                    await ShowError(upload.Message);
+                    return;
+                }
+                FilePath = null;
+            }
+
+            Analytics.TrackEvent("User Updated Profile");
+            IsSubmitted = true;
+        }
+
+        private async Task ShowError(string response)
+        {
+            AcrPageDialog.HideLoading();
+            var errors = await Task.Run(() => JsonConvert.DeserializeObject<JalreVoApiError>(response));
+            await PageDialogService.DisplayAlertAsync(AppResources.ErrorTitle, errors?.Errors?.FirstOrDefault() ?? AppResources.ErrorLoadingData, AppResources.OkAlertButton);
+        }
+
+        /// <summary>
+        /// Shows the chosen photo at once and keeps its path for the upload on save.
+        /// </summary>
+        private async Task ChoosePhoto()
+        {
+            var answer = await PageDialogService.DisplayActionSheetAsync(AppResources.TakeOrPickPhotoTitle,
+                AppResources.CancelAlertTitle, null, AppResources.TakePhoto, AppResources.PickPhoto);
+
+            try
+            {
+                MediaFile photo = null;
+                if (answer == AppResources.TakePhoto)
+                {
+                    if (!_mediaService.IsCameraAvailable || !_mediaService.IsTakePhotoSupported)
+                    {
+                        await PageDialogService.DisplayAlertAsync(AppResources.NoCameraAlertTitle, AppResources.NoCameraError, AppResources.OkAlertButton);
+                        return;
+                    }
+
+                    photo = await _mediaService.TakePhotoAsync(new StoreCameraMediaOptions
+                    {
+                        Directory = AppConstants.AppMediaDirectory,
+                        PhotoSize = PhotoSize.Medium,
+                        DefaultCamera = CameraDevice.Front
+                    });
+                }
+                else if (answer == AppResources.PickPhoto)
+                {
+                    photo = await _mediaService.PickPhotoAsync(new PickMediaOptions { PhotoSize = PhotoSize.Medium });
+                }
+
+                // Null means the user backed out, so the current picture stays.
+                if (photo != null)
+                {
+                    FilePath = photo.Path;
+                    UserProfile.Image = photo.Path;
+                }
+            }
+            catch (MediaPermissionException e)
+            {
+                Crashes.TrackError(e);
+                await PageDialogService.DisplayAlertAsync(AppResources.PermissionRejected, AppResources.PermissionRejectedContent, AppResources.Ok);
+            }
+        }
+
+        private async Task Cancel()
+        {
+            var answer = await PageDialogService.DisplayAlertAsync(AppResources.CancelAlertTitle, AppResources.CancelChangePassword, AppResources.AcceptAlertButton, AppResources.CancelAlertButton);
+            if (answer)
+            {
+                await NavigationService.GoBackAsync();
+            }
+        }
+
+        #region Navigation
+
+        public void OnNavigatedFrom(INavigationParameters parameters)
+        {
+        }
+
+        /// <summary>
+        /// The profile comes from the profile page; coming back from the password form brings none.
+        /// </summary>
+        public void OnNavigatedTo(INavigationParameters parameters)
+        {
+            if (parameters.TryGetValue(NavigationDataConstants.UserProfile, out Member member) && member != null)
+            {
+                UserProfileGetRequest = member;
+                UserProfile = UserProfilePageViewModel.ToUserProfile(member);
+                UserProfile.FirstNameField.NotValidMessageError = AppResources.FullNameValidation;
+                UserProfile.LastNameField.NotValidMessageError = AppResources.FullNameValidation;
+            }
+        }
+
+        #endregion
+    }
+}
