@@ -95,6 +95,8 @@ namespace JalreVo
             containerRegistry.RegisterForNavigation<UserProfilePage, UserProfilePageViewModel>();
             containerRegistry.RegisterForNavigation<EditProfilePage, EditProfilePageViewModel>();
             containerRegistry.RegisterForNavigation<ChangeSecretQuestionPage, ChangeSecretQuestionPageViewModel>();
+            // Its view model is named after the pad, not the page.
+            containerRegistry.RegisterForNavigation<EditSignaturePage, EditSignaturePadPageViewModel>();
             containerRegistry.RegisterForNavigation<UserProfileTimeSheetPage>();
             containerRegistry.RegisterForNavigation<ChangePasswordPage, ChangePasswordPageViewModel>();
             containerRegistry.RegisterForNavigation<AddMemberPage, AddMemberPageViewModel>();

@@ -69,23 +69,34 @@ namespace JalreVoApi
                 return Results.Json(new { Message = "Secret question updated." });
             });
 
-            app.MapPost("/api/UserProfile/UploadProfilePicture", async (HttpRequest req) =>
+            // The app's file fields (AppConstants.UploadProfilePictureFilePath, UploadSignaturePictureFilePath).
+            MapUpload(app, store, "/api/UserProfile/UploadProfilePicture", "profilePicture", (user, url) => user.ProfilePicture = url);
+            MapUpload(app, store, "/api/UserProfile/UploadSignature", "signaturePicture", (user, url) => user.Signature = url);
+        }
+
+        /// <summary>
+        /// Stores the one file of a multipart upload and sets its URL on the user; the signature
+        /// upload counts only an exact 200 as success.
+        /// </summary>
+        private static void MapUpload(WebApplication app, Store store, string route, string field, Action<User, string> set)
+        {
+            app.MapPost(route, async (HttpRequest req) =>
             {
                 var user = store.Authorize(req);
                 if (user == null)
                 {
                     return Server.Unauthorized();
                 }
-                // The app's field is "profilePicture" (AppConstants.UploadProfilePictureFilePath).
-                var upload = await Media.ReadUpload(req, "profilePicture");
+                var upload = await Media.ReadUpload(req, field);
                 if (upload == null || upload.Value.Bytes.Length == 0)
                 {
-                    return Server.Error("A picture is required.");
+                    return Server.Error("A file is required.");
                 }
                 lock (store)
                 {
-                    user.ProfilePicture = Media.Save(store, req, upload.Value.Bytes, upload.Value.Name);
-                    return Results.Json(new { Id = user.Id, Path = user.ProfilePicture });
+                    var url = Media.Save(store, req, upload.Value.Bytes, upload.Value.Name);
+                    set(user, url);
+                    return Results.Json(new { Id = user.Id, Path = url });
                 }
             });
         }

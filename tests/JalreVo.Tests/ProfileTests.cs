@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using FFImageLoading.Forms;
+using JalreVo.Controls;
 using JalreVo.Helpers;
 using JalreVo.ViewModels;
 using JalreVo.Views;
@@ -177,6 +178,27 @@ namespace JalreVo.Tests
 
             Assert.IsType<ChangePasswordPage>(AppHost.CurrentPage);
             Assert.True(Store.CheckPassword(user, Password));
+        }
+
+        [Fact]
+        public void SignatureDrawnOnThePadIsUploadedAndShownOnTheProfile()
+        {
+            var (host, user) = SignedIn();
+            using var _ = host;
+            OpenProfile(host);
+            host.Screen("tap Edit");
+            host.Screen("tap editSignature");
+            var pad = Assert.IsType<EditSignaturePage>(AppHost.CurrentPage).FindByName<SignaturePadView>("signaturePad");
+            // What the platform's touch handling does with a finger drag.
+            pad.AddStroke(new[] { new Point(10, 50), new Point(120, 80) });
+
+            var shown = host.Screen("tap Save");
+
+            Assert.Contains("toast: " + AppResources.SignatureUpdateSuccess, shown);
+            Assert.Contains("== UserProfilePage", shown);
+            Assert.Equal(user.Signature, Profile.Signature);
+            var png = new HttpClient().GetByteArrayAsync(user.Signature).Result;
+            Assert.Equal(new byte[] { 0x89, 0x50, 0x4E, 0x47 }, png.Take(4));
         }
 
         [Fact]
