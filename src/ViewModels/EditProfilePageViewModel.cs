@@ -208,9 +208,10 @@ namespace JalreVo.ViewModels
         }
 
         /// <summary>
-        /// The profile comes from the profile page; coming back from the password form brings none.
+        /// The profile comes from the profile page. Back from the signature pad with a new
+        /// signature, only the signature is reloaded, so the form keeps what was typed.
         /// </summary>
-        public void OnNavigatedTo(INavigationParameters parameters)
+        public async void OnNavigatedTo(INavigationParameters parameters)
         {
             if (parameters.TryGetValue(NavigationDataConstants.UserProfile, out Member member) && member != null)
             {
@@ -218,6 +219,20 @@ namespace JalreVo.ViewModels
                 UserProfile = UserProfilePageViewModel.ToUserProfile(member);
                 UserProfile.FirstNameField.NotValidMessageError = AppResources.FullNameValidation;
                 UserProfile.LastNameField.NotValidMessageError = AppResources.FullNameValidation;
+            }
+            else if (parameters.ContainsKey(NavigationDataConstants.Signature))
+            {
+                await RunSafe(ReloadSignature());
+            }
+        }
+
+        private async Task ReloadSignature()
+        {
+            var response = await _apiManager.GetUserProfile();
+            if (response.IsSuccessStatusCode)
+            {
+                var body = await response.Content.ReadAsStringAsync();
+                UserProfileGetRequest = await Task.Run(() => JsonConvert.DeserializeObject<Member>(body));
             }
         }
 
