@@ -92,7 +92,11 @@ namespace JalreVo
             containerRegistry.RegisterForNavigation<InvitePeoplePage>();
             containerRegistry.RegisterForNavigation<TipsAndTricksPage>();
             containerRegistry.RegisterForNavigation<JalreVoStorePage>();
-            containerRegistry.RegisterForNavigation<UserProfilePage>();
+            containerRegistry.RegisterForNavigation<UserProfilePage, UserProfilePageViewModel>();
+            containerRegistry.RegisterForNavigation<EditProfilePage, EditProfilePageViewModel>();
+            containerRegistry.RegisterForNavigation<ChangeSecretQuestionPage, ChangeSecretQuestionPageViewModel>();
+            // Its view model is named after the pad, not the page.
+            containerRegistry.RegisterForNavigation<EditSignaturePage, EditSignaturePadPageViewModel>();
             containerRegistry.RegisterForNavigation<UserProfileTimeSheetPage>();
             containerRegistry.RegisterForNavigation<ChangePasswordPage, ChangePasswordPageViewModel>();
             containerRegistry.RegisterForNavigation<AddMemberPage, AddMemberPageViewModel>();
