@@ -2,9 +2,11 @@ using System;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using Microsoft.AppCenter.Crashes;
+using Plugin.Media.Abstractions;
 using Prism.Mvvm;
 using Prism.Navigation;
 using Prism.Services;
+using JalreVo.Helpers;
 using JalreVo.Services;
 using Xamarin.Forms;
 
@@ -98,6 +100,45 @@ namespace JalreVo.ViewModels
             {
                 await PageDialogService.DisplayAlertAsync(AppResources.ErrorTitle, AppResources.ErrorLoadingData, AppResources.OkAlertButton);
             }
+        }
+
+        /// <summary>
+        /// Asks whether to take or pick a photo and returns it; null when the user backed out, has
+        /// no camera or refused the permission (each told with an alert).
+        /// </summary>
+        protected async Task<MediaFile> ChoosePhoto(IMedia mediaService)
+        {
+            var answer = await PageDialogService.DisplayActionSheetAsync(AppResources.TakeOrPickPhotoTitle,
+                AppResources.CancelAlertTitle, null, AppResources.TakePhoto, AppResources.PickPhoto);
+
+            try
+            {
+                if (answer == AppResources.TakePhoto)
+                {
+                    if (!mediaService.IsCameraAvailable || !mediaService.IsTakePhotoSupported)
+                    {
+                        await PageDialogService.DisplayAlertAsync(AppResources.NoCameraAlertTitle, AppResources.NoCameraError, AppResources.OkAlertButton);
+                        return null;
+                    }
+
+                    return await mediaService.TakePhotoAsync(new StoreCameraMediaOptions
+                    {
+                        Directory = AppConstants.AppMediaDirectory,
+                        PhotoSize = PhotoSize.Medium,
+                        DefaultCamera = CameraDevice.Front
+                    });
+                }
+                if (answer == AppResources.PickPhoto)
+                {
+                    return await mediaService.PickPhotoAsync(new PickMediaOptions { PhotoSize = PhotoSize.Medium });
+                }
+            }
+            catch (MediaPermissionException e)
+            {
+                Crashes.TrackError(e);
+                await PageDialogService.DisplayAlertAsync(AppResources.PermissionRejected, AppResources.PermissionRejectedContent, AppResources.Ok);
+            }
+            return null;
         }
     }
 }

@@ -152,43 +152,12 @@ namespace JalreVo.ViewModels
         /// </summary>
         private async Task ChoosePhoto()
         {
-            var answer = await PageDialogService.DisplayActionSheetAsync(AppResources.TakeOrPickPhotoTitle,
-                AppResources.CancelAlertTitle, null, AppResources.TakePhoto, AppResources.PickPhoto);
-
-            try
+            var photo = await ChoosePhoto(_mediaService);
+            // Null means the user backed out, so the current picture stays.
+            if (photo != null)
             {
-                MediaFile photo = null;
-                if (answer == AppResources.TakePhoto)
-                {
-                    if (!_mediaService.IsCameraAvailable || !_mediaService.IsTakePhotoSupported)
-                    {
-                        await PageDialogService.DisplayAlertAsync(AppResources.NoCameraAlertTitle, AppResources.NoCameraError, AppResources.OkAlertButton);
-                        return;
-                    }
-
-                    photo = await _mediaService.TakePhotoAsync(new StoreCameraMediaOptions
-                    {
-                        Directory = AppConstants.AppMediaDirectory,
-                        PhotoSize = PhotoSize.Medium,
-                        DefaultCamera = CameraDevice.Front
-                    });
-                }
-                else if (answer == AppResources.PickPhoto)
-                {
-                    photo = await _mediaService.PickPhotoAsync(new PickMediaOptions { PhotoSize = PhotoSize.Medium });
-                }
-
-                // Null means the user backed out, so the current picture stays.
-                if (photo != null)
-                {
-                    FilePath = photo.Path;
-                    UserProfile.Image = photo.Path;
-                }
-            }
-            catch (MediaPermissionException e)
-            {
-                Crashes.TrackError(e);
-                await PageDialogService.DisplayAlertAsync(AppResources.PermissionRejected, AppResources.PermissionRejectedContent, AppResources.Ok);
+                FilePath = photo.Path;
+                UserProfile.Image = photo.Path;
             }
         }
 
