@@ -107,8 +107,8 @@ namespace JalreVo
             containerRegistry.RegisterForNavigation<CounterAgreementPage>();
             containerRegistry.RegisterForNavigation<UserContactProfilePage>();
             containerRegistry.RegisterForNavigation<Views.Timesheet.AgreementTimesheetPage>();
-            containerRegistry.RegisterForNavigation<Views.Membership.MembershipPage>();
-            containerRegistry.RegisterForNavigation<Views.Membership.MembershipDetailsPage>();
+            containerRegistry.RegisterForNavigation<Views.Membership.MembershipPage, MembershipPageViewModel>();
+            containerRegistry.RegisterForNavigation<Views.Membership.MembershipDetailsPage, MembershipDetailsPageViewModel>();
             // The attachment pages' view models live in a namespace of their own, and the five
             // previews share one view model.
             containerRegistry.RegisterForNavigation<Views.AddOnAttachmentPages.AddImagePage, ViewModels.AddOnAttachmentPagesViewModel.AddImagePageViewModel>();
@@ -129,6 +129,12 @@ namespace JalreVo
             base.OnStart();
             isForeground = true;
             Microsoft.AppCenter.AppCenter.Start(Config.AppCenter, typeof(Microsoft.AppCenter.Analytics.Analytics), typeof(Microsoft.AppCenter.Crashes.Crashes));
+
+            // A store purchase that has lapsed moves a signed-in user back to the free plan.
+            if (!string.IsNullOrEmpty(Settings.UserAuthToken))
+            {
+                _ = CheckSubscriptionStatus();
+            }
 
             var pushNotificationInstance = Container.Resolve<IFirebasePushNotification>();
             pushNotificationInstance.OnTokenRefresh += (s, p) => { };
@@ -291,6 +297,10 @@ namespace JalreVo
                 // the user as logged out.
                 Settings.UserAuthToken = string.Empty;
                 await NavigationService.NavigateAsync(new Uri("/NavigationPage/LoginPage", UriKind.Relative));
+            }
+            else if (!string.IsNullOrEmpty(Settings.UserAuthToken))
+            {
+                await CheckSubscriptionStatus();
             }
         }
         protected override void OnSleep()

@@ -220,6 +220,9 @@ namespace JalreVo
         public static string MemberProfileActiveBondsTitle => ResourceManager.GetString("MemberProfileActiveBondsTitle", resourceCulture);
         public static string MemberProfileResponsibilitiesTitle => ResourceManager.GetString("MemberProfileResponsibilitiesTitle", resourceCulture);
         public static string MemberProfileTitle => ResourceManager.GetString("MemberProfileTitle", resourceCulture);
+        public static string MembershipNotPurchased => ResourceManager.GetString("MembershipNotPurchased", resourceCulture);
+        public static string MembershipNotPurchasedTitle => ResourceManager.GetString("MembershipNotPurchasedTitle", resourceCulture);
+        public static string MembershipPurchased => ResourceManager.GetString("MembershipPurchased", resourceCulture);
         public static string Menu => ResourceManager.GetString("Menu", resourceCulture);
         public static string MenuAboutUs => ResourceManager.GetString("MenuAboutUs", resourceCulture);
         public static string MenuAccountSettings => ResourceManager.GetString("MenuAccountSettings", resourceCulture);

@@ -35,6 +35,7 @@ namespace JalreVo.Droid
             containerRegistry.RegisterSingleton<IMediaManager, MediaManager>();
             // One per sign-in page: each page attaches its own handlers to the events.
             containerRegistry.Register<IOAuth2Service, OAuth2Service>();
+            containerRegistry.RegisterSingleton<IAppPurchaseManager, AppPurchaseManager>();
         }
     }
 }

@@ -32,6 +32,7 @@ namespace JalreVoApi
             Contacts.Map(app, store);
             Agreements.Map(app, store);
             Media.Map(app, store);
+            Subscriptions.Map(app, store);
             return app;
         }
 

@@ -102,6 +102,8 @@ namespace JalreVoApi
         public List<Agreement> Agreements { get; } = new List<Agreement>();
         // Uploaded files by id (Media.cs).
         public Dictionary<string, StoredFile> Files { get; } = new Dictionary<string, StoredFile>();
+        // Subscription log actions by user (Subscriptions.cs).
+        public List<SubscriptionLog> SubscriptionLogs { get; } = new List<SubscriptionLog>();
 
         public User FindUser(string id)
         {

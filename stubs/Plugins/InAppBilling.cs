@@ -1,6 +1,6 @@
 // Stand-in for Plugin.InAppBilling: written from the app's calls; not the real package.
 // There is no store: nothing is ever purchased unless a test adds a product id to
-// CrossInAppBilling.PurchasedProductIds. The real members that take the app-declared ItemType or
+// CrossInAppBilling.PurchasedProductIds; no setting, variable or screen command does. The real members that take the app-declared ItemType or
 // IInAppBillingVerifyPurchase (src/Plugin/InAppBilling/Abstractions) cannot be declared here, as a
 // stand-in cannot reference the app, so these have no such parameters.
 using System.Collections.Generic;
@@ -50,7 +50,11 @@ namespace Plugin.InAppBilling
             return Task.FromResult<IEnumerable<InAppBillingPurchase>>(purchases);
         }
 
-        // The store never completes a purchase: null is the "not purchased" answer.
-        public Task<InAppBillingPurchase> PurchaseAsync(string productId, string payload) => Task.FromResult<InAppBillingPurchase>(null);
+        // Null is the "not purchased" answer; only a product a test has set comes back purchased.
+        public Task<InAppBillingPurchase> PurchaseAsync(string productId, string payload)
+        {
+            var purchased = CrossInAppBilling.PurchasedProductIds.Contains(productId);
+            return Task.FromResult(purchased ? new InAppBillingPurchase { Id = productId, ProductId = productId } : null);
+        }
     }
 }
