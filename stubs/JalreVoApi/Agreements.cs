@@ -1,4 +1,7 @@
-// Stand-in for the JalreVo back end: the signed-in user's agreements: list, create, get one, duplicate, delete, favourite.
+// Stand-in for the JalreVo back end: the signed-in user's agreements: list, create, get one, update, duplicate, delete, favourite.
+using System.Text.Json;
+using System.Text.Json.Nodes;
+
 namespace JalreVoApi
 {
     /// <summary>
@@ -79,6 +82,34 @@ namespace JalreVoApi
             app.MapGet("/api/Agreements/{id}", (string id, HttpRequest req) =>
                 WithAgreement(store, req, id, (agreement, user) => Results.Json(ToDetails(agreement, user, store))));
 
+            // Only the creator changes the basic settings: name, description and dates.
+            app.MapPut("/api/Agreements/{id}", async (string id, HttpRequest req) =>
+            {
+                var body = await Server.ReadBody(req);
+                return WithAgreement(store, req, id, (agreement, user) =>
+                {
+                    if (agreement.CreatorId != user.Id)
+                    {
+                        return Server.Error("Only the creator can change the agreement.", 403);
+                    }
+                    if (string.IsNullOrWhiteSpace(body.Str("Name")))
+                    {
+                        return Server.Error("The name is required.");
+                    }
+                    agreement.Name = body.Str("Name");
+                    agreement.Description = body.Str("Description");
+                    if (DateTimeOffset.TryParse(body.Str("StartDate"), out var start))
+                    {
+                        agreement.StartDate = start;
+                    }
+                    if (DateTimeOffset.TryParse(body.Str("EndDate"), out var end))
+                    {
+                        agreement.EndDate = end;
+                    }
+                    return Results.Json(ToDetails(agreement, user, store));
+                });
+            });
+
             // A copy is a new draft of the caller's, with the same terms and members.
             app.MapPost("/api/Agreements/{id}/Duplicate", (string id, HttpRequest req) =>
                 WithAgreement(store, req, id, (agreement, user) =>
@@ -130,7 +161,7 @@ namespace JalreVoApi
         /// Runs the action inside the store lock on one of the caller's agreements: 401 without a
         /// valid token, 404 for an unknown or deleted agreement or one the caller is no member of.
         /// </summary>
-        private static IResult WithAgreement(Store store, HttpRequest req, string id, Func<Agreement, User, IResult> action)
+        internal static IResult WithAgreement(Store store, HttpRequest req, string id, Func<Agreement, User, IResult> action)
         {
             var user = store.Authorize(req);
             if (user == null)
@@ -146,9 +177,10 @@ namespace JalreVoApi
 
         /// <summary>
         /// The shape of Models/Requests/UserAgreementDetailsGetResponse.cs: the creator and members as
-        /// profiles, and the lists the details page counts, never null.
+        /// profiles, and the lists the details page counts, never null. Add-ons and attachments are
+        /// not held yet; the one public board (type 1) takes the agreement's id.
         /// </summary>
-        private static object ToDetails(Agreement agreement, User user, Store store)
+        internal static object ToDetails(Agreement agreement, User user, Store store)
         {
             return new
             {
@@ -161,11 +193,45 @@ namespace JalreVoApi
                 agreement.Status,
                 IsOwner = agreement.CreatorId == user.Id,
                 Creator = store.FindUser(agreement.CreatorId)?.ToProfile(),
-                Members = agreement.MemberIds.Select(store.FindUser).Where(u => u != null).Select(u => u.ToProfile()).ToList(),
+                Members = agreement.MemberIds.Select(store.FindUser).Where(u => u != null).Select(u => ToMember(agreement, u.Id, u.ToProfile(store), 4))
+                    .Concat(store.Invites.Where(i => i.AgreementId == agreement.Id && i.Status == 0).Select(i => ToMember(agreement, i, store)))
+                    .ToList(),
                 Addons = new object[0],
                 Attachments = new object[0],
-                DiscussionBoards = new object[0],
+                DiscussionBoards = new[] { new { DiscussionBoardId = agreement.Id, DiscussionBoardType = 1, AgreementId = agreement.Id } },
             };
+        }
+
+        /// <summary>
+        /// A party in the details: the profile with this agreement's responsibilities, its status
+        /// (Helpers/AgreementUserStatus.cs: 4 awaiting signature, 7 pending invite) and
+        /// UserAgreementId, which is "agreement id:member key" so the responsibilities route finds both.
+        /// </summary>
+        private static JsonNode ToMember(Agreement agreement, string key, object profile, int status)
+        {
+            var member = JsonSerializer.SerializeToNode(profile).AsObject();
+            member["UserAgreementId"] = agreement.Id + ":" + key;
+            member["UserAgreementStatus"] = status;
+            member["Responsibilities"] = JsonSerializer.SerializeToNode(agreement.Responsibilities.TryGetValue(key, out var list) ? list : new List<string>());
+            return member;
+        }
+
+        /// <summary>
+        /// An invitee who has not answered: their profile if they are registered, else the names
+        /// given (kept in the inviter's contacts), with the invite's id as a placeholder user id and
+        /// no country ([PENDING] in the app).
+        /// </summary>
+        private static JsonNode ToMember(Agreement agreement, Invite invite, Store store)
+        {
+            var user = store.FindByEmail(invite.Email);
+            var key = Members.KeyOf(invite, store);
+            if (user != null)
+            {
+                return ToMember(agreement, key, user.ToProfile(store), 7);
+            }
+            var contact = Members.Contact(store, invite.InviterId, invite.Email);
+            var profile = new { UserId = key, Username = invite.Email, invite.Email, contact?.Firstname, contact?.Surname, ActiveBonds = new string[0] };
+            return ToMember(agreement, key, profile, 7);
         }
 
         /// <summary>
