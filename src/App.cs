@@ -100,6 +100,14 @@ namespace JalreVo
             containerRegistry.RegisterForNavigation<UserProfileTimeSheetPage>();
             containerRegistry.RegisterForNavigation<ChangePasswordPage, ChangePasswordPageViewModel>();
             containerRegistry.RegisterForNavigation<AddMemberPage, AddMemberPageViewModel>();
+            containerRegistry.RegisterForNavigation<CreateAgreementPage, CreateAgreementPageViewModel>();
+            containerRegistry.RegisterForNavigation<CreateAgreementDetailsPage, CreateAgreementDetailsPageViewModel>();
+            containerRegistry.RegisterForNavigation<AgreementCanvasPage, AgreementCanvasPageViewModel>();
+            containerRegistry.RegisterForNavigation<CreateMemberPage, CreateMemberPageViewModel>();
+            containerRegistry.RegisterForNavigation<LoadContactPage, LoadContactPageViewModel>();
+            containerRegistry.RegisterForNavigation<MemberProfilePage, MemberProfilePageViewModel>();
+            // Its view model keeps the project's spelling, Responsability.
+            containerRegistry.RegisterForNavigation<AddResponsibilityPage, AddResponsabilityPageViewModel>();
             containerRegistry.RegisterForNavigation<SelectMemberPage, SelectMemberPageViewModel>();
             containerRegistry.RegisterForNavigation<SelectPlacePage>();
             containerRegistry.RegisterForNavigation<PreviewPage>();

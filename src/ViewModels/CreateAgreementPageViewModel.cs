@@ -328,7 +328,7 @@ namespace JalreVo.ViewModels
 
             OnAddMemberCommand = new DelegateCommand(async () => 
             { 
-                await NavigationService.NavigateAsync("AddMemberPage");
+                await NavigationService.NavigateAsync("AddMemberPage", new NavigationParameters { { "Agreement", Agreement } });
             });
 
             OnCreateAgreementCommand = new DelegateCommand(UpdateAgreement);

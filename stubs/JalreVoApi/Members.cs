@@ -120,7 +120,7 @@ namespace JalreVoApi
             store.Invites.Add(invite);
             if (Contact(store, inviter.Id, invite.Email) == null)
             {
-                store.Contacts.Add(new Contact { OwnerId = inviter.Id, UserId = key, Email = invite.Email, Firstname = firstname, Surname = surname });
+                store.Contacts.Add(new Contact { OwnerId = inviter.Id, UserId = KeyOf(invite, store), Email = invite.Email, Firstname = firstname, Surname = surname });
             }
             return Activity.ToInvitation(invite, inviter);
         }
