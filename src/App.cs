@@ -113,7 +113,8 @@ namespace JalreVo
             containerRegistry.RegisterForNavigation<PreviewPage>();
             containerRegistry.RegisterForNavigation<AgreedAgreementPage>();
             containerRegistry.RegisterForNavigation<CounterAgreementPage>();
-            containerRegistry.RegisterForNavigation<UserContactProfilePage>();
+            containerRegistry.RegisterForNavigation<UserContactProfilePage, UserContactProfilePageViewModel>();
+            containerRegistry.RegisterForNavigation<CreateContactPage, CreateContactPageViewModel>();
             containerRegistry.RegisterForNavigation<Views.Timesheet.AgreementTimesheetPage>();
             containerRegistry.RegisterForNavigation<Views.Membership.MembershipPage, MembershipPageViewModel>();
             containerRegistry.RegisterForNavigation<Views.Membership.MembershipDetailsPage, MembershipDetailsPageViewModel>();

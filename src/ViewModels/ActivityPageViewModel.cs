@@ -31,6 +31,8 @@ namespace JalreVo.ViewModels
         private int _invitationsPage = 1;
         private bool _moreNotifications;
         private bool _moreInvitations;
+        // An invite link's invitation, kept open on every reload of the list.
+        private string _openInvitationId;
 
         #region Properties
 
@@ -169,11 +171,17 @@ namespace JalreVo.ViewModels
         }
 
         /// <summary>
-        /// App links hand over an invitation id: accept and decline links act on it at once.
+        /// App links hand over an invitation id: accept and decline links act on it at once, an
+        /// invite link opens it.
         /// </summary>
         public async void OnNavigatedTo(INavigationParameters parameters)
         {
-            if (parameters.TryGetValue("AcceptInvite", out string acceptId) && !string.IsNullOrEmpty(acceptId))
+            if (parameters.TryGetValue("Invite", out string inviteId) && !string.IsNullOrEmpty(inviteId))
+            {
+                _openInvitationId = inviteId;
+                await RunSafe(LoadInvitations(false), false);
+            }
+            else if (parameters.TryGetValue("AcceptInvite", out string acceptId) && !string.IsNullOrEmpty(acceptId))
                 await RunSafe(ChangeInvitationStatus(acceptId, UserInviteStatus.Accepted));
             else if (parameters.TryGetValue("DeclineInvite", out string declineId) && !string.IsNullOrEmpty(declineId))
                 await RunSafe(ChangeInvitationStatus(declineId, UserInviteStatus.Declined));
@@ -215,6 +223,9 @@ namespace JalreVo.ViewModels
             _invitationsPage++;
             _moreInvitations = items.Count == PageSize;
             InvitationsHasNoData = Invitations.Count == 0;
+            var open = Invitations.FirstOrDefault(i => i.Id == _openInvitationId);
+            if (open != null)
+                open.IsExpanded = true;
             InvitationsCount = Invitations.Count > 0 ? Invitations.Count.ToString() : string.Empty;
         }
 

@@ -70,6 +70,94 @@ namespace JalreVoApi
                     return Server.Page(mine, req);
                 }
             });
+
+            // The ones the caller sent that are still unanswered.
+            app.MapGet("/api/UserInvites/MyPendingInvitations", (HttpRequest req) =>
+            {
+                var user = store.Authorize(req);
+                if (user == null)
+                {
+                    return Server.Unauthorized();
+                }
+                lock (store)
+                {
+                    var sent = store.Invites.Where(i => i.Status == 0 && i.InviterId == user.Id).OrderByDescending(i => i.InvitationDate);
+                    return Server.Page(sent.Select(i => ToInvitation(i, user)), req);
+                }
+            });
+
+            // The invitee answers once: 1 accepts, 3 declines. Accepting makes them a party of the agreement
+            // and puts each of the two in the other's contacts; the inviter is notified of either answer.
+            app.MapPost("/api/UserInvites/{id}/ChangeInvitationStatus/{status}", (string id, int status, HttpRequest req) =>
+            {
+                var user = store.Authorize(req);
+                if (user == null)
+                {
+                    return Server.Unauthorized();
+                }
+                if (status != 1 && status != 3)
+                {
+                    return Server.Error("The status must be 1 (accept) or 3 (decline).");
+                }
+                lock (store)
+                {
+                    var invite = store.Invites.FirstOrDefault(i => i.Id == id && string.Equals(i.Email, user.Email, StringComparison.OrdinalIgnoreCase));
+                    if (invite == null)
+                    {
+                        return Server.Error("Invitation not found.", 404);
+                    }
+                    if (invite.Status != 0)
+                    {
+                        return Server.Error("This invitation has already been answered.");
+                    }
+                    invite.Status = status;
+                    var inviter = store.FindUser(invite.InviterId);
+                    var agreement = store.Agreements.FirstOrDefault(a => a.Id == invite.AgreementId && a.Status != 5);
+                    if (status == 1)
+                    {
+                        if (agreement != null && !agreement.MemberIds.Contains(user.Id))
+                        {
+                            agreement.MemberIds.Add(user.Id);
+                            // Responsibilities set before the invitee registered are kept under the invite's id.
+                            if (agreement.Responsibilities.Remove(invite.Id, out var list))
+                            {
+                                agreement.Responsibilities[user.Id] = list;
+                            }
+                        }
+                        var theirs = Members.Contact(store, invite.InviterId, user.Email);
+                        if (theirs != null)
+                        {
+                            theirs.UserId = user.Id;
+                        }
+                        if (inviter != null && Members.Contact(store, user.Id, inviter.Email) == null)
+                        {
+                            store.Contacts.Add(new Contact { OwnerId = user.Id, UserId = inviter.Id, Email = inviter.Email, Firstname = inviter.Firstname, Surname = inviter.Surname });
+                        }
+                    }
+                    var answer = status == 1 ? "accepted" : "declined";
+                    Notify(store, invite.InviterId, user, invite.AgreementId,
+                        agreement == null ? $"Has {answer} your invitation" : $"Has {answer} your invitation to '{agreement.Name}'");
+                    return Results.Json(ToInvitation(invite, inviter));
+                }
+            });
+        }
+
+        /// <summary>
+        /// A notification for userId about what the creator did; with an agreement it is of type 2
+        /// (Helpers/NotificationTypes.cs: Agreement) and names it in ResourceId, which the app opens.
+        /// </summary>
+        public static void Notify(Store store, string userId, User creator, string agreementId, string description)
+        {
+            store.Notifications.Add(new Notification
+            {
+                UserId = userId,
+                User = store.FindUser(userId) is User u ? $"{u.Firstname} {u.Surname}" : null,
+                CreatorUser = $"{creator.Firstname} {creator.Surname}",
+                CreatorUserPicture = creator.ProfilePicture,
+                NotificationType = 2,
+                Description = description,
+                ResourceId = agreementId,
+            });
         }
 
         /// <summary>

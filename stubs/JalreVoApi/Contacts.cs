@@ -31,7 +31,7 @@ namespace JalreVoApi
                 {
                     var rows = store.Contacts
                         .Where(c => c.OwnerId == user.Id && c.UserId != user.Id)
-                        .Select(c => ToRow(c, store.FindUser(c.UserId)))
+                        .Select(c => ToRow(c, store.FindUser(c.UserId), store))
                         .Where(r => string.IsNullOrEmpty(search)
                             || $"{r.Firstname} {r.Surname} {r.Username} {r.Organization}".Contains(search, StringComparison.OrdinalIgnoreCase));
                     // The sort menus send Name or Organization; any other field sorts by name.
@@ -47,10 +47,10 @@ namespace JalreVoApi
 
         /// <summary>
         /// The shape of Models/Requests/UserContactGetRequest.cs. A registered contact shows their own
-        /// current profile; Username is the e-mail, which the app invites with (api.md I1). The counters
-        /// are left out (0 in the app) until agreements and messages exist.
+        /// current profile; Username is the e-mail, which the app invites with. Agreements are counted
+        /// as the profile counts them; messages and response times are not held, so those stay 0.
         /// </summary>
-        private static ContactRow ToRow(Contact contact, User user)
+        private static ContactRow ToRow(Contact contact, User user, Store store)
         {
             return new ContactRow
             {
@@ -63,6 +63,7 @@ namespace JalreVoApi
                 ProfilePicture = user?.ProfilePicture,
                 SignaturePicture = user?.Signature,
                 PhoneNumber = user?.PhoneNumber,
+                AgreementsCounter = user == null ? 0 : store.Agreements.Count(a => a.Status != 5 && a.MemberIds.Contains(user.Id)),
             };
         }
 
@@ -77,6 +78,7 @@ namespace JalreVoApi
             public string ProfilePicture { get; set; }
             public string SignaturePicture { get; set; }
             public string PhoneNumber { get; set; }
+            public int AgreementsCounter { get; set; }
         }
     }
 }

@@ -122,6 +122,11 @@ namespace JalreVoApi
             {
                 store.Contacts.Add(new Contact { OwnerId = inviter.Id, UserId = KeyOf(invite, store), Email = invite.Email, Firstname = firstname, Surname = surname });
             }
+            // A registered invitee is told at once; one who registers later finds the invitation itself.
+            if (store.FindByEmail(invite.Email) is User invitee)
+            {
+                Activity.Notify(store, invitee.Id, inviter, agreementId, description);
+            }
             return Activity.ToInvitation(invite, inviter);
         }
     }

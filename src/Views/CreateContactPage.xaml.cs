@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+namespace JalreVo.Views
+{
+    public partial class CreateContactPage : ContentPage
+    {
+        public CreateContactPage()
+        {
+            InitializeComponent();
+        }
+    }
+}
