@@ -258,7 +258,9 @@ namespace Xamarin.Forms.Platform.Android
                     foreach (var tab in tabbed.Children)
                     {
                         walk.Targets.Add(new Target { Element = tab, Kind = "tab", Text = tab.Title });
-                        bar.Add(tab == tabbed.CurrentPage ? "*[tab " + tab.Title + "]*" : "[tab " + tab.Title + "]");
+                        var badge = Plugin.Badge.Abstractions.TabBadge.GetBadgeText(tab);
+                        var label = "[tab " + tab.Title + (string.IsNullOrEmpty(badge) ? "" : " (" + badge + ")") + "]";
+                        bar.Add(tab == tabbed.CurrentPage ? "*" + label + "*" : label);
                     }
                     page = tabbed.CurrentPage;
                 }
