@@ -42,7 +42,8 @@ namespace Plugin.Settings
     {
         private static readonly object Gate = new object();
 
-        private static string FilePath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "JalreVo", "settings.json");
+        // DoNotVerify: a folder that does not exist yet gives its path, not "" (the current directory).
+        private static string FilePath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), "JalreVo", "settings.json");
 
         public string GetValueOrDefault(string key, string defaultValue) => Read(key) ?? defaultValue;
 
