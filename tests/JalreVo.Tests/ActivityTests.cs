@@ -80,6 +80,7 @@ namespace JalreVo.Tests
             var accepted = host.Screen("tap Accept");
             Assert.Contains("You have accepted an invitation", accepted);
             Assert.Contains("*[tab Activity]*", accepted);
+            Assert.DoesNotContain("You have accepted", host.Screen("tap CloseAcceptedInvitation"));
 
             var list = host.Screen("tap Agreements");
             Assert.Contains("1. Buy my bike", list);
