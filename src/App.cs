@@ -103,6 +103,8 @@ namespace JalreVo
             containerRegistry.RegisterForNavigation<CreateAgreementPage, CreateAgreementPageViewModel>();
             containerRegistry.RegisterForNavigation<CreateAgreementDetailsPage, CreateAgreementDetailsPageViewModel>();
             containerRegistry.RegisterForNavigation<AgreementCanvasPage, AgreementCanvasPageViewModel>();
+            containerRegistry.RegisterForNavigation<AgreementDetailsPage, AgreementDetailsPageViewModel>();
+            containerRegistry.RegisterForNavigation<HistoryDetailsPage, HistoryDetailsPageViewModel>();
             containerRegistry.RegisterForNavigation<CreateMemberPage, CreateMemberPageViewModel>();
             containerRegistry.RegisterForNavigation<LoadContactPage, LoadContactPageViewModel>();
             containerRegistry.RegisterForNavigation<MemberProfilePage, MemberProfilePageViewModel>();

@@ -9,7 +9,7 @@ namespace JalreVo.Views
 {
     public partial class AgreementDetailsPage
     {
-        private sealed partial class ProfileTemplate
+        private sealed partial class MembersTemplateLoader
         {
             /// <summary>
             /// Builds the profile header: a 120-wide single column holding an image row, a name row

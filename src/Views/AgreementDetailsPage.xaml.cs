@@ -23,8 +23,59 @@ using JalreVo.ViewModels.AgreementDetails;
 
 namespace JalreVo.Views
 {
-	public partial class AgreementDetailsPage : ContentPage
+	public partial class AgreementDetailsPage : ContentPage, AgreementDetailsPage.IResourcesProvider
 	{
+		// The bar of Discussion, Edit, History and Timesheet, named in InitializeComponent.
+		private StackLayout topMenu;
+
+		public AgreementDetailsPage ()
+		{
+			InitializeComponent();
+		}
+
+		/// <summary>
+		/// What the template loaders' resource lookup asks of a parent: Xamarin.Forms keeps its own
+		/// interface of this name internal, so the page offers its resources through this one.
+		/// </summary>
+		private interface IResourcesProvider
+		{
+			bool IsResourcesCreated { get; }
+			ResourceDictionary Resources { get; }
+		}
+
+		bool IResourcesProvider.IsResourcesCreated => Resources != null;
+
+		/// <summary>The member cards at the top: photo, name and occupation.</summary>
+		private sealed partial class MembersTemplateLoader
+		{
+			internal AgreementDetailsPage root;
+			internal object[] parentValues;
+		}
+
+		/// <summary>Each member with responsibilities, read-only, as ResponsibilityViewCell shows them.</summary>
+		private sealed class ResponsibilitiesTemplateLoader
+		{
+			internal AgreementDetailsPage root;
+			internal object[] parentValues;
+
+			internal object LoadDataTemplate ()
+			{
+				var cell = new Views.ContentViews.ResponsabilitiesPage.ResponsibilityViewCell();
+				var view = cell.View;
+				cell.View = null;
+				return view;
+			}
+		}
+
+		/// <summary>The members' signatures above the agree and counter buttons.</summary>
+		private sealed class FooterMembersTemplateLoader
+		{
+			internal AgreementDetailsPage root;
+			internal object[] parentValues;
+
+			internal object LoadDataTemplate () => root.LoadSignatureTemplate();
+		}
+
 		/// <summary>
 		/// Builds the visual for one signer item; the returned view binds to the item's
 		/// SignaturePictureForAgreement, Fullname and Occupation, so those names must match the

@@ -46,7 +46,7 @@ namespace JalreVo.Views
             var attachments = new AgreementDetailsAttachments();
             attachments.SetBinding(VisualElement.IsVisibleProperty,
                 new Binding("IsAgreementsDetailsActive", converter: (IValueConverter)FindResource("InverseBoolConverter")));
-            attachments.SetValue(Layout.PaddingProperty, new Thickness(0));
+            attachments.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(0));
             content.Children.Add(attachments);
 
             var listView = new ExtendedListView();
@@ -306,7 +306,7 @@ namespace JalreVo.Views
                 FontAttributes = FontAttributes.Bold,
                 FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Span))
             };
-            activatedDateSpan.SetBinding(Span.TextProperty, "ActivatedDate");
+            activatedDateSpan.SetBinding(Span.TextProperty, "AgreementDetails.ActivatedDate");
             signatureText.Spans.Add(activatedDateSpan);
             signatureLabel.FormattedText = signatureText;
             footer.Children.Add(signatureLabel);
