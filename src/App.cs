@@ -113,10 +113,10 @@ namespace JalreVo
             containerRegistry.RegisterForNavigation<SelectMemberPage, SelectMemberPageViewModel>();
             containerRegistry.RegisterForNavigation<SelectPlacePage>();
             containerRegistry.RegisterForNavigation<PreviewPage>();
-            containerRegistry.RegisterForNavigation<AgreedAgreementPage>();
-            containerRegistry.RegisterForNavigation<CounterAgreementPage>();
+            containerRegistry.RegisterForNavigation<AgreedAgreementPage, AgreedAgreementPageViewModel>();
+            containerRegistry.RegisterForNavigation<CounterAgreementPage, CounterAgreementPageViewModel>();
             containerRegistry.RegisterForNavigation<UserContactProfilePage>();
-            containerRegistry.RegisterForNavigation<Views.Timesheet.AgreementTimesheetPage>();
+            containerRegistry.RegisterForNavigation<Views.Timesheet.AgreementTimesheetPage, AgreementTimesheetPageViewModel>();
             containerRegistry.RegisterForNavigation<Views.Membership.MembershipPage, MembershipPageViewModel>();
             containerRegistry.RegisterForNavigation<Views.Membership.MembershipDetailsPage, MembershipDetailsPageViewModel>();
             // The attachment pages' view models live in a namespace of their own, and the five

@@ -23,6 +23,13 @@ namespace JalreVoApi
         public int Status { get; set; } = 6;
         // Each member's responsibilities in this agreement, by user id.
         public Dictionary<string, List<string>> Responsibilities { get; } = new Dictionary<string, List<string>>();
+        // Each member's Helpers/AgreementUserStatus.cs value, by user id; 4 (awaiting signature) until they answer.
+        public Dictionary<string, int> MemberStatus { get; } = new Dictionary<string, int>();
+        public DateTimeOffset ActivatedDate { get; set; }
+        // Its life's changes in order (AgreementLife.cs).
+        public List<HistoryLog> History { get; } = new List<HistoryLog>();
+
+        public int StatusOf(string userId) => MemberStatus.TryGetValue(userId, out var status) ? status : 4;
     }
 
     public static class Agreements
@@ -191,9 +198,10 @@ namespace JalreVoApi
                 agreement.StartDate,
                 agreement.EndDate,
                 agreement.Status,
+                agreement.ActivatedDate,
                 IsOwner = agreement.CreatorId == user.Id,
                 Creator = store.FindUser(agreement.CreatorId)?.ToProfile(),
-                Members = agreement.MemberIds.Select(store.FindUser).Where(u => u != null).Select(u => ToMember(agreement, u.Id, u.ToProfile(store), 4))
+                Members = agreement.MemberIds.Select(store.FindUser).Where(u => u != null).Select(u => ToMember(agreement, u.Id, u.ToProfile(store), agreement.StatusOf(u.Id)))
                     .Concat(store.Invites.Where(i => i.AgreementId == agreement.Id && i.Status == 0).Select(i => ToMember(agreement, i, store)))
                     .ToList(),
                 Addons = new object[0],

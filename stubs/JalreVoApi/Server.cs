@@ -31,6 +31,7 @@ namespace JalreVoApi
             Activity.Map(app, store);
             Contacts.Map(app, store);
             Agreements.Map(app, store);
+            AgreementLife.Map(app, store);
             Members.Map(app, store);
             Media.Map(app, store);
             Subscriptions.Map(app, store);

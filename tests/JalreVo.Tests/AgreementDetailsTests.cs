@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
+using JalreVo.Controls;
 using JalreVo.ViewModels;
+using Xamarin.Forms;
 using JalreVoApi;
 using Xunit;
 using static JalreVo.Tests.AgreementsTests;
@@ -13,6 +15,40 @@ namespace JalreVo.Tests
     /// </summary>
     public class AgreementDetailsTests
     {
+        private const string Password = "Passw0rd1";
+
+        /// <summary>Ann's "Buy my bike" with Bob, who has accepted, as its second member; both can log in.</summary>
+        private static (AppHost Host, Store Store, Agreement Agreement, User Bob) WithBob()
+        {
+            var host = SignedIn("Buy my bike");
+            var store = StoreOf(host);
+            var bob = new User { Email = "bob@x.example", Firstname = "Bob", Surname = "Roe", CountryId = PersonBaseViewModel.USAId, EmailConfirmed = true };
+            Store.SetPassword(bob, Password);
+            Store.SetPassword(store.Users[0], Password);
+            store.Users[0].EmailConfirmed = true;
+            store.Users.Add(bob);
+            store.Agreements[0].MemberIds.Add(bob.Id);
+            return (host, store, store.Agreements[0], bob);
+        }
+
+        /// <summary>Signs out through the menu and logs in as the given user.</summary>
+        private static string SignInAs(AppHost host, User user)
+        {
+            host.Screen("menu");
+            host.Screen("tap " + AppResources.MenuSignOut);
+            host.Screen("type Email " + user.Email);
+            host.Screen("type Password " + Password);
+            return host.Screen("tap Log in");
+        }
+
+        /// <summary>Ann publishes; Bob signs in and opens the agreement.</summary>
+        private static string PublishedForBob(AppHost host, User bob)
+        {
+            host.Screen("tap Buy my bike");
+            host.Screen("tap " + AppResources.PublishButton);
+            SignInAs(host, bob);
+            return host.Screen("tap Buy my bike");
+        }
         [Fact]
         public void TappingARowALinkOrAPushOpensTheAgreementsDetails()
         {
@@ -31,6 +67,115 @@ namespace JalreVo.Tests
             shown = host.Screen($"pushopen type=agreements agreement_id={store.Agreements[0].Id}");
             Assert.Contains("== AgreementDetailsPage", shown);
             Assert.Contains("Ann sells her bike", shown);
+        }
+    
+        [Fact]
+        public void PublishedBothMembersAgreeAndItIsActive()
+        {
+            var (host, store, agreement, bob) = WithBob();
+            using var _ = host;
+
+            var waiting = PublishedForBob(host, bob);
+            Assert.Contains("WAITING", waiting);
+            Assert.Equal(2, agreement.Status);
+
+            host.Screen("tap " + AppResources.AgreeButton);
+            Assert.Contains(AppResources.AgreementDetailsAgreeMissingSignatureError, host.Screen("answer " + AppResources.YesButton));
+            Assert.Contains("== EditSignaturePage", host.Screen("answer " + AppResources.OkAlertButton));
+            Assert.Equal(4, agreement.StatusOf(bob.Id));
+            var pad = AppHost.CurrentPage.FindByName<SignaturePadView>("signaturePad");
+            pad.AddStroke(new[] { new Point(10, 50), new Point(120, 80) });
+            Assert.Contains(AppResources.AgreeToAgreementConfirmation, host.Screen("tap Save"));
+            Assert.Contains("== AgreedAgreementPage", host.Screen("answer " + AppResources.YesButton));
+            Assert.Equal(1, agreement.StatusOf(bob.Id));
+            Assert.Contains("WAITING", host.Screen("back"));
+
+            store.Users[0].Signature = "http://127.0.0.1/ann.png";
+            SignInAs(host, store.Users[0]);
+            host.Screen("tap Buy my bike");
+            host.Screen("tap " + AppResources.SignButton);
+            host.Screen("answer " + AppResources.YesButton);
+            var active = host.Screen("back");
+
+            Assert.Contains("ACTIVE", active);
+            Assert.Equal(1, agreement.Status);
+            Assert.Contains(agreement.ActivatedDate.DateTime.ToString(), active);
+        }
+
+        [Fact]
+        public void AMemberCountersWithAReasonAndTheOwnerPublishesAgain()
+        {
+            var (host, store, agreement, bob) = WithBob();
+            using var _ = host;
+            PublishedForBob(host, bob);
+
+            Assert.Contains("== CounterAgreementPage", host.Screen("tap " + AppResources.CounterButton));
+            Assert.Contains(AppResources.FielTextRequired, host.Screen("tap " + AppResources.SendButton));
+            host.Screen("answer " + AppResources.OkAlertButton);
+            Assert.Equal(2, agreement.Status);
+            host.Screen("type CounterDescription The price is too high");
+            Assert.Contains(AppResources.CounterAgreementDoneTitle, host.Screen("tap " + AppResources.SendButton));
+            Assert.Equal((4, 3), (agreement.Status, agreement.StatusOf(bob.Id)));
+
+            SignInAs(host, store.Users[0]);
+            var countered = host.Screen("tap Buy my bike");
+            Assert.Contains("COUNTERED", countered);
+            Assert.Contains("WAITING", host.Screen("tap " + AppResources.PublishButton));
+            Assert.Equal((2, 4), (agreement.Status, agreement.StatusOf(bob.Id)));
+        }
+
+        [Fact]
+        public void AMemberLeavesAndTheOwnerSuspendsAnActiveAgreement()
+        {
+            var (host, store, agreement, bob) = WithBob();
+            using var _ = host;
+            PublishedForBob(host, bob);
+
+            host.Screen("tap LEAVE");
+            var left = host.Screen("answer " + AppResources.YesButton);
+            Assert.Contains("== AgreementsPage", left);
+            Assert.DoesNotContain("Buy my bike", left);
+            Assert.Equal(new[] { store.Users[0].Id }, agreement.MemberIds);
+
+            agreement.Status = 1;
+            SignInAs(host, store.Users[0]);
+            host.Screen("tap Buy my bike");
+            host.Screen("tap SUSPEND");
+            Assert.Contains("== AgreementsPage", host.Screen("answer " + AppResources.YesButton));
+            Assert.Equal(7, agreement.Status);
+            Assert.Contains("SUSPENDED", host.Screen("tap Buy my bike"));
+        }
+
+        [Fact]
+        public void TheHistoryLogListsEachChangeAndTheTimesheetCountsThem()
+        {
+            var (host, store, agreement, bob) = WithBob();
+            using var _ = host;
+            bob.Signature = "http://127.0.0.1/bob.png";
+            PublishedForBob(host, bob);
+            host.Screen("tap " + AppResources.CounterButton);
+            host.Screen("type CounterDescription Later please");
+            host.Screen("tap " + AppResources.SendButton);
+            SignInAs(host, store.Users[0]);
+            host.Screen("tap Buy my bike");
+            host.Screen("tap " + AppResources.PublishButton);
+
+            var log = host.Screen("tap History");
+            Assert.Contains("== HistoryDetailsPage", log);
+            var entries = log.Split('\n').Where(l => l.StartsWith("  ")).ToArray();
+            Assert.Equal(3, entries.Length);
+            Assert.Contains("Ann Lee published the agreement", entries[0]);
+            Assert.Contains("Bob Roe countered: Later please", entries[1]);
+            Assert.Contains("Ann Lee published the agreement", entries[2]);
+            var chosen = host.Screen("item HistoryList 2");
+            Assert.Equal("Bob Roe countered: Later please", chosen.Split('\n')[1]);
+
+            host.Screen("back");
+            var timesheet = host.Screen("tap Timesheet");
+            Assert.Contains("== AgreementTimesheetPage", timesheet);
+            // Add-ons, discussion messages and counters, then Bob's one answer.
+            Assert.Contains("0\n0\n1\n", timesheet);
+            Assert.Contains("[list] 1 items\n  1. 0 min", timesheet);
         }
     }
 }
