@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using System.Net;
+using System.Net.Http;
 using JalreVo.Controls;
 using JalreVo.ViewModels;
 using Xamarin.Forms;
@@ -176,6 +178,56 @@ namespace JalreVo.Tests
             // Add-ons, discussion messages and counters, then Bob's one answer.
             Assert.Contains("0\n0\n1\n", timesheet);
             Assert.Contains("[list] 1 items\n  1. 0 min", timesheet);
+        }
+
+        [Fact]
+        public void PublishingWithOneMemberIsRefusedAndAPendingInviteeDoesNotCount()
+        {
+            using var host = SignedIn("Buy my bike");
+            var store = StoreOf(host);
+            var agreement = store.Agreements[0];
+
+            host.Screen("tap Buy my bike");
+            Assert.Contains(AppResources.AgreementCanvasPublishError, host.Screen("tap " + AppResources.PublishButton));
+            host.Screen("answer " + AppResources.OkAlertButton);
+            store.Invites.Add(new Invite { AgreementId = agreement.Id, InviterId = agreement.CreatorId, Email = "bob@x.example" });
+            host.Screen("back");
+            host.Screen("tap Buy my bike");
+
+            Assert.Contains("(toast: " + AppResources.AgreementCanvasPublishError + ")", host.Screen("tap " + AppResources.PublishButton));
+            Assert.Equal(6, agreement.Status);
+        }
+
+        /// <summary>
+        /// The rules the life rests on: only the creator publishes and suspends, only a member
+        /// awaiting a signature agrees or counters, a counter needs a reason, and the creator
+        /// cannot leave.
+        /// </summary>
+        [Fact]
+        public void TheBackEndRefusesStepsOutOfTurn()
+        {
+            var (host, store, agreement, bob) = WithBob();
+            using var _ = host;
+            var ann = store.Users[0];
+            bob.Signature = ann.Signature = "http://127.0.0.1/signature.png";
+            using var client = new HttpClient { BaseAddress = new Uri(host.Server.Urls.First()) };
+            HttpStatusCode Post(string path, User user)
+            {
+                var request = new HttpRequestMessage(HttpMethod.Post, path);
+                request.Headers.Add("Authorization", "Bearer " + store.IssueToken(user).Value);
+                return client.SendAsync(request).Result.StatusCode;
+            }
+
+            Assert.Equal(HttpStatusCode.Conflict, Post($"/api/UserAgreements/{agreement.Id}/Agree", bob));
+            Assert.Equal(HttpStatusCode.Forbidden, Post($"/api/Agreements/{agreement.Id}/Publish", bob));
+            Assert.Equal(HttpStatusCode.OK, Post($"/api/Agreements/{agreement.Id}/Publish", ann));
+            Assert.Equal(HttpStatusCode.BadRequest, Post($"/api/Agreements/{agreement.Id}/Publish", ann));
+            Assert.Equal(HttpStatusCode.BadRequest, Post($"/api/UserAgreements/Counter?AgreementId={agreement.Id}&Reason=%20", bob));
+            Assert.Equal(HttpStatusCode.OK, Post($"/api/UserAgreements/{agreement.Id}/Agree", bob));
+            Assert.Equal(HttpStatusCode.Conflict, Post($"/api/UserAgreements/Counter?AgreementId={agreement.Id}&Reason=No", bob));
+            Assert.Equal(HttpStatusCode.BadRequest, Post($"/api/UserAgreements/{agreement.Id}/Disagree", ann));
+            Assert.Equal(HttpStatusCode.Forbidden, Post($"/api/Agreements/{agreement.Id}/Suspend", bob));
+            Assert.Equal((2, 1, 4), (agreement.Status, agreement.StatusOf(bob.Id), agreement.StatusOf(ann.Id)));
         }
     }
 }
