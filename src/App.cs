@@ -103,6 +103,8 @@ namespace JalreVo
             containerRegistry.RegisterForNavigation<CreateAgreementPage, CreateAgreementPageViewModel>();
             containerRegistry.RegisterForNavigation<CreateAgreementDetailsPage, CreateAgreementDetailsPageViewModel>();
             containerRegistry.RegisterForNavigation<AgreementCanvasPage, AgreementCanvasPageViewModel>();
+            containerRegistry.RegisterForNavigation<AgreementDetailsPage, AgreementDetailsPageViewModel>();
+            containerRegistry.RegisterForNavigation<HistoryDetailsPage, HistoryDetailsPageViewModel>();
             containerRegistry.RegisterForNavigation<CreateMemberPage, CreateMemberPageViewModel>();
             containerRegistry.RegisterForNavigation<LoadContactPage, LoadContactPageViewModel>();
             containerRegistry.RegisterForNavigation<MemberProfilePage, MemberProfilePageViewModel>();
@@ -111,11 +113,11 @@ namespace JalreVo
             containerRegistry.RegisterForNavigation<SelectMemberPage, SelectMemberPageViewModel>();
             containerRegistry.RegisterForNavigation<SelectPlacePage>();
             containerRegistry.RegisterForNavigation<PreviewPage>();
-            containerRegistry.RegisterForNavigation<AgreedAgreementPage>();
-            containerRegistry.RegisterForNavigation<CounterAgreementPage>();
+            containerRegistry.RegisterForNavigation<AgreedAgreementPage, AgreedAgreementPageViewModel>();
+            containerRegistry.RegisterForNavigation<CounterAgreementPage, CounterAgreementPageViewModel>();
             containerRegistry.RegisterForNavigation<UserContactProfilePage, UserContactProfilePageViewModel>();
             containerRegistry.RegisterForNavigation<CreateContactPage, CreateContactPageViewModel>();
-            containerRegistry.RegisterForNavigation<Views.Timesheet.AgreementTimesheetPage>();
+            containerRegistry.RegisterForNavigation<Views.Timesheet.AgreementTimesheetPage, AgreementTimesheetPageViewModel>();
             containerRegistry.RegisterForNavigation<Views.Membership.MembershipPage, MembershipPageViewModel>();
             containerRegistry.RegisterForNavigation<Views.Membership.MembershipDetailsPage, MembershipDetailsPageViewModel>();
             // The attachment pages' view models live in a namespace of their own, and the five
