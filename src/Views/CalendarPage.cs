@@ -27,6 +27,9 @@ namespace JalreVo.Views {
             calendar.CustomDayLabels = customDayLabels;
             calendar.EnableDatesInPast = true;
             calendar.SelectionChanged += Handle_SelectionChanged;
+            // The view model loads the range around its DateSelected and marks its Events.
+            calendar.SetBinding(Syncfusion.SfCalendar.XForms.SfCalendar.SelectedDateProperty, nameof(ViewModels.CalendarPageViewModel.DateSelected));
+            calendar.SetBinding(Syncfusion.SfCalendar.XForms.SfCalendar.DataSourceProperty, nameof(ViewModels.CalendarPageViewModel.Events));
             
             listview.Header = calendar;
             segment.Children = new List<string> { AppResources.Daily, AppResources.Monthly, AppResources.Yearly };

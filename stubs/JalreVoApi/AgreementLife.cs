@@ -169,7 +169,7 @@ namespace JalreVoApi
             return Results.Json(ToEntry(store, agreement, entry));
         }
 
-        private static string NameOf(User user) =>
+        internal static string NameOf(User user) =>
             string.IsNullOrWhiteSpace($"{user?.Firstname}{user?.Surname}") ? user?.Email : $"{user.Firstname} {user.Surname}".Trim();
 
         /// <summary>The shape of Models/Requests/HistoryLogDetailsGetResponse.cs.</summary>

@@ -26,6 +26,7 @@ namespace JalreVoApi
         // Each member's Helpers/AgreementUserStatus.cs value, by user id; 4 (awaiting signature) until they answer.
         public Dictionary<string, int> MemberStatus { get; } = new Dictionary<string, int>();
         public DateTimeOffset ActivatedDate { get; set; }
+        public DateTimeOffset CreatedDate { get; set; } = DateTimeOffset.Now;
         // Its life's changes in order (AgreementLife.cs).
         public List<HistoryLog> History { get; } = new List<HistoryLog>();
 
@@ -246,7 +247,7 @@ namespace JalreVoApi
         /// The shape of Models/Requests/AgreementGetResponse.cs, seen by the caller: IsOwner and
         /// IsFavorite are theirs, and Members names the other parties (its MembersWith).
         /// </summary>
-        private static object ToRow(Agreement agreement, User user, Store store)
+        internal static object ToRow(Agreement agreement, User user, Store store)
         {
             return new
             {

@@ -1,28 +1,36 @@
 // Stand-in for Syncfusion.SfCalendar.XForms: written from the app's calls (CalendarPage, its CalendarView
 // and CalendarPageViewModel); not the real package. Nothing is drawn: the calendar keeps the shown
-// month and the selected day, moves between months, and says when the selection changes.
+// month and the selected day, moves between months, and says when the user picks a day. For the
+// text screen it holds a date picker (the day the user taps) and a line naming the shown month and
+// its days that carry an event marker.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Collections.Specialized;
+using System.Linq;
 using Xamarin.Forms;
 
 namespace Syncfusion.SfCalendar.XForms
 {
-    public class SfCalendar : View
+    public class SfCalendar : ContentView
     {
-        // Today, so code that reads SelectedDate.Value before any tap has a day to start from.
+        // Today, so code that reads SelectedDate.Value before any tap has a day to start from. Set
+        // by code it raises no SelectionChanged: only the user's pick does.
         public static readonly BindableProperty SelectedDateProperty =
             BindableProperty.Create(nameof(SelectedDate), typeof(DateTime?), typeof(SfCalendar), null, BindingMode.TwoWay,
                 defaultValueCreator: b => (DateTime?)DateTime.Today,
-                propertyChanged: (b, o, n) => ((SfCalendar)b).SelectionChanged?.Invoke(b, new SelectionChangedEventArgs((DateTime?)n)));
+                propertyChanged: (b, o, n) => ((SfCalendar)b).Show());
 
+        // The first day of the shown month.
         public static readonly BindableProperty DisplayDateProperty =
             BindableProperty.Create(nameof(DisplayDate), typeof(DateTime), typeof(SfCalendar), default(DateTime),
-                defaultValueCreator: b => DateTime.Today);
+                defaultValueCreator: b => new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1),
+                propertyChanged: (b, o, n) => ((SfCalendar)b).Show());
 
+        // Shows the month that holds the date.
         public static readonly BindableProperty MoveToDateProperty =
             BindableProperty.Create(nameof(MoveToDate), typeof(DateTime), typeof(SfCalendar), default(DateTime),
-                propertyChanged: (b, o, n) => ((SfCalendar)b).DisplayDate = (DateTime)n);
+                propertyChanged: (b, o, n) => ((SfCalendar)b).DisplayDate = new DateTime(((DateTime)n).Year, ((DateTime)n).Month, 1));
 
         public static readonly BindableProperty MonthViewSettingsProperty =
             BindableProperty.Create(nameof(MonthViewSettings), typeof(MonthViewSettings), typeof(SfCalendar));
@@ -34,9 +42,29 @@ namespace Syncfusion.SfCalendar.XForms
             BindableProperty.Create(nameof(EnableDatesInPast), typeof(bool), typeof(SfCalendar), true);
 
         public static readonly BindableProperty DataSourceProperty =
-            BindableProperty.Create(nameof(DataSource), typeof(CalendarEventCollection), typeof(SfCalendar));
+            BindableProperty.Create(nameof(DataSource), typeof(CalendarEventCollection), typeof(SfCalendar),
+                propertyChanged: (b, o, n) => ((SfCalendar)b).Watch((CalendarEventCollection)o, (CalendarEventCollection)n));
 
         public event EventHandler<SelectionChangedEventArgs> SelectionChanged;
+
+        private readonly DatePicker _day = new DatePicker();
+        private readonly Label _marks = new Label();
+        private bool _showing;
+
+        public SfCalendar()
+        {
+            _day.DateSelected += (sender, e) =>
+            {
+                if (_showing)
+                {
+                    return;
+                }
+                SelectedDate = e.NewDate;
+                SelectionChanged?.Invoke(this, new SelectionChangedEventArgs(e.NewDate));
+            };
+            Content = new StackLayout { Children = { _day, _marks } };
+            Show();
+        }
 
         public DateTime? SelectedDate
         {
@@ -89,6 +117,37 @@ namespace Syncfusion.SfCalendar.XForms
         public void Backward()
         {
             DisplayDate = DisplayDate.AddMonths(-1);
+        }
+
+        private void Watch(CalendarEventCollection old, CalendarEventCollection events)
+        {
+            if (old != null)
+            {
+                old.CollectionChanged -= Changed;
+            }
+            if (events != null)
+            {
+                events.CollectionChanged += Changed;
+            }
+            Show();
+        }
+
+        private void Changed(object sender, NotifyCollectionChangedEventArgs e) => Show();
+
+        // The selected day in the picker, then e.g. "June 2026: 3, 17" for the shown month and its marked days.
+        private void Show()
+        {
+            if (_marks == null)
+            {
+                return;
+            }
+            _showing = true;
+            _day.Date = SelectedDate ?? DateTime.Today;
+            _showing = false;
+            var days = (DataSource ?? new CalendarEventCollection())
+                .Where(e => e.StartTime.Year == DisplayDate.Year && e.StartTime.Month == DisplayDate.Month)
+                .Select(e => e.StartTime.Day).Distinct().OrderBy(d => d);
+            _marks.Text = DisplayDate.ToString("MMMM yyyy") + ": " + (days.Any() ? string.Join(", ", days) : "no markers");
         }
     }
 
