@@ -1,5 +1,8 @@
 using System;
 using System.Linq;
+using System.Net;
+using System.Net.Http;
+using Newtonsoft.Json.Linq;
 using JalreVoApi;
 using Xunit;
 using static JalreVo.Tests.AgreementsTests;
@@ -23,18 +26,21 @@ namespace JalreVo.Tests
             store.Users.Add(bob);
             store.Agreements.ForEach(a => a.MemberIds.Add(bob.Id));
 
-            host.Screen("tap Walk the dog");
+            host.Screen("tap Buy my bike");
             host.Screen("tap " + AppResources.PublishButton);
             host.Screen("back");
-            host.Screen("tap Buy my bike");
+            host.Screen("tap Walk the dog");
             host.Screen("tap " + AppResources.PublishButton);
             host.Screen("back");
 
             var rows = Rows(host.Screen("tap History"));
             Assert.Equal(2, rows.Length);
-            Assert.Contains("Buy my bike", rows[0]);
-            Assert.Contains("Walk the dog", rows[1]);
+            Assert.Contains("Walk the dog", rows[0]);
+            Assert.Contains("Buy my bike", rows[1]);
             Assert.Contains("Bob Roe", rows[0]);
+            host.Screen("tap Sort");
+            rows = Rows(host.Screen("answer " + AppResources.AgreementListSortByName));
+            Assert.Contains("Buy my bike", rows[0]);
 
             var log = host.Screen("tap Buy my bike");
             Assert.Contains("== HistoryDetailsPage", log);
@@ -76,6 +82,38 @@ namespace JalreVo.Tests
             Assert.Contains(today.AddYears(1).ToString("yyyy"), next);
             Assert.Contains("Next year", Rows(next).Last());
             Assert.DoesNotContain("This month", next);
+        }
+        /// <summary>
+        /// The range takes both its days and only the caller's agreements that are not deleted; the
+        /// history only the caller's agreements that have a log; bad dates and no token are refused.
+        /// </summary>
+        [Fact]
+        public void TheBackEndKeepsRangesAndHistoryToTheCallersAgreements()
+        {
+            using var host = SignedIn("First day", "Last day", "Next month", "Deleted", "Bob's");
+            var store = StoreOf(host);
+            var ann = store.Users[0];
+            var bob = new User { Email = "bob@x.example", Firstname = "Bob", Surname = "Roe" };
+            store.Users.Add(bob);
+            var days = new[] { new DateTime(2026, 3, 1), new DateTime(2026, 3, 31, 23, 0, 0), new DateTime(2026, 4, 1), new DateTime(2026, 3, 15), new DateTime(2026, 3, 15) };
+            for (var i = 0; i < days.Length; i++)
+            {
+                store.Agreements[i].StartDate = new DateTimeOffset(days[i], TimeSpan.Zero);
+            }
+            store.Agreements[3].Status = 5;
+            store.Agreements[4].CreatorId = bob.Id;
+            store.Agreements[4].MemberIds[0] = bob.Id;
+            store.Agreements[1].History.Add(new HistoryLog { Type = 12, UserId = ann.Id });
+            store.Agreements[4].History.Add(new HistoryLog { Type = 12, UserId = bob.Id });
+            using var client = new HttpClient { BaseAddress = new Uri(host.Server.Urls.First()) };
+            client.DefaultRequestHeaders.Add("Authorization", "Bearer " + store.IssueToken(ann).Value);
+            string[] Names(string path, string key) => JArray.Parse(client.GetStringAsync(path).Result).Select(r => (string)r[key]).ToArray();
+
+            Assert.Equal(new[] { "First day", "Last day" }, Names("/api/Agreements/Filter?StartDate=2026-03-01&EndDate=2026-03-31&PageIndex=1&PageSize=20", "Name"));
+            Assert.Equal(new[] { "Last day" }, Names("/api/AgreementHistoryLogs/GetUserAgreementsHistory?PageIndex=1&PageSize=20", "Name"));
+            Assert.Equal(HttpStatusCode.BadRequest, client.GetAsync("/api/Agreements/Filter?StartDate=March&EndDate=2026-03-31").Result.StatusCode);
+            client.DefaultRequestHeaders.Remove("Authorization");
+            Assert.Equal(HttpStatusCode.Unauthorized, client.GetAsync("/api/AgreementHistoryLogs/GetUserAgreementsHistory?PageIndex=1&PageSize=20").Result.StatusCode);
         }
     }
 }
