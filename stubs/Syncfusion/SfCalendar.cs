@@ -137,10 +137,6 @@ namespace Syncfusion.SfCalendar.XForms
         // The selected day in the picker, then e.g. "June 2026: 3, 17" for the shown month and its marked days.
         private void Show()
         {
-            if (_marks == null)
-            {
-                return;
-            }
             _showing = true;
             _day.Date = SelectedDate ?? DateTime.Today;
             _showing = false;
