@@ -112,6 +112,7 @@ namespace JalreVo
             containerRegistry.RegisterForNavigation<AddResponsibilityPage, AddResponsabilityPageViewModel>();
             containerRegistry.RegisterForNavigation<SelectMemberPage, SelectMemberPageViewModel>();
             containerRegistry.RegisterForNavigation<SelectPlacePage>();
+            containerRegistry.RegisterForNavigation<AddAddOnsPage, AddAddOnsPageViewModel>();
             containerRegistry.RegisterForNavigation<PreviewPage>();
             containerRegistry.RegisterForNavigation<AgreedAgreementPage, AgreedAgreementPageViewModel>();
             containerRegistry.RegisterForNavigation<CounterAgreementPage, CounterAgreementPageViewModel>();

@@ -28,6 +28,8 @@ namespace JalreVoApi
         public DateTimeOffset ActivatedDate { get; set; }
         // Its life's changes in order (AgreementLife.cs).
         public List<HistoryLog> History { get; } = new List<HistoryLog>();
+        // The add-ons filled in for it (AddOns.cs).
+        public List<AgreementAddon> Addons { get; } = new List<AgreementAddon>();
 
         public int StatusOf(string userId) => MemberStatus.TryGetValue(userId, out var status) ? status : 4;
     }
@@ -184,8 +186,8 @@ namespace JalreVoApi
 
         /// <summary>
         /// The shape of Models/Requests/UserAgreementDetailsGetResponse.cs: the creator and members as
-        /// profiles, and the lists the details page counts, never null. Add-ons and attachments are
-        /// not held yet; the one public board (type 1) takes the agreement's id.
+        /// profiles, and the lists the details page counts, never null. Attachments are not held
+        /// yet; the one public board (type 1) takes the agreement's id.
         /// </summary>
         internal static object ToDetails(Agreement agreement, User user, Store store)
         {
@@ -204,7 +206,7 @@ namespace JalreVoApi
                 Members = agreement.MemberIds.Select(store.FindUser).Where(u => u != null).Select(u => ToMember(agreement, u.Id, u.ToProfile(store), agreement.StatusOf(u.Id)))
                     .Concat(store.Invites.Where(i => i.AgreementId == agreement.Id && i.Status == 0).Select(i => ToMember(agreement, i, store)))
                     .ToList(),
-                Addons = new object[0],
+                agreement.Addons,
                 Attachments = new object[0],
                 DiscussionBoards = new[] { new { DiscussionBoardId = agreement.Id, DiscussionBoardType = 1, AgreementId = agreement.Id } },
             };

@@ -35,6 +35,7 @@ namespace JalreVoApi
             Members.Map(app, store);
             Media.Map(app, store);
             Subscriptions.Map(app, store);
+            AddOns.Map(app, store);
             return app;
         }
 

@@ -23,7 +23,7 @@ namespace JalreVo.Tests
         /// on: the details page opens the canvas with "Agreement", a new agreement's details page
         /// takes "CreateAgreement".
         /// </summary>
-        private static string Open(AppHost host, string page, string key, Agreement agreement)
+        internal static string Open(AppHost host, string page, string key, Agreement agreement)
         {
             var viewModel = AppHost.CurrentPage.BindingContext;
             var navigation = (INavigationService)typeof(BaseViewModel).GetProperty("NavigationService", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(viewModel);
