@@ -9,6 +9,8 @@ var apiUrl = Environment.GetEnvironmentVariable("JALREVO_API_URL");
 if (!string.IsNullOrEmpty(apiUrl))
 {
     Config.JalreVoApiUrl = apiUrl;
+    // The stand-in back end also answers the place search.
+    Config.GooglePlacesApiUrl = apiUrl;
 }
 
 new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer).OnCreate();

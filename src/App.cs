@@ -67,6 +67,7 @@ namespace JalreVo
             containerRegistry.RegisterSingleton<IValidationService, ValidationService>();
             containerRegistry.RegisterSingleton<IApiService<IJalreVoApi>, ApiService<IJalreVoApi>>();
             containerRegistry.RegisterSingleton<IApiManager, ApiManager>();
+            containerRegistry.RegisterSingleton<IGoogleMapsApiService, GoogleMapsApiService>();
             containerRegistry.RegisterInstance(Plugin.VersionTracking.CrossVersionTracking.Current);
             containerRegistry.RegisterInstance(Plugin.Media.CrossMedia.Current);
             containerRegistry.RegisterInstance(Plugin.FilePicker.CrossFilePicker.Current);
@@ -111,8 +112,9 @@ namespace JalreVo
             // Its view model keeps the project's spelling, Responsability.
             containerRegistry.RegisterForNavigation<AddResponsibilityPage, AddResponsabilityPageViewModel>();
             containerRegistry.RegisterForNavigation<SelectMemberPage, SelectMemberPageViewModel>();
-            containerRegistry.RegisterForNavigation<SelectPlacePage>();
+            containerRegistry.RegisterForNavigation<SelectPlacePage, SelectPlacePageViewModel>();
             containerRegistry.RegisterForNavigation<AddAddOnsPage, AddAddOnsPageViewModel>();
+            containerRegistry.RegisterForNavigation<AddOnPage, AddOnPageViewModel>();
             containerRegistry.RegisterForNavigation<PreviewPage>();
             containerRegistry.RegisterForNavigation<AgreedAgreementPage, AgreedAgreementPageViewModel>();
             containerRegistry.RegisterForNavigation<CounterAgreementPage, CounterAgreementPageViewModel>();

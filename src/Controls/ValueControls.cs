@@ -1,18 +1,24 @@
 using System.Collections;
+using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.GoogleMaps;
 using JalreVo.Models;
+using JalreVo.Services;
 
 namespace JalreVo.Controls
 {
     /// <summary>
-    /// The members' participation pie chart. Microcharts' ChartView is not available, so this holds
-    /// the chart entries (ChartData) for whoever draws them.
+    /// The members' participation pie chart: each entry of ItemsSource (ChartData) becomes a slice,
+    /// and a new ItemsSource redraws it.
     /// </summary>
-    public class CustomMicroChart : View
+    public class CustomMicroChart : Microcharts.Forms.ChartView
     {
         public static readonly BindableProperty ItemsSourceProperty =
-            BindableProperty.Create(nameof(ItemsSource), typeof(IEnumerable), typeof(CustomMicroChart));
+            BindableProperty.Create(nameof(ItemsSource), typeof(IEnumerable), typeof(CustomMicroChart),
+                propertyChanged: (b, o, n) => ((CustomMicroChart)b).Chart = new Microcharts.DonutChart
+                {
+                    Entries = (n as IEnumerable)?.OfType<IGraphEntry>().Select(e => new Microcharts.ChartEntry(e.Value) { Label = e.Label, ValueLabel = e.ValueLabel }).ToList()
+                });
 
         public IEnumerable ItemsSource
         {

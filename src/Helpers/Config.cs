@@ -31,6 +31,10 @@ namespace JalreVo.Helpers
         public static string UploadSignatureUrl = "/api/UserProfile/UploadSignature";
 
         public static string GoogleMapAkiKey = "<GOOGLE_MAPS_API_KEY>";
+        /// <summary>
+        /// Host of the Places web service that GoogleMapsApiService asks, with no trailing slash.
+        /// </summary>
+        public static string GooglePlacesApiUrl = "https://maps.googleapis.com";
         
         public static string LinkedInClientID = "<LINKEDIN_CLIENT_ID>";
         public static string LinkedInClientSecret = "<LINKEDIN_CLIENT_SECRET>";

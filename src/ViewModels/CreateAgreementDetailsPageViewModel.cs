@@ -399,9 +399,9 @@ namespace JalreVo.ViewModels
 
 			if (agreementResponse.IsSuccessStatusCode)
 			{
-				// Only the local Addons list changes; AddOnsList and AddOnsListHasData keep their
-				// entries until the next reload.
+				// The answers shown are rebuilt from what is left.
 				AgreementDetails.Addons.Remove(addOnSelected);
+				LoadAddOns();
 			}
 			else
 			{
