@@ -36,6 +36,7 @@ namespace JalreVoApi
             Media.Map(app, store);
             Subscriptions.Map(app, store);
             HistoryCalendar.Map(app, store);
+            AddOns.Map(app, store);
             return app;
         }
 
