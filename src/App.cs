@@ -115,6 +115,7 @@ namespace JalreVo
             containerRegistry.RegisterForNavigation<PreviewPage>();
             containerRegistry.RegisterForNavigation<AgreedAgreementPage, AgreedAgreementPageViewModel>();
             containerRegistry.RegisterForNavigation<CounterAgreementPage, CounterAgreementPageViewModel>();
+            containerRegistry.RegisterForNavigation<DiscussionBoardPage, DiscussionBoardPageViewModel>();
             containerRegistry.RegisterForNavigation<UserContactProfilePage, UserContactProfilePageViewModel>();
             containerRegistry.RegisterForNavigation<CreateContactPage, CreateContactPageViewModel>();
             containerRegistry.RegisterForNavigation<Views.Timesheet.AgreementTimesheetPage, AgreementTimesheetPageViewModel>();

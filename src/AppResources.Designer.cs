@@ -328,5 +328,8 @@ namespace JalreVo
         public static string RegisterSuccessTitle => ResourceManager.GetString("RegisterSuccessTitle", resourceCulture);
         public static string PasswordSetSuccessMessage => ResourceManager.GetString("PasswordSetSuccessMessage", resourceCulture);
         public static string StateRequired => ResourceManager.GetString("StateRequired", resourceCulture);
+        public static string DiscussionBoardTitle => ResourceManager.GetString("DiscussionBoardTitle", resourceCulture);
+        public static string DiscussionBoardLoadError => ResourceManager.GetString("DiscussionBoardLoadError", resourceCulture);
+        public static string DiscussionBoardSendError => ResourceManager.GetString("DiscussionBoardSendError", resourceCulture);
     }
 }

@@ -80,7 +80,7 @@ namespace JalreVoApi
                     }
                     agreement.Status = Countered;
                     agreement.MemberStatus[user.Id] = MemberCountered;
-                    return Log(store, agreement, user, 9, "countered: " + reason.Trim());
+                    return Log(store, agreement, user, 9, "countered: " + reason.Trim(), reason.Trim());
                 }));
 
             // A member other than the creator disagrees and leaves the agreement.
@@ -160,12 +160,13 @@ namespace JalreVoApi
 
         /// <summary>
         /// Adds the change to the agreement's log, told as "Ann Lee published the agreement", and
-        /// answers with it.
+        /// answers with it. The change also leaves its message on the discussion board.
         /// </summary>
-        internal static IResult Log(Store store, Agreement agreement, User user, int type, string what)
+        internal static IResult Log(Store store, Agreement agreement, User user, int type, string what, string reason = null)
         {
             var entry = new HistoryLog { Type = type, UserId = user.Id, Description = NameOf(user) + " " + what };
             agreement.History.Add(entry);
+            DiscussionBoard.OnChange(store, agreement, user, type, reason);
             return Results.Json(ToEntry(store, agreement, entry));
         }
 

@@ -35,6 +35,7 @@ namespace JalreVoApi
             Members.Map(app, store);
             Media.Map(app, store);
             Subscriptions.Map(app, store);
+            DiscussionBoard.Map(app, store);
             return app;
         }
 

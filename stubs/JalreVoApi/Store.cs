@@ -104,6 +104,8 @@ namespace JalreVoApi
         public Dictionary<string, StoredFile> Files { get; } = new Dictionary<string, StoredFile>();
         // Subscription log actions by user (Subscriptions.cs).
         public List<SubscriptionLog> SubscriptionLogs { get; } = new List<SubscriptionLog>();
+        // Every discussion board's messages in the order they came (DiscussionBoard.cs).
+        public List<BoardMessage> Messages { get; } = new List<BoardMessage>();
 
         public User FindUser(string id)
         {

@@ -20,7 +20,7 @@ namespace JalreVo.Tests
         private const string Password = "Passw0rd1";
 
         /// <summary>Ann's "Buy my bike" with Bob, who has accepted, as its second member; both can log in.</summary>
-        private static (AppHost Host, Store Store, Agreement Agreement, User Bob) WithBob()
+        internal static (AppHost Host, Store Store, Agreement Agreement, User Bob) WithBob()
         {
             var host = SignedIn("Buy my bike");
             var store = StoreOf(host);
@@ -34,7 +34,7 @@ namespace JalreVo.Tests
         }
 
         /// <summary>Signs out through the menu and logs in as the given user.</summary>
-        private static string SignInAs(AppHost host, User user)
+        internal static string SignInAs(AppHost host, User user)
         {
             host.Screen("menu");
             host.Screen("tap " + AppResources.MenuSignOut);
@@ -44,7 +44,7 @@ namespace JalreVo.Tests
         }
 
         /// <summary>Ann publishes; Bob signs in and opens the agreement.</summary>
-        private static string PublishedForBob(AppHost host, User bob)
+        internal static string PublishedForBob(AppHost host, User bob)
         {
             host.Screen("tap Buy my bike");
             host.Screen("tap " + AppResources.PublishButton);
