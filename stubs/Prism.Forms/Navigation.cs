@@ -180,18 +180,17 @@ namespace Prism.Navigation
             var basePage = _page ?? left;
             var absolute = path.StartsWith("/") || basePage == null;
 
-            // Every page is made before any is shown. Only the last gets the caller's parameters; each gets its own query.
+            // Every page is made before any is shown. Each gets its own query and the caller's
+            // parameters, so a page in the middle of a deep link (AgreementDetailsPage under the
+            // discussion board) sees what it is opened with.
             var created = new List<(Page Page, INavigationParameters Parameters)>();
             for (var i = up; i < segments.Length; i++)
             {
                 var parts = segments[i].Split(new[] { '?' }, 2);
                 var segmentParameters = new NavigationParameters(parts.Length > 1 ? parts[1] : null);
-                if (i == segments.Length - 1)
+                foreach (var pair in parameters)
                 {
-                    foreach (var pair in parameters)
-                    {
-                        segmentParameters.Add(pair.Key, pair.Value);
-                    }
+                    segmentParameters.Add(pair.Key, pair.Value);
                 }
                 created.Add((Create(parts[0], segmentParameters), segmentParameters));
             }

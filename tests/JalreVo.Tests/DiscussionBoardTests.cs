@@ -81,12 +81,16 @@ namespace JalreVo.Tests
 
             var shown = host.Screen($"pushopen type=discussion agreement_id={agreement.Id}");
             Assert.Contains("== DiscussionBoardPage", shown);
+            Assert.DoesNotContain("!! alert", shown);
             Assert.Equal(new[] { "Bob Roe | First" }, Rows(shown).Select(r => r.Split(" | [")[0]));
 
             Say("Second");
             Assert.StartsWith("Bob Roe | Second", Rows(host.Screen("push type=discussion"))[0]);
 
-            host.Screen("back");
+            // The details under the board were opened with the agreement too, and load it now.
+            var details = host.Screen("back");
+            Assert.Contains("== AgreementDetailsPage", details);
+            Assert.DoesNotContain("!! alert", details);
             host.Screen("back");
             shown = host.Screen($"link https://app.jalrevo.example/discussionBoard/{agreement.Id}");
             Assert.Contains("== DiscussionBoardPage", shown);
