@@ -37,6 +37,7 @@ namespace JalreVoApi
             Subscriptions.Map(app, store);
             HistoryCalendar.Map(app, store);
             AddOns.Map(app, store);
+            DiscussionBoard.Map(app, store);
             return app;
         }
 
