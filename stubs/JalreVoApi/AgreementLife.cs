@@ -143,8 +143,8 @@ namespace JalreVoApi
                     {
                         AgreementSessionDuration = published == null ? "Not published" : Duration(DateTimeOffset.Now - published.Value),
                         Picture = store.FindUser(mostActive)?.ProfilePicture,
-                        AddonsCount = 0,
-                        DiscussionBoardMessagesCount = 0,
+                        AddonsCount = agreement.Addons.Count,
+                        DiscussionBoardMessagesCount = store.Messages.Count(m => m.DiscussionBoardId == agreement.Id),
                         CounteredCount = agreement.History.Count(h => h.Type == 9),
                         UsersAgreementResponsesTime = agreement.History
                             .Where(h => h.Type == 13 || h.Type == 9)

@@ -73,8 +73,8 @@ namespace JalreVoApi
                 SecretQuestion,
                 EmailConfirmed,
                 HasPassword,
-                // No discussion messages or response times are held here, so those two stay 0.
-                Counters = new { AgreementsCounter = mine.Count, AverageResponseTime = 0, MessagesCounter = 0, Counter = mine.Count(a => a.Status == 4) },
+                // The messages the user wrote on boards (types 1 and 2); no response times are held, so that stays 0.
+                Counters = new { AgreementsCounter = mine.Count, AverageResponseTime = 0, MessagesCounter = store?.Messages.Count(m => m.UserId == Id && m.MessageType <= 2) ?? 0, Counter = mine.Count(a => a.Status == 4) },
                 ActiveBonds = mine.Where(a => a.Status == 1).Select(a => a.Name).ToList(),
                 Responsibilities = mine.SelectMany(a => a.Responsibilities.TryGetValue(Id, out var list) ? list : new List<string>()).ToList(),
             };

@@ -175,8 +175,8 @@ namespace JalreVo.Tests
             host.Screen("back");
             var timesheet = host.Screen("tap Timesheet");
             Assert.Contains("== AgreementTimesheetPage", timesheet);
-            // Add-ons, discussion messages and counters, then Bob's one answer.
-            Assert.Contains("0\n0\n1\n", timesheet);
+            // Add-ons, the board's messages (the three changes leave one each) and counters, then Bob's one answer.
+            Assert.Contains("0\n3\n1\n", timesheet);
             Assert.Contains("[list] 1 items\n  1. 0 min", timesheet);
         }
 
