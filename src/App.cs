@@ -131,7 +131,7 @@ namespace JalreVo
             containerRegistry.RegisterForNavigation<Views.AddOnAttachmentPages.AddTextPage, ViewModels.AddOnAttachmentPagesViewModel.AddTextPageViewModel>();
             containerRegistry.RegisterForNavigation<Views.AddOnAttachmentPages.RecordAudioPage, ViewModels.AddOnAttachmentPagesViewModel.RecordAudioPageViewModel>();
             containerRegistry.RegisterForNavigation<Views.AddOnAttachmentPages.BriefCasePage, ViewModels.AddOnAttachmentPagesViewModel.BriefCasePageViewModel>();
-            containerRegistry.RegisterForNavigation<Views.AddOnAttachmentPages.AddPlacePage>();
+            containerRegistry.RegisterForNavigation<Views.AddOnAttachmentPages.AddPlacePage, ViewModels.AddOnAttachmentPagesViewModel.AddPlacePageViewModel>();
             containerRegistry.RegisterForNavigation<Views.AddOnAttachmentPages.ImagePreviewPage, ViewModels.AddOnAttachmentPagesViewModel.AttachmentPreviewPageViewModel>();
             containerRegistry.RegisterForNavigation<Views.AddOnAttachmentPages.PlacePreviewPage, ViewModels.AddOnAttachmentPagesViewModel.AttachmentPreviewPageViewModel>();
             containerRegistry.RegisterForNavigation<Views.AddOnAttachmentPages.AddOnAttachmentPreviewPages.PdfPreviewPage, ViewModels.AddOnAttachmentPagesViewModel.AttachmentPreviewPageViewModel>();

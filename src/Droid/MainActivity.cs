@@ -33,6 +33,8 @@ namespace JalreVo.Droid
             containerRegistry.RegisterInstance(Plugin.CurrentActivity.CrossCurrentActivity.Current);
             containerRegistry.RegisterSingleton<ITextMeter, TextMeterImplementation>();
             containerRegistry.RegisterSingleton<IMediaManager, MediaManager>();
+            // One audio output: the recorder's playback and the audio preview share the player.
+            containerRegistry.RegisterSingleton<IAudioPlayerService, AudioPlayerService>();
             // One per sign-in page: each page attaches its own handlers to the events.
             containerRegistry.Register<IOAuth2Service, OAuth2Service>();
             containerRegistry.RegisterSingleton<IAppPurchaseManager, AppPurchaseManager>();

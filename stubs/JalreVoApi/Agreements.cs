@@ -31,6 +31,8 @@ namespace JalreVoApi
         public List<HistoryLog> History { get; } = new List<HistoryLog>();
         // The add-ons filled in for it (AddOns.cs).
         public List<AgreementAddon> Addons { get; } = new List<AgreementAddon>();
+        // Its attachments in the order they came (Attachments.cs).
+        public List<AgreementAttachment> Attachments { get; } = new List<AgreementAttachment>();
 
         public int StatusOf(string userId) => MemberStatus.TryGetValue(userId, out var status) ? status : 4;
     }
@@ -187,8 +189,7 @@ namespace JalreVoApi
 
         /// <summary>
         /// The shape of Models/Requests/UserAgreementDetailsGetResponse.cs: the creator and members as
-        /// profiles, and the lists the details page counts, never null. Attachments are not held
-        /// yet; the one public board (type 1) takes the agreement's id.
+        /// profiles, and the lists the details page counts, never null. The one public board (type 1) takes the agreement's id.
         /// </summary>
         internal static object ToDetails(Agreement agreement, User user, Store store)
         {
@@ -208,7 +209,7 @@ namespace JalreVoApi
                     .Concat(store.Invites.Where(i => i.AgreementId == agreement.Id && i.Status == 0).Select(i => ToMember(agreement, i, store)))
                     .ToList(),
                 agreement.Addons,
-                Attachments = new object[0],
+                Attachments = agreement.Attachments.Select(a => Attachments.ToJson(a, agreement)).ToList(),
                 DiscussionBoards = new[] { new { DiscussionBoardId = agreement.Id, DiscussionBoardType = 1, AgreementId = agreement.Id } },
             };
         }

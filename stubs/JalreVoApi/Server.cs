@@ -38,6 +38,7 @@ namespace JalreVoApi
             HistoryCalendar.Map(app, store);
             AddOns.Map(app, store);
             DiscussionBoard.Map(app, store);
+            Attachments.Map(app, store);
             return app;
         }
 

@@ -1,6 +1,6 @@
 // Stand-in for Plugin.FilePicker (+ .Abstractions): written from the app's calls; not the real package.
-// There is no file chooser: PickFile returns the file at CrossFilePicker.FilePath (set by a test or
-// host), or null, as when the user cancels, while it is unset.
+// There is no file chooser: PickFile returns the file at CrossFilePicker.FilePath (set by a test, or
+// by JALREVO_FILE), or null, as when the user cancels, while it is unset.
 using System.IO;
 using System.Threading.Tasks;
 using Plugin.FilePicker.Abstractions;
@@ -36,9 +36,10 @@ namespace Plugin.FilePicker
         public static IFilePicker Current { get; } = new FilePickerImplementation();
 
         /// <summary>
-        /// The file the stand-in chooser hands back; null means the user cancelled.
+        /// The file the stand-in chooser hands back; null means the user cancelled. A user on the
+        /// text screen names it in JALREVO_FILE.
         /// </summary>
-        public static string FilePath { get; set; }
+        public static string FilePath { get; set; } = System.Environment.GetEnvironmentVariable("JALREVO_FILE");
     }
 
     internal class FilePickerImplementation : IFilePicker

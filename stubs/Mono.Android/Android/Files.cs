@@ -1,5 +1,5 @@
 // Stand-in for Mono.Android (Java.IO.File, Android.Net.Uri): written from the app's calls in
-// src/Droid; not the real binding. Java.IO holds File only: the app imports System.IO beside it.
+// src/Droid; not the real binding. Java.IO holds File (and IOException, Media.cs) only: the app imports System.IO beside it.
 using System;
 
 namespace Java.IO
