@@ -65,12 +65,11 @@ namespace JalreVo.ViewModels.AddOnAttachmentPagesViewModel
 
         #region Methods
         /// <summary>
-        /// Asks for the name the briefcase shows, offering the chosen place's own; a cancelled or
-        /// blank name saves nothing.
+        /// Asks for the name the briefcase shows; a cancelled or blank name saves nothing.
         /// </summary>
         private async void OnSave()
         {
-            var result = await AcrPageDialog.PromptAsync("", title: AppResources.InsertName, AppResources.Ok, AppResources.Cancel, Place?.Description ?? "");
+            var result = await AcrPageDialog.PromptAsync("", title: AppResources.InsertName, AppResources.Ok, AppResources.Cancel, "");
             if (result.Ok && !string.IsNullOrEmpty(result.Text))
             {
                 Title = result.Text;
