@@ -157,9 +157,12 @@ namespace JalreVo.Tests
             Upload(host, agreement, "Lights note", AgreementAttachmentType.Text, "Ann keeps the lights");
             Upload(host, agreement, "Bike photo", AgreementAttachmentType.Picture, TempFile("bike.png", "photo"));
             Upload(host, agreement, "Contract", AgreementAttachmentType.File, TempFile("contract.pdf", "%PDF"));
+            Upload(host, agreement, "Meeting point", AgreementAttachmentType.Place, null);
             host.Screen("tap Briefcase");
 
             Assert.Contains("Ann keeps the lights", host.Screen("tap Lights note"));
+            host.Screen("back");
+            Assert.Contains("[map map] Meeting point (40.78, -73.97)", host.Screen("tap Meeting point"));
             host.Screen("back");
             host.Screen("tap Bike photo");
             var image = (FFImageLoading.Forms.CachedImage)AppHost.CurrentPage.FindByName("image");
@@ -172,22 +175,25 @@ namespace JalreVo.Tests
             var briefcase = host.Screen("tap Delete");
             Assert.Contains("== BriefCasePage", briefcase);
             Assert.DoesNotContain("Contract", briefcase);
-            Assert.Equal(new[] { "Lights note", "Bike photo" }, agreement.Attachments.Select(a => a.Text));
+            Assert.Equal(new[] { "Lights note", "Bike photo", "Meeting point" }, agreement.Attachments.Select(a => a.Text));
             Assert.Equal(files - 1, StoreOf(host).Files.Count);
         }
 
         [Fact]
-        public void TheAudioPreviewDownloadsTheClipOnceAndPlaysItToTheEnd()
+        public void ARecordedClipIsUploadedAndItsPreviewDownloadsItOnceAndPlaysItToTheEnd()
         {
             var (host, agreement) = OnTheAddOns();
             using var _ = host;
-            var recorder = new Plugin.AudioRecorder.AudioRecorderService();
-            recorder.StartRecording().Wait();
+            host.Screen("tap Audio");
+            host.Screen("tap " + AppResources.RecordAudio);
             // Long enough to be seen playing: the screen waits only for what is due within 250 ms.
             Thread.Sleep(1200);
-            recorder.StopRecording().Wait();
-            Upload(host, agreement, "Voice", AgreementAttachmentType.Audio, recorder.FilePath);
-            var clip = agreement.Attachments[0];
+            host.Screen("tap Stop");
+            host.Screen("tap Send");
+            Assert.Contains("== AddAddOnsPage", host.Screen("answer Voice"));
+            var clip = agreement.Attachments.Single();
+            var recorded = StoreOf(host).Files[clip.FileId].Bytes;
+            Assert.Equal("RIFF", System.Text.Encoding.ASCII.GetString(recorded, 0, 4));
             var local = Path.Combine(Android.App.Application.Context.GetExternalFilesDir(null).AbsolutePath, "media", clip.FileId, "ARS_recording.wav");
             host.Screen("tap Briefcase");
             host.Screen("tap Voice");
@@ -196,7 +202,7 @@ namespace JalreVo.Tests
 
             host.Screen("tap play");
             Assert.True(preview.IsPlaying);
-            Assert.Equal(File.ReadAllBytes(recorder.FilePath), File.ReadAllBytes(local));
+            Assert.Equal(recorded, File.ReadAllBytes(local));
             Assert.True(SpinWait.SpinUntil(() => host.Screen("show") != null && !preview.IsPlaying, TimeSpan.FromSeconds(5)));
 
             // Once downloaded, the clip plays from the files folder even when the server has lost it.

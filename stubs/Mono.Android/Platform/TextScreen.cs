@@ -365,6 +365,11 @@ namespace Xamarin.Forms.Platform.Android
                     // In an item the picture is often all there is (a carousel page), so say which one.
                     lines.Add(Tag("image", image.Source is FileImageSource file ? file.File : (image.Source as UriImageSource)?.Uri?.ToString()));
                     return;
+                case Xamarin.Forms.GoogleMaps.Map map:
+                    // No map is drawn: its pins, each at its position.
+                    Add("map", null, Tag("map", name) + " " + string.Join(", ", map.Pins.Select(p =>
+                        p.Label + " (" + p.Position.Latitude.ToString(CultureInfo.InvariantCulture) + ", " + p.Position.Longitude.ToString(CultureInfo.InvariantCulture) + ")")));
+                    return;
                 case ActivityIndicator indicator:
                     if (indicator.IsRunning)
                     {
