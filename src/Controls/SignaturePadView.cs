@@ -9,9 +9,9 @@ using Xamarin.Forms;
 namespace JalreVo.Controls
 {
     /// <summary>
-    /// The signature capture surface of EditSignaturePage. The platform's touch handling adds one
-    /// stroke per finger drag, in the view's coordinates; ToPng draws the strokes in black on white
-    /// as the PNG the signature upload sends.
+    /// The signature capture surface of EditSignaturePage. Each finger drag (a pan gesture) adds
+    /// one stroke, in the view's coordinates; ToPng draws the strokes in black on white as the PNG
+    /// the signature upload sends.
     /// </summary>
     public class SignaturePadView : View
     {
@@ -19,9 +19,50 @@ namespace JalreVo.Controls
 
         private readonly List<List<Point>> _strokes = new List<List<Point>>();
 
+        private List<Point> _stroke;
+
+        public SignaturePadView()
+        {
+            var pan = new PanGestureRecognizer();
+            pan.PanUpdated += OnPanUpdated;
+            GestureRecognizers.Add(pan);
+        }
+
         public bool IsBlank => _strokes.Count == 0;
 
-        public void AddStroke(IEnumerable<Point> points)
+        /// <summary>
+        /// The laid-out size, else the requested one (nothing is laid out without a renderer).
+        /// </summary>
+        private int PadWidth => (int)(Width > 0 ? Width : WidthRequest > 0 ? WidthRequest : 600);
+
+        private int PadHeight => (int)(Height > 0 ? Height : HeightRequest > 0 ? HeightRequest : 200);
+
+        /// <summary>
+        /// A pan reports how far the finger moved, not where it went down, so a stroke starts at the
+        /// middle of the pad.
+        /// </summary>
+        private void OnPanUpdated(object sender, PanUpdatedEventArgs e)
+        {
+            var origin = new Point(PadWidth / 2, PadHeight / 2);
+            switch (e.StatusType)
+            {
+                case GestureStatus.Started:
+                    _stroke = new List<Point> { origin };
+                    break;
+                case GestureStatus.Running:
+                    _stroke?.Add(origin.Offset(e.TotalX, e.TotalY));
+                    break;
+                case GestureStatus.Completed:
+                    AddStroke(_stroke ?? new List<Point>());
+                    _stroke = null;
+                    break;
+                default:
+                    _stroke = null;
+                    break;
+            }
+        }
+
+        private void AddStroke(IEnumerable<Point> points)
         {
             var stroke = points.ToList();
             if (stroke.Count > 0)
@@ -30,13 +71,10 @@ namespace JalreVo.Controls
             }
         }
 
-        /// <summary>
-        /// The laid-out size, else the requested one (nothing is laid out without a renderer).
-        /// </summary>
         public byte[] ToPng()
         {
-            var width = (int)(Width > 0 ? Width : WidthRequest > 0 ? WidthRequest : 600);
-            var height = (int)(Height > 0 ? Height : HeightRequest > 0 ? HeightRequest : 200);
+            var width = PadWidth;
+            var height = PadHeight;
             var pixels = new byte[width * height];
             Array.Fill(pixels, (byte)255);
             foreach (var stroke in _strokes)

@@ -85,8 +85,7 @@ namespace JalreVo.Tests
             Assert.Contains(AppResources.AgreementDetailsAgreeMissingSignatureError, host.Screen("answer " + AppResources.YesButton));
             Assert.Contains("== EditSignaturePage", host.Screen("answer " + AppResources.OkAlertButton));
             Assert.Equal(4, agreement.StatusOf(bob.Id));
-            var pad = AppHost.CurrentPage.FindByName<SignaturePadView>("signaturePad");
-            pad.AddStroke(new[] { new Point(10, 50), new Point(120, 80) });
+            host.Screen("drag signaturePad 0,0 110,30");
             Assert.Contains(AppResources.AgreeToAgreementConfirmation, host.Screen("tap Save"));
             Assert.Contains("== AgreedAgreementPage", host.Screen("answer " + AppResources.YesButton));
             Assert.Equal(1, agreement.StatusOf(bob.Id));

@@ -188,9 +188,7 @@ namespace JalreVo.Tests
             OpenProfile(host);
             host.Screen("tap Edit");
             host.Screen("tap editSignature");
-            var pad = Assert.IsType<EditSignaturePage>(AppHost.CurrentPage).FindByName<SignaturePadView>("signaturePad");
-            // What the platform's touch handling does with a finger drag.
-            pad.AddStroke(new[] { new Point(10, 50), new Point(120, 80) });
+            Assert.Contains("[drag signaturePad]", host.Screen("drag signaturePad 0,0 110,30"));
 
             var shown = host.Screen("tap Save");
 

@@ -32,7 +32,8 @@ namespace Xamarin.Forms.Platform.Android
 
         public static string Help =>
             "commands: type <name> <text> | tap <name> [n] | item <list> <n> | pick <name> <n|text> | date <name> <yyyy-mm-dd>\n" +
-            "          answer <button|text> | back | menu | link <uri> | push k=v... | pushopen k=v... | sleep | resume | show | quit\n";
+            "          drag <name> <dx,dy>... | answer <button|text> | back | menu | link <uri> | push k=v... | pushopen k=v...\n" +
+            "          sleep | resume | show | quit\n";
 
         /// <summary>Reads commands from input and prints the screen after each, until quit or end of input.</summary>
         public static void Run(TextReader input, TextWriter output)
@@ -370,6 +371,9 @@ namespace Xamarin.Forms.Platform.Android
                     Add("map", null, Tag("map", name) + " " + string.Join(", ", map.Pins.Select(p =>
                         p.Label + " (" + p.Position.Latitude.ToString(CultureInfo.InvariantCulture) + ", " + p.Position.Longitude.ToString(CultureInfo.InvariantCulture) + ")")));
                     return;
+                case View pad when pad.GestureRecognizers.OfType<PanGestureRecognizer>().Any():
+                    Add("drag", null, Tag("drag", name));
+                    return;
                 case ActivityIndicator indicator:
                     if (indicator.IsRunning)
                     {
@@ -641,6 +645,9 @@ namespace Xamarin.Forms.Platform.Android
                 case "date":
                     WithValue(rest, "date", (target, value) => ((DatePicker)target.Element).Date = DateTime.ParseExact(value, "yyyy-MM-dd", CultureInfo.InvariantCulture));
                     return;
+                case "drag":
+                    Drag(rest);
+                    return;
                 case "answer":
                     Answer(rest);
                     return;
@@ -768,6 +775,25 @@ namespace Xamarin.Forms.Platform.Android
                 throw new ArgumentException("nothing named '" + (space < 0 ? rest : rest.Substring(0, space)) + "' here");
             }
             act(target, rest.Substring(space + 1));
+        }
+
+        /// <summary>
+        /// A finger drag on a view: its pan gestures hear each point as the offset from where the
+        /// finger went down, then the finger lifts.
+        /// </summary>
+        private static void Drag(string rest)
+        {
+            var words = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            var points = words.Reverse().TakeWhile(w => w.Contains(',')).Reverse()
+                .Select(w => w.Split(',').Select(n => double.Parse(n, CultureInfo.InvariantCulture)).ToArray()).ToList();
+            var name = string.Join(" ", words.Take(words.Length - points.Count));
+            var view = (Find(name)?.Element ?? Look().Page?.FindByName<Element>(name)) as View ?? throw new ArgumentException("nothing named '" + name + "' here");
+            foreach (IPanGestureController pan in view.GestureRecognizers.OfType<PanGestureRecognizer>())
+            {
+                pan.SendPanStarted(view, 1);
+                points.ForEach(p => pan.SendPan(view, p[0], p[1], 1));
+                pan.SendPanCompleted(view, 1);
+            }
         }
 
         private static void Tap(string name)
