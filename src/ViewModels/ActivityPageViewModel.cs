@@ -14,6 +14,7 @@ using JalreVo.Helpers;
 using JalreVo.Helpers.Events;
 using JalreVo.Models.Requests;
 using JalreVo.Services;
+using JalreVo.Views;
 using Xamarin.Forms;
 
 namespace JalreVo.ViewModels
@@ -36,7 +37,7 @@ namespace JalreVo.ViewModels
 
         #region Properties
 
-        public List<string> Tabs { get; } = new List<string> { "Notifications", "Invitations" };
+        public List<string> Tabs { get; } = new List<string> { ActivityPage.Notifications, ActivityPage.Invitations };
 
         private ObservableCollection<UserNotificationGetRequest> _notifications = new ObservableCollection<UserNotificationGetRequest>();
         public ObservableCollection<UserNotificationGetRequest> Notifications
@@ -176,14 +177,14 @@ namespace JalreVo.ViewModels
         /// </summary>
         public async void OnNavigatedTo(INavigationParameters parameters)
         {
-            if (parameters.TryGetValue("Invite", out string inviteId) && !string.IsNullOrEmpty(inviteId))
+            if (parameters.TryGetValue(NavigationDataConstants.Invite, out string inviteId) && !string.IsNullOrEmpty(inviteId))
             {
                 _openInvitationId = inviteId;
                 await RunSafe(LoadInvitations(false), false);
             }
-            else if (parameters.TryGetValue("AcceptInvite", out string acceptId) && !string.IsNullOrEmpty(acceptId))
+            else if (parameters.TryGetValue(NavigationDataConstants.AcceptInvite, out string acceptId) && !string.IsNullOrEmpty(acceptId))
                 await RunSafe(ChangeInvitationStatus(acceptId, UserInviteStatus.Accepted));
-            else if (parameters.TryGetValue("DeclineInvite", out string declineId) && !string.IsNullOrEmpty(declineId))
+            else if (parameters.TryGetValue(NavigationDataConstants.DeclineInvite, out string declineId) && !string.IsNullOrEmpty(declineId))
                 await RunSafe(ChangeInvitationStatus(declineId, UserInviteStatus.Declined));
         }
 
@@ -281,15 +282,15 @@ namespace JalreVo.ViewModels
                 return;
 
             var agreement = new AgreementGetResponse { Id = notification.ResourceId };
-            var parameters = new NavigationParameters { { "Agreement", agreement } };
+            var parameters = new NavigationParameters { { NavigationDataConstants.Agreement, agreement } };
             if (notification.NotificationType == (int)NotificationTypes.Message)
             {
-                parameters.Add("LoadAgreement", agreement);
+                parameters.Add(NavigationDataConstants.LoadAgreement, agreement);
                 await NavigationService.NavigateAsync("AgreementDetailsPage/DiscussionBoardPage", parameters);
             }
             else
             {
-                await NavigationService.NavigateAsync("AgreementDetailsPage", parameters);
+                await NavigationService.NavigateAsync(NavigationConstants.AgreementDetails, parameters);
             }
         }
 

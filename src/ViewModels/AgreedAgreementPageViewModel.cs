@@ -5,6 +5,7 @@ using Prism.Commands;
 using Prism.Navigation;
 using Prism.Services;
 using JalreVo.Models.Requests;
+using JalreVo.Helpers;
 using JalreVo.Services;
 
 namespace JalreVo.ViewModels
@@ -61,7 +62,7 @@ namespace JalreVo.ViewModels
 
         public void OnNavigatedTo(INavigationParameters parameters)
         {
-            if (parameters.ContainsKey("AgreementDetails") && parameters["AgreementDetails"] is UserAgreementDetailsGetResponse details)
+            if (parameters.ContainsKey(NavigationDataConstants.AgreementDetails) && parameters[NavigationDataConstants.AgreementDetails] is UserAgreementDetailsGetResponse details)
             {
                 AgreementCreator = details.Creator?.Fullname;
                 Name = details.Name;

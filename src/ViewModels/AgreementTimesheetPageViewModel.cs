@@ -6,6 +6,7 @@ using Newtonsoft.Json;
 using Prism.Navigation;
 using Prism.Services;
 using JalreVo.Models.Requests;
+using JalreVo.Helpers;
 using JalreVo.Services;
 
 namespace JalreVo.ViewModels
@@ -60,7 +61,7 @@ namespace JalreVo.ViewModels
 
         public async void OnNavigatedTo(INavigationParameters parameters)
         {
-            if (parameters.ContainsKey("Agreement") && parameters["Agreement"] is AgreementGetResponse agreement)
+            if (parameters.ContainsKey(NavigationDataConstants.Agreement) && parameters[NavigationDataConstants.Agreement] is AgreementGetResponse agreement)
             {
                 await RunSafe(LoadTimesheet(agreement.Id));
             }

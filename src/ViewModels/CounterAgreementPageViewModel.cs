@@ -6,6 +6,7 @@ using Prism.Commands;
 using Prism.Navigation;
 using Prism.Services;
 using JalreVo.Models.Requests;
+using JalreVo.Helpers;
 using JalreVo.Services;
 
 namespace JalreVo.ViewModels
@@ -87,9 +88,9 @@ namespace JalreVo.ViewModels
 
         public void OnNavigatedTo(INavigationParameters parameters)
         {
-            if (parameters.ContainsKey("Agreement"))
+            if (parameters.ContainsKey(NavigationDataConstants.Agreement))
             {
-                _agreement = parameters["Agreement"] as AgreementGetResponse;
+                _agreement = parameters[NavigationDataConstants.Agreement] as AgreementGetResponse;
             }
         }
         #endregion

@@ -168,10 +168,10 @@ namespace JalreVo.ViewModels
 
                 var param = new NavigationParameters
                 {
-                    { "Agreement", Agreement },
-                    { "AgreementDetails", AgreementDetails }
+                    { NavigationDataConstants.Agreement, Agreement },
+                    { NavigationDataConstants.AgreementDetails, AgreementDetails }
                 };
-                await NavigationService.NavigateAsync("AddAddOnsPage", param);
+                await NavigationService.NavigateAsync(NavigationConstants.AddAddOns, param);
             });
 
             // The list is upside down, so its last row is the oldest message: reaching it loads
@@ -303,23 +303,23 @@ namespace JalreVo.ViewModels
 
         public void OnNavigatedTo(INavigationParameters parameters)
         {
-            if (parameters.ContainsKey("Agreement"))
+            if (parameters.ContainsKey(NavigationDataConstants.Agreement))
             {
-                Agreement = parameters["Agreement"] as AgreementGetResponse;
+                Agreement = parameters[NavigationDataConstants.Agreement] as AgreementGetResponse;
             }
 
-            if (parameters.ContainsKey("AgreementDetails"))
+            if (parameters.ContainsKey(NavigationDataConstants.AgreementDetails))
             {
-                AgreementDetails = parameters["AgreementDetails"] as UserAgreementDetailsGetResponse;
+                AgreementDetails = parameters[NavigationDataConstants.AgreementDetails] as UserAgreementDetailsGetResponse;
             }
 
-            if (parameters.ContainsKey("DiscussionBoard"))
+            if (parameters.ContainsKey(NavigationDataConstants.DiscussionBoard))
             {
-                DiscussionBoard = parameters["DiscussionBoard"] as DiscussionBoard;
+                DiscussionBoard = parameters[NavigationDataConstants.DiscussionBoard] as DiscussionBoard;
             }
 
             // Coming back from a page reloads the board as it stands.
-            _ = RunSafe(LoadDiscussionBoard(parameters.ContainsKey("LoadAgreement")));
+            _ = RunSafe(LoadDiscussionBoard(parameters.ContainsKey(NavigationDataConstants.LoadAgreement)));
         }
 
         #endregion

@@ -11,6 +11,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using JalreVo.Models.Requests;
+using JalreVo.Helpers;
 using JalreVo.Services;
 using Xamarin.Forms;
 
@@ -100,9 +101,9 @@ namespace JalreVo.ViewModels
                     return;
 
                 IsBusy = true;
-                await NavigationService.NavigateAsync("HistoryDetailsPage", new NavigationParameters
+                await NavigationService.NavigateAsync(NavigationConstants.HistoryDetails, new NavigationParameters
                 {
-                    {"Agreement", new AgreementGetResponse { Id = history.AgreementId, Name = history.Name } }
+                    {NavigationDataConstants.Agreement, new AgreementGetResponse { Id = history.AgreementId, Name = history.Name } }
                 });
                 IsBusy = false;
             });

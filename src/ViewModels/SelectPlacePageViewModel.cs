@@ -6,6 +6,7 @@ using Prism.Navigation;
 using Prism.Services;
 using Xamarin.Forms.GoogleMaps;
 using JalreVo.Models;
+using JalreVo.Helpers;
 using JalreVo.Services;
 
 namespace JalreVo.ViewModels
@@ -80,7 +81,7 @@ namespace JalreVo.ViewModels
                 // Nothing to hand back until a place is chosen.
                 if (ActualPin != null)
                 {
-                    await NavigationService.GoBackAsync(new NavigationParameters { { "Location", ActualPin } });
+                    await NavigationService.GoBackAsync(new NavigationParameters { { NavigationDataConstants.Location, ActualPin } });
                 }
             });
         }

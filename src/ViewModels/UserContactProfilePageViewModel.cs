@@ -3,6 +3,7 @@ using Microsoft.AppCenter.Analytics;
 using Prism.Navigation;
 using Prism.Services;
 using JalreVo.Models.Requests;
+using JalreVo.Helpers;
 using JalreVo.Services;
 
 namespace JalreVo.ViewModels
@@ -56,7 +57,7 @@ namespace JalreVo.ViewModels
         /// </summary>
         public void OnNavigatedTo(INavigationParameters parameters)
         {
-            if (!(parameters["UserContactProfile"] is UserContactGetRequest contact))
+            if (!(parameters[NavigationDataConstants.UserContactProfile] is UserContactGetRequest contact))
                 return;
 
             Contact = contact;
