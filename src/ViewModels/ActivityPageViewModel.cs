@@ -25,6 +25,7 @@ namespace JalreVo.ViewModels
     /// </summary>
     public class ActivityPageViewModel : BaseViewModel, INavigatedAware
     {
+        #region Members
         private const int PageSize = 20;
 
         private readonly IEventAggregator _eventAggregator;
@@ -34,6 +35,7 @@ namespace JalreVo.ViewModels
         private bool _moreInvitations;
         // An invite link's invitation, kept open on every reload of the list.
         private string _openInvitationId;
+        #endregion
 
         #region Properties
 
@@ -122,6 +124,7 @@ namespace JalreVo.ViewModels
 
         #endregion
 
+        #region Constructors
         public ActivityPageViewModel(INavigationService navigationService, IApiManager apiManager, IUserDialogs userDialogs,
             IPageDialogService pageDialogService, IEventAggregator eventAggregator)
             : base(navigationService, apiManager, userDialogs, pageDialogService)
@@ -164,33 +167,9 @@ namespace JalreVo.ViewModels
                 OnRefreshInvitationsCommand.Execute();
             });
         }
-
-        #region Navigation
-
-        public void OnNavigatedFrom(INavigationParameters parameters)
-        {
-        }
-
-        /// <summary>
-        /// App links hand over an invitation id: accept and decline links act on it at once, an
-        /// invite link opens it.
-        /// </summary>
-        public async void OnNavigatedTo(INavigationParameters parameters)
-        {
-            if (parameters.TryGetValue(NavigationDataConstants.Invite, out string inviteId) && !string.IsNullOrEmpty(inviteId))
-            {
-                _openInvitationId = inviteId;
-                await RunSafe(LoadInvitations(false), false);
-            }
-            else if (parameters.TryGetValue(NavigationDataConstants.AcceptInvite, out string acceptId) && !string.IsNullOrEmpty(acceptId))
-                await RunSafe(ChangeInvitationStatus(acceptId, UserInviteStatus.Accepted));
-            else if (parameters.TryGetValue(NavigationDataConstants.DeclineInvite, out string declineId) && !string.IsNullOrEmpty(declineId))
-                await RunSafe(ChangeInvitationStatus(declineId, UserInviteStatus.Declined));
-        }
-
         #endregion
 
-        #region Loading
+        #region Methods
 
         private async Task LoadNotifications(bool loadMore)
         {
@@ -245,10 +224,6 @@ namespace JalreVo.ViewModels
             return JsonConvert.DeserializeObject<List<TItem>>(body) ?? new List<TItem>();
         }
 
-        #endregion
-
-        #region Actions
-
         private async Task ChangeInvitationStatus(string inviteId, UserInviteStatus status)
         {
             if (string.IsNullOrEmpty(inviteId))
@@ -292,6 +267,31 @@ namespace JalreVo.ViewModels
             {
                 await NavigationService.NavigateAsync(NavigationConstants.AgreementDetails, parameters);
             }
+        }
+
+        #endregion
+
+        #region Interface Implementation
+
+        public void OnNavigatedFrom(INavigationParameters parameters)
+        {
+        }
+
+        /// <summary>
+        /// App links hand over an invitation id: accept and decline links act on it at once, an
+        /// invite link opens it.
+        /// </summary>
+        public async void OnNavigatedTo(INavigationParameters parameters)
+        {
+            if (parameters.TryGetValue(NavigationDataConstants.Invite, out string inviteId) && !string.IsNullOrEmpty(inviteId))
+            {
+                _openInvitationId = inviteId;
+                await RunSafe(LoadInvitations(false), false);
+            }
+            else if (parameters.TryGetValue(NavigationDataConstants.AcceptInvite, out string acceptId) && !string.IsNullOrEmpty(acceptId))
+                await RunSafe(ChangeInvitationStatus(acceptId, UserInviteStatus.Accepted));
+            else if (parameters.TryGetValue(NavigationDataConstants.DeclineInvite, out string declineId) && !string.IsNullOrEmpty(declineId))
+                await RunSafe(ChangeInvitationStatus(declineId, UserInviteStatus.Declined));
         }
 
         #endregion

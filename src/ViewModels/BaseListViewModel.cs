@@ -15,12 +15,6 @@ namespace JalreVo.ViewModels
     /// </summary>
     public class BaseListViewModel<T> : BaseViewModel
     {
-        public BaseListViewModel(INavigationService navigationService, IApiManager apiManager, IUserDialogs userDialogs, IPageDialogService pageDialogService)
-            : base(navigationService, apiManager, userDialogs, pageDialogService)
-        {
-            ToolbarItemCommand = new DelegateCommand<string>(OnToolBarItemSelected);
-        }
-
         #region Properties
 
         private ObservableCollection<T> _data = new ObservableCollection<T>();
@@ -78,11 +72,22 @@ namespace JalreVo.ViewModels
                 }
             }
         }
+        #endregion
 
+        #region Commands
         public DelegateCommand<string> ToolbarItemCommand { get; }
 
         #endregion
 
+        #region Constructors
+        public BaseListViewModel(INavigationService navigationService, IApiManager apiManager, IUserDialogs userDialogs, IPageDialogService pageDialogService)
+            : base(navigationService, apiManager, userDialogs, pageDialogService)
+        {
+            ToolbarItemCommand = new DelegateCommand<string>(OnToolBarItemSelected);
+        }
+        #endregion
+
+        #region Methods
         protected void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             RaisePropertyChanged(propertyName);
@@ -101,5 +106,6 @@ namespace JalreVo.ViewModels
         public virtual void OnToolBarItemSelected(string toolbarItem)
         {
         }
+        #endregion
     }
 }

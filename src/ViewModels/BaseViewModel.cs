@@ -18,7 +18,7 @@ namespace JalreVo.ViewModels
     /// </summary>
     public class BaseViewModel : BindableBase
     {
-        #region Services
+        #region Members
 
         protected INavigationService NavigationService { get; }
 
@@ -29,17 +29,6 @@ namespace JalreVo.ViewModels
         protected IPageDialogService PageDialogService { get; }
 
         #endregion
-
-        public BaseViewModel(INavigationService navigationService, IApiManager apiManager, IUserDialogs userDialogs, IPageDialogService pageDialogService)
-        {
-            NavigationService = navigationService;
-            _apiManager = apiManager;
-            AcrPageDialog = userDialogs;
-            // Some pages pass null although they were given a dialog service, yet still show
-            // alerts, so fall back to the app's own.
-            PageDialogService = pageDialogService
-                ?? ((Prism.Unity.PrismApplication)Application.Current).Container.Resolve<IPageDialogService>();
-        }
 
         #region Properties
 
@@ -66,6 +55,20 @@ namespace JalreVo.ViewModels
 
         #endregion
 
+        #region Constructors
+        public BaseViewModel(INavigationService navigationService, IApiManager apiManager, IUserDialogs userDialogs, IPageDialogService pageDialogService)
+        {
+            NavigationService = navigationService;
+            _apiManager = apiManager;
+            AcrPageDialog = userDialogs;
+            // Some pages pass null although they were given a dialog service, yet still show
+            // alerts, so fall back to the app's own.
+            PageDialogService = pageDialogService
+                ?? ((Prism.Unity.PrismApplication)Application.Current).Container.Resolve<IPageDialogService>();
+        }
+        #endregion
+
+        #region Methods
         /// <summary>
         /// Awaits a page's work with the loading mask shown (unless showLoading is false). A
         /// failure is tracked and told to the user with an alert once the mask is gone; either way
@@ -140,5 +143,6 @@ namespace JalreVo.ViewModels
             }
             return null;
         }
+        #endregion
     }
 }
