@@ -17,8 +17,10 @@ namespace JalreVo.ViewModels
     /// </summary>
     public class CreateContactPageViewModel : PersonBaseViewModel
     {
+        #region Members
         private readonly IValidationService _validationService;
         private readonly IEventAggregator _eventAggregator;
+        #endregion
 
         #region Properties
 
@@ -38,6 +40,7 @@ namespace JalreVo.ViewModels
 
         #endregion
 
+        #region Constructors
         public CreateContactPageViewModel(INavigationService navigationService, IApiManager apiManager, IUserDialogs userDialogs,
             IPageDialogService pageDialogService, IValidationService validationService, IEventAggregator eventAggregator)
             : base(navigationService, apiManager, userDialogs, pageDialogService)
@@ -52,7 +55,9 @@ namespace JalreVo.ViewModels
 
             UserProfile.EmailField.NotValidMessageError = AppResources.EmailRequired;
         }
+        #endregion
 
+        #region Methods
         /// <summary>
         /// Checks the e-mail first, then both names, so only one alert shows per attempt.
         /// </summary>
@@ -92,5 +97,6 @@ namespace JalreVo.ViewModels
             IsSubmitted = true;
             _eventAggregator.GetEvent<UpdatePeopleListEvent>().Publish(true);
         }
+        #endregion
     }
 }

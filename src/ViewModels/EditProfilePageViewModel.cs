@@ -23,7 +23,7 @@ namespace JalreVo.ViewModels
     /// </summary>
     public class EditProfilePageViewModel : PersonBaseViewModel, INavigatedAware
     {
-        #region Private Fields
+        #region Members
 
         private readonly IMedia _mediaService;
         private readonly IFileUploader _fileUploader;
@@ -64,6 +64,7 @@ namespace JalreVo.ViewModels
 
         #endregion
 
+        #region Constructors
         public EditProfilePageViewModel(INavigationService navigationService, IApiManager apiManager, IUserDialogs userDialogs, IPageDialogService pageDialogService,
             IMedia media, IFileUploader fileUploader)
             : base(navigationService, apiManager, userDialogs, pageDialogService)
@@ -80,7 +81,9 @@ namespace JalreVo.ViewModels
             OnChangePasswordCommand = new DelegateCommand(async () => await NavigationService.NavigateAsync(NavigationConstants.ChangePassword));
             OnEditSignatureCommand = new DelegateCommand(async () => await NavigationService.NavigateAsync(NavigationConstants.EditSignature));
         }
+        #endregion
 
+        #region Methods
         /// <summary>
         /// The names are required, as at registration; nothing is sent while one is empty.
         /// </summary>
@@ -169,8 +172,9 @@ namespace JalreVo.ViewModels
                 await NavigationService.GoBackAsync();
             }
         }
+        #endregion
 
-        #region Navigation
+        #region Interface Implementation
 
         public void OnNavigatedFrom(INavigationParameters parameters)
         {

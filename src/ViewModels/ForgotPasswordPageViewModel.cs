@@ -18,7 +18,9 @@ namespace JalreVo.ViewModels
     /// </summary>
     public class ForgotPasswordPageViewModel : BaseViewModel
     {
+        #region Members
         private readonly IValidationService _validationService;
+        #endregion
 
         #region Properties
 
@@ -49,6 +51,7 @@ namespace JalreVo.ViewModels
 
         #endregion
 
+        #region Constructors
         public ForgotPasswordPageViewModel(INavigationService navigationService, IApiManager apiManager, IUserDialogs userDialogs, IPageDialogService pageDialogService, IValidationService validationService)
             : base(navigationService, apiManager, userDialogs, pageDialogService)
         {
@@ -59,7 +62,9 @@ namespace JalreVo.ViewModels
             OnSendCommand = new DelegateCommand(async () => await Validate());
             OnCancelCommand = new DelegateCommand(async () => await NavigationService.GoBackAsync());
         }
+        #endregion
 
+        #region Methods
         private async Task Validate()
         {
             if (IsBusy)
@@ -103,5 +108,6 @@ namespace JalreVo.ViewModels
                 await PageDialogService.DisplayAlertAsync(AppResources.ErrorTitle, errors?.Errors?.FirstOrDefault() ?? AppResources.ErrorLoadingData, AppResources.OkAlertButton);
             }
         }
+        #endregion
     }
 }

@@ -26,7 +26,7 @@ namespace JalreVo.ViewModels
     /// </summary>
     public class LoginPageViewModel : BaseViewModel, INavigatedAware
     {
-        #region Private Fields
+        #region Members
 
         private readonly IValidationService _validationService;
         private readonly IVersionTracking _versionTracking;
@@ -108,6 +108,7 @@ namespace JalreVo.ViewModels
 
         #endregion
 
+        #region Constructors
         public LoginPageViewModel(INavigationService navigationService, IApiManager apiManager, IUserDialogs userDialogs, IPageDialogService pageDialogService,
             IValidationService validationService, IVersionTracking versionTracking, IFirebasePushNotification firebasePushNotification, IOAuth2Service oAuth2Service)
             : base(navigationService, apiManager, userDialogs, pageDialogService)
@@ -136,7 +137,9 @@ namespace JalreVo.ViewModels
             OnLoginWithLinkedInCommand = new DelegateCommand(() => Authenticate(SocialAuthTypes.LinkedInAuth, Config.LinkedInClientID, Config.LinkedInClientSecret, "r_liteprofile r_emailaddress",
                 Config.LinkedInAuthorizeUrl, Config.LinkedInRedirectUrl, Config.LinkedInAccessTokenUrl));
         }
+        #endregion
 
+        #region Methods
         /// <summary>
         /// Marks each field from its own value, so a field fixed on a later try is cleared; nothing
         /// is sent while either one is wrong.
@@ -292,7 +295,9 @@ namespace JalreVo.ViewModels
 
             await PageDialogService.DisplayAlertAsync(AppResources.ErrorTitle, errors?.Errors?.FirstOrDefault() ?? AppResources.ErrorLoadingData, AppResources.OkAlertButton);
         }
+        #endregion
 
+        #region Interface Implementation
         public void OnNavigatedFrom(INavigationParameters parameters)
         {
         }
@@ -309,6 +314,7 @@ namespace JalreVo.ViewModels
                 await RunSafe(ConfirmEmail(confirmUserEmail));
             }
         }
+        #endregion
 
         /// <summary>
         /// The part of the sign-in answer the app keeps.

@@ -25,7 +25,7 @@ namespace JalreVo.ViewModels
     /// </summary>
     public class RegisterPageViewModel : BaseViewModel
     {
-        #region Private Fields
+        #region Members
 
         private readonly IValidationService _validationService;
         private readonly IMedia _mediaService;
@@ -139,6 +139,7 @@ namespace JalreVo.ViewModels
 
         #endregion
 
+        #region Constructors
         public RegisterPageViewModel(INavigationService navigationService, IApiManager apiManager, IUserDialogs userDialogs, IPageDialogService pageDialogService,
             IValidationService validationService, IMedia media)
             : base(navigationService, apiManager, userDialogs, pageDialogService)
@@ -160,7 +161,9 @@ namespace JalreVo.ViewModels
             OnCancelCommand = new DelegateCommand(async () => await NavigationService.GoBackAsync());
             OnChoosePhotoCommand = new DelegateCommand(async () => await ChoosePhoto());
         }
+        #endregion
 
+        #region Methods
         /// <summary>
         /// Every field is marked from its own value on each try, so all mistakes show at once and
         /// fixed ones clear; nothing is sent while any is wrong.
@@ -246,5 +249,6 @@ namespace JalreVo.ViewModels
                 User.Image = photo.Path;
             }
         }
+        #endregion
     }
 }

@@ -22,7 +22,7 @@ namespace JalreVo.ViewModels
     /// </summary>
     public class ResetPasswordPageViewModel : BaseViewModel, INavigatedAware
     {
-        #region Private Fields
+        #region Members
 
         private readonly IValidationService _validationService;
 
@@ -80,6 +80,7 @@ namespace JalreVo.ViewModels
 
         #endregion
 
+        #region Constructors
         public ResetPasswordPageViewModel(INavigationService navigationService, IApiManager apiManager, IUserDialogs userDialogs, IPageDialogService pageDialogService, IValidationService validationService)
             : base(navigationService, apiManager, userDialogs, pageDialogService)
         {
@@ -102,7 +103,9 @@ namespace JalreVo.ViewModels
                 }
             });
         }
+        #endregion
 
+        #region Methods
         private async Task Validate()
         {
             if (IsBusy)
@@ -183,7 +186,9 @@ namespace JalreVo.ViewModels
 
             await PageDialogService.DisplayAlertAsync(AppResources.ErrorTitle, errors?.Errors?.FirstOrDefault() ?? AppResources.ErrorLoadingData, AppResources.OkAlertButton);
         }
+        #endregion
 
+        #region Interface Implementation
         public void OnNavigatedFrom(INavigationParameters parameters)
         {
         }
@@ -200,5 +205,6 @@ namespace JalreVo.ViewModels
                 IsSocialProfile = true;
             }
         }
+        #endregion
     }
 }

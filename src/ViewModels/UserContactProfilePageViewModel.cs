@@ -39,14 +39,16 @@ namespace JalreVo.ViewModels
 
         #endregion
 
+        #region Constructors
         public UserContactProfilePageViewModel(INavigationService navigationService, IApiManager apiManager, IUserDialogs userDialogs,
             IPageDialogService pageDialogService)
             : base(navigationService, apiManager, userDialogs, pageDialogService)
         {
             Analytics.TrackEvent("User Navigated to User Contact Profile Page");
         }
+        #endregion
 
-        #region Navigation
+        #region Interface Implementation
 
         public void OnNavigatedFrom(INavigationParameters parameters)
         {

@@ -67,6 +67,7 @@ namespace JalreVo.ViewModels
 
         #endregion
 
+        #region Constructors
         public UserProfilePageViewModel(INavigationService navigationService, IApiManager apiManager, IUserDialogs userDialogs, IPageDialogService pageDialogService)
             : base(navigationService, apiManager, userDialogs, pageDialogService)
         {
@@ -83,7 +84,9 @@ namespace JalreVo.ViewModels
             OnChangeSecretQuestionCommand = new DelegateCommand(async () => await NavigationService.NavigateAsync(NavigationConstants.ChangeSecretQuestion));
             OnEditSignatureCommand = new DelegateCommand(async () => await NavigationService.NavigateAsync(NavigationConstants.EditSignature));
         }
+        #endregion
 
+        #region Methods
         /// <summary>
         /// The server's profile in the form the profile screens bind to.
         /// </summary>
@@ -120,8 +123,9 @@ namespace JalreVo.ViewModels
                 RaisePropertyChanged(name);
             }
         }
+        #endregion
 
-        #region Navigation
+        #region Interface Implementation
 
         public void OnNavigatedFrom(INavigationParameters parameters)
         {
