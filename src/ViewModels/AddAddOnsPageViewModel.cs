@@ -64,7 +64,9 @@ namespace JalreVo.ViewModels
             get => _subscriptions;
             set => SetProperty(ref _subscriptions, value);
         }
+        #endregion
 
+        #region Commands
         public DelegateCommand<AddOnsByTypeGetResponse> OnMediaItemTappedCommand { get; }
 
         public DelegateCommand<SubscriptionsGetRequest> OnMembershipDetails { get; set; }
@@ -149,7 +151,7 @@ namespace JalreVo.ViewModels
         }
         #endregion
 
-        #region Navigation
+        #region Interface Implementation
         public void OnNavigatedFrom(INavigationParameters parameters)
         {
         }

@@ -37,7 +37,9 @@ namespace JalreVo.ViewModels
             get => _date;
             set => SetProperty(ref _date, value);
         }
+        #endregion
 
+        #region Commands
         public DelegateCommand OnBackCommand { get; }
 
         #endregion

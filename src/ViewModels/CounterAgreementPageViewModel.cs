@@ -16,9 +16,11 @@ namespace JalreVo.ViewModels
     /// </summary>
     public class CounterAgreementPageViewModel : BaseViewModel, INavigatedAware
     {
-        #region Properties
-
+        #region Members
         private AgreementGetResponse _agreement;
+        #endregion
+
+        #region Properties
 
         private string _counterDescription;
         public string CounterDescription
@@ -33,7 +35,9 @@ namespace JalreVo.ViewModels
             get => _isSubmitted;
             set => SetProperty(ref _isSubmitted, value);
         }
+        #endregion
 
+        #region Commands
         public DelegateCommand OnCounterCommand { get; }
 
         public DelegateCommand OnBackCommand { get; }

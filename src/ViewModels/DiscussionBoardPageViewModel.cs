@@ -26,16 +26,18 @@ namespace JalreVo.ViewModels
     /// </summary>
     public class DiscussionBoardPageViewModel : BaseViewModel, INavigatedAware
     {
+        #region Members
         private const int PageSize = 20;
 
         private readonly IMedia _mediaService;
-
-        #region Properties
 
         /// <summary>
         /// Next page to request, starting at 1; every full load starts again from 1.
         /// </summary>
         private int _pageNumber = 1;
+        #endregion
+
+        #region Properties
 
         private AgreementGetResponse _agreement;
         public AgreementGetResponse Agreement
@@ -98,7 +100,9 @@ namespace JalreVo.ViewModels
             get => _loadMoreEnable;
             set => SetProperty(ref _loadMoreEnable, value);
         }
+        #endregion
 
+        #region Commands
         public DelegateCommand OnSendCommand { get; }
 
         public DelegateCommand AddImageCommand { get; }

@@ -32,6 +32,21 @@ namespace JalreVo.ViewModels
         #endregion
 
         #region Properties
+        public bool LoadMoreEnable
+        {
+            get { return _loadMoreEnable; }
+            set
+            {
+                if (_loadMoreEnable == value)
+                    return;
+
+                _loadMoreEnable = value;
+                RaisePropertyChanged(nameof(LoadMoreEnable));
+            }
+        }
+        #endregion
+
+        #region Commands
         public DelegateCommand<AgreementHistoryGetResponse> OnUserAgreementsHistoryDetailsCommand
         {
             get { return _onUserAgreementsHistoryDetailsCommand; }
@@ -70,22 +85,9 @@ namespace JalreVo.ViewModels
                 RaisePropertyChanged(nameof(OnRefreshCommand));
             }
         }
-
-        public bool LoadMoreEnable
-        {
-            get { return _loadMoreEnable; }
-            set
-            {
-                if (_loadMoreEnable == value)
-                    return;
-
-                _loadMoreEnable = value;
-                RaisePropertyChanged(nameof(LoadMoreEnable));
-            }
-        }
         #endregion
 
-        #region Constructor
+        #region Constructors
         public HistoryPageViewModel(
             INavigationService navigationService,
             IApiManager apiManager,
@@ -194,7 +196,7 @@ namespace JalreVo.ViewModels
         }
         #endregion
 
-        #region Event Overrides
+        #region Interface Implementation
         public void OnNavigatedFrom(INavigationParameters parameters)
         {
         }

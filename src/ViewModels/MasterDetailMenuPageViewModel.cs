@@ -20,7 +20,9 @@ namespace JalreVo.ViewModels
 
         #region Properties
         public ObservableCollection<MasterPageItem> MasterPageItems { get; }
+        #endregion
 
+        #region Commands
         public DelegateCommand<MasterPageItem> NavigateCommand { get; }
 
         public DelegateCommand OnGiveUsFeedbackCommand { get; }

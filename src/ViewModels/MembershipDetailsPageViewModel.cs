@@ -53,7 +53,9 @@ namespace JalreVo.ViewModels
             get => _flowListHeight;
             set => SetProperty(ref _flowListHeight, value);
         }
+        #endregion
 
+        #region Commands
         public DelegateCommand OnPurchaseSubscriptionCommand { get; }
 
         public DelegateCommand<SubscriptionAddon> OnAddOnToolsItemTappedCommand { get; }
@@ -131,7 +133,7 @@ namespace JalreVo.ViewModels
         }
         #endregion
 
-        #region Navigation
+        #region Interface Implementation
         public void OnNavigatedFrom(INavigationParameters parameters)
         {
         }

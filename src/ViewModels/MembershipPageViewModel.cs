@@ -19,8 +19,6 @@ namespace JalreVo.ViewModels
     public class MembershipPageViewModel : BaseListViewModel<SubscriptionsGetRequest>, IMembership, INavigatedAware
     {
         #region Properties
-        public DelegateCommand<SubscriptionsGetRequest> OnMembershipDetails { get; set; }
-
         private ObservableCollection<SubscriptionsGetRequest> _subscriptions;
         /// <summary>
         /// The same plans as Data; the list's height is measured from it.
@@ -30,6 +28,10 @@ namespace JalreVo.ViewModels
             get => _subscriptions;
             set => SetProperty(ref _subscriptions, value);
         }
+        #endregion
+
+        #region Commands
+        public DelegateCommand<SubscriptionsGetRequest> OnMembershipDetails { get; set; }
         #endregion
 
         #region Constructors
@@ -60,7 +62,7 @@ namespace JalreVo.ViewModels
         }
         #endregion
 
-        #region Navigation
+        #region Interface Implementation
         public void OnNavigatedFrom(INavigationParameters parameters)
         {
         }

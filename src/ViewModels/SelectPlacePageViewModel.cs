@@ -62,7 +62,9 @@ namespace JalreVo.ViewModels
             get => _actualPin;
             set => SetProperty(ref _actualPin, value);
         }
+        #endregion
 
+        #region Commands
         public DelegateCommand SearchCommand { get; }
         public DelegateCommand<GooglePlaceAutoCompletePrediction> OnPlaceSelectedCommand { get; }
         public DelegateCommand OnSaveCommand { get; }
