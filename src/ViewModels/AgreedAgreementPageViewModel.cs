@@ -5,6 +5,7 @@ using Prism.Commands;
 using Prism.Navigation;
 using Prism.Services;
 using JalreVo.Models.Requests;
+using JalreVo.Helpers;
 using JalreVo.Services;
 
 namespace JalreVo.ViewModels
@@ -36,7 +37,9 @@ namespace JalreVo.ViewModels
             get => _date;
             set => SetProperty(ref _date, value);
         }
+        #endregion
 
+        #region Commands
         public DelegateCommand OnBackCommand { get; }
 
         #endregion
@@ -61,7 +64,7 @@ namespace JalreVo.ViewModels
 
         public void OnNavigatedTo(INavigationParameters parameters)
         {
-            if (parameters.ContainsKey("AgreementDetails") && parameters["AgreementDetails"] is UserAgreementDetailsGetResponse details)
+            if (parameters.ContainsKey(NavigationDataConstants.AgreementDetails) && parameters[NavigationDataConstants.AgreementDetails] is UserAgreementDetailsGetResponse details)
             {
                 AgreementCreator = details.Creator?.Fullname;
                 Name = details.Name;

@@ -6,6 +6,7 @@ using Prism.Commands;
 using Prism.Navigation;
 using Prism.Services;
 using JalreVo.Models.Requests;
+using JalreVo.Helpers;
 using JalreVo.Services;
 
 namespace JalreVo.ViewModels
@@ -15,9 +16,11 @@ namespace JalreVo.ViewModels
     /// </summary>
     public class CounterAgreementPageViewModel : BaseViewModel, INavigatedAware
     {
-        #region Properties
-
+        #region Members
         private AgreementGetResponse _agreement;
+        #endregion
+
+        #region Properties
 
         private string _counterDescription;
         public string CounterDescription
@@ -32,7 +35,9 @@ namespace JalreVo.ViewModels
             get => _isSubmitted;
             set => SetProperty(ref _isSubmitted, value);
         }
+        #endregion
 
+        #region Commands
         public DelegateCommand OnCounterCommand { get; }
 
         public DelegateCommand OnBackCommand { get; }
@@ -87,9 +92,9 @@ namespace JalreVo.ViewModels
 
         public void OnNavigatedTo(INavigationParameters parameters)
         {
-            if (parameters.ContainsKey("Agreement"))
+            if (parameters.ContainsKey(NavigationDataConstants.Agreement))
             {
-                _agreement = parameters["Agreement"] as AgreementGetResponse;
+                _agreement = parameters[NavigationDataConstants.Agreement] as AgreementGetResponse;
             }
         }
         #endregion

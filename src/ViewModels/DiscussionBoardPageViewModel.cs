@@ -26,16 +26,18 @@ namespace JalreVo.ViewModels
     /// </summary>
     public class DiscussionBoardPageViewModel : BaseViewModel, INavigatedAware
     {
+        #region Members
         private const int PageSize = 20;
 
         private readonly IMedia _mediaService;
-
-        #region Properties
 
         /// <summary>
         /// Next page to request, starting at 1; every full load starts again from 1.
         /// </summary>
         private int _pageNumber = 1;
+        #endregion
+
+        #region Properties
 
         private AgreementGetResponse _agreement;
         public AgreementGetResponse Agreement
@@ -98,7 +100,9 @@ namespace JalreVo.ViewModels
             get => _loadMoreEnable;
             set => SetProperty(ref _loadMoreEnable, value);
         }
+        #endregion
 
+        #region Commands
         public DelegateCommand OnSendCommand { get; }
 
         public DelegateCommand AddImageCommand { get; }
@@ -168,10 +172,10 @@ namespace JalreVo.ViewModels
 
                 var param = new NavigationParameters
                 {
-                    { "Agreement", Agreement },
-                    { "AgreementDetails", AgreementDetails }
+                    { NavigationDataConstants.Agreement, Agreement },
+                    { NavigationDataConstants.AgreementDetails, AgreementDetails }
                 };
-                await NavigationService.NavigateAsync("AddAddOnsPage", param);
+                await NavigationService.NavigateAsync(NavigationConstants.AddAddOns, param);
             });
 
             // The list is upside down, so its last row is the oldest message: reaching it loads
@@ -303,23 +307,23 @@ namespace JalreVo.ViewModels
 
         public void OnNavigatedTo(INavigationParameters parameters)
         {
-            if (parameters.ContainsKey("Agreement"))
+            if (parameters.ContainsKey(NavigationDataConstants.Agreement))
             {
-                Agreement = parameters["Agreement"] as AgreementGetResponse;
+                Agreement = parameters[NavigationDataConstants.Agreement] as AgreementGetResponse;
             }
 
-            if (parameters.ContainsKey("AgreementDetails"))
+            if (parameters.ContainsKey(NavigationDataConstants.AgreementDetails))
             {
-                AgreementDetails = parameters["AgreementDetails"] as UserAgreementDetailsGetResponse;
+                AgreementDetails = parameters[NavigationDataConstants.AgreementDetails] as UserAgreementDetailsGetResponse;
             }
 
-            if (parameters.ContainsKey("DiscussionBoard"))
+            if (parameters.ContainsKey(NavigationDataConstants.DiscussionBoard))
             {
-                DiscussionBoard = parameters["DiscussionBoard"] as DiscussionBoard;
+                DiscussionBoard = parameters[NavigationDataConstants.DiscussionBoard] as DiscussionBoard;
             }
 
             // Coming back from a page reloads the board as it stands.
-            _ = RunSafe(LoadDiscussionBoard(parameters.ContainsKey("LoadAgreement")));
+            _ = RunSafe(LoadDiscussionBoard(parameters.ContainsKey(NavigationDataConstants.LoadAgreement)));
         }
 
         #endregion

@@ -11,6 +11,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using JalreVo.Models.Requests;
+using JalreVo.Helpers;
 using JalreVo.Services;
 using Xamarin.Forms;
 
@@ -31,6 +32,21 @@ namespace JalreVo.ViewModels
         #endregion
 
         #region Properties
+        public bool LoadMoreEnable
+        {
+            get { return _loadMoreEnable; }
+            set
+            {
+                if (_loadMoreEnable == value)
+                    return;
+
+                _loadMoreEnable = value;
+                RaisePropertyChanged(nameof(LoadMoreEnable));
+            }
+        }
+        #endregion
+
+        #region Commands
         public DelegateCommand<AgreementHistoryGetResponse> OnUserAgreementsHistoryDetailsCommand
         {
             get { return _onUserAgreementsHistoryDetailsCommand; }
@@ -69,22 +85,9 @@ namespace JalreVo.ViewModels
                 RaisePropertyChanged(nameof(OnRefreshCommand));
             }
         }
-
-        public bool LoadMoreEnable
-        {
-            get { return _loadMoreEnable; }
-            set
-            {
-                if (_loadMoreEnable == value)
-                    return;
-
-                _loadMoreEnable = value;
-                RaisePropertyChanged(nameof(LoadMoreEnable));
-            }
-        }
         #endregion
 
-        #region Constructor
+        #region Constructors
         public HistoryPageViewModel(
             INavigationService navigationService,
             IApiManager apiManager,
@@ -100,9 +103,9 @@ namespace JalreVo.ViewModels
                     return;
 
                 IsBusy = true;
-                await NavigationService.NavigateAsync("HistoryDetailsPage", new NavigationParameters
+                await NavigationService.NavigateAsync(NavigationConstants.HistoryDetails, new NavigationParameters
                 {
-                    {"Agreement", new AgreementGetResponse { Id = history.AgreementId, Name = history.Name } }
+                    {NavigationDataConstants.Agreement, new AgreementGetResponse { Id = history.AgreementId, Name = history.Name } }
                 });
                 IsBusy = false;
             });
@@ -193,7 +196,7 @@ namespace JalreVo.ViewModels
         }
         #endregion
 
-        #region Event Overrides
+        #region Interface Implementation
         public void OnNavigatedFrom(INavigationParameters parameters)
         {
         }

@@ -6,6 +6,7 @@ using Prism.Navigation;
 using Prism.Services;
 using Xamarin.Forms.GoogleMaps;
 using JalreVo.Models;
+using JalreVo.Helpers;
 using JalreVo.Services;
 
 namespace JalreVo.ViewModels
@@ -61,7 +62,9 @@ namespace JalreVo.ViewModels
             get => _actualPin;
             set => SetProperty(ref _actualPin, value);
         }
+        #endregion
 
+        #region Commands
         public DelegateCommand SearchCommand { get; }
         public DelegateCommand<GooglePlaceAutoCompletePrediction> OnPlaceSelectedCommand { get; }
         public DelegateCommand OnSaveCommand { get; }
@@ -80,7 +83,7 @@ namespace JalreVo.ViewModels
                 // Nothing to hand back until a place is chosen.
                 if (ActualPin != null)
                 {
-                    await NavigationService.GoBackAsync(new NavigationParameters { { "Location", ActualPin } });
+                    await NavigationService.GoBackAsync(new NavigationParameters { { NavigationDataConstants.Location, ActualPin } });
                 }
             });
         }

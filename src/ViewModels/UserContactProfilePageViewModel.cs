@@ -3,6 +3,7 @@ using Microsoft.AppCenter.Analytics;
 using Prism.Navigation;
 using Prism.Services;
 using JalreVo.Models.Requests;
+using JalreVo.Helpers;
 using JalreVo.Services;
 
 namespace JalreVo.ViewModels
@@ -38,14 +39,16 @@ namespace JalreVo.ViewModels
 
         #endregion
 
+        #region Constructors
         public UserContactProfilePageViewModel(INavigationService navigationService, IApiManager apiManager, IUserDialogs userDialogs,
             IPageDialogService pageDialogService)
             : base(navigationService, apiManager, userDialogs, pageDialogService)
         {
             Analytics.TrackEvent("User Navigated to User Contact Profile Page");
         }
+        #endregion
 
-        #region Navigation
+        #region Interface Implementation
 
         public void OnNavigatedFrom(INavigationParameters parameters)
         {
@@ -56,7 +59,7 @@ namespace JalreVo.ViewModels
         /// </summary>
         public void OnNavigatedTo(INavigationParameters parameters)
         {
-            if (!(parameters["UserContactProfile"] is UserContactGetRequest contact))
+            if (!(parameters[NavigationDataConstants.UserContactProfile] is UserContactGetRequest contact))
                 return;
 
             Contact = contact;
