@@ -40,6 +40,10 @@ namespace JalreVo.ViewModels
             {
                 new QuickTourItem { Step = QuickTourStep.Welcome, ImageUri = "quicktour_welcome.png" },
                 new QuickTourItem { Step = QuickTourStep.Step1, ImageUri = "quicktour_step1.png" },
+                new QuickTourItem { Step = QuickTourStep.Step2, ImageUri = "quicktour_step2.png" },
+                new QuickTourItem { Step = QuickTourStep.Step3, ImageUri = "quicktour_step3.png" },
+                new QuickTourItem { Step = QuickTourStep.Step4, ImageUri = "quicktour_step4.png" },
+                new QuickTourItem { Step = QuickTourStep.Step5, ImageUri = "quicktour_step5.png" },
                 new QuickTourItem { Step = QuickTourStep.Finish, ImageUri = "quicktour_finish.png" },
             };
             OnSkipCommand = new DelegateCommand(OnSkip);

@@ -12,12 +12,16 @@ namespace JalreVo.Tests
             host.Launch();
 
             var first = host.Screen("show");
-            Assert.Contains("1/3: [image quicktour_welcome.png]", first);
+            Assert.Contains("1/7: [image quicktour_welcome.png]", first);
             Assert.Contains("[tap SkipView]", first);
             Assert.DoesNotContain("Go to my agreements", first);
 
-            var last = host.Screen("pick CarouselQuicktour 3");
-            Assert.Contains("3/3: [image quicktour_finish.png]", last);
+            var step2 = host.Screen("pick CarouselQuicktour 3");
+            Assert.Contains("3/7: [image quicktour_step2.png]", step2);
+            Assert.Contains("[tap SkipView]", step2);
+
+            var last = host.Screen("pick CarouselQuicktour 7");
+            Assert.Contains("7/7: [image quicktour_finish.png]", last);
             Assert.Contains("Go to my agreements", last);
             Assert.DoesNotContain("[tap SkipView]", last);
 

@@ -21,7 +21,7 @@ namespace JalreVo.Tests
 
             var page = Assert.IsType<QuickTourPage>(Application.Current.MainPage);
             var viewModel = Assert.IsType<QuickTourPageViewModel>(page.BindingContext);
-            Assert.Equal(3, viewModel.Items.Count);
+            Assert.Equal(Enum.GetValues<QuickTourStep>(), viewModel.Items.Select(item => item.Step));
         }
 
         [Fact]
