@@ -1,4 +1,4 @@
-// Stand-in for the JalreVo back end: sign-in and account routes (api.md §2, §3.1).
+// Stand-in for the JalreVo back end: sign-in and account routes.
 namespace JalreVoApi
 {
     public static class Account
@@ -13,7 +13,7 @@ namespace JalreVoApi
                 lock (store)
                 {
                     var user = store.FindByEmail(body.Str("Email", "Username", "UserName"));
-                    // Unconfirmed users may sign in (api.md A6); EmailConfirmed tells the app.
+                    // Unconfirmed users may sign in; EmailConfirmed tells the app.
                     if (user == null || !Store.CheckPassword(user, body.Str("Password")))
                     {
                         return Server.Error("Invalid email or password.");
@@ -188,7 +188,7 @@ namespace JalreVoApi
         }
 
         /// <summary>
-        /// What the Login view model stores: the token, its expiry and the user id (api.md §2).
+        /// What the Login view model stores: the token, its expiry and the user id.
         /// </summary>
         public static object TokenResponse(User user, Token token)
         {

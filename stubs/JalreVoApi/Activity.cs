@@ -1,4 +1,4 @@
-// Stand-in for the JalreVo back end: the Activity tab's lists, notifications and invitations (api.md §3.5 I5, §3.6 N1).
+// Stand-in for the JalreVo back end: the Activity tab's lists, notifications and invitations.
 namespace JalreVoApi
 {
     /// <summary>
@@ -29,7 +29,7 @@ namespace JalreVoApi
         public string InviterId { get; set; }
         public string Email { get; set; }
         public string AgreementId { get; set; }
-        // Models/Requests/UserInviteStatus.cs: 1 accepted, 3 declined; 0 while unanswered (api.md I5).
+        // Models/Requests/UserInviteStatus.cs: 1 accepted, 3 declined; 0 while unanswered.
         public int Status { get; set; }
         public DateTimeOffset InvitationDate { get; set; } = DateTimeOffset.Now;
         public string Description { get; set; }
@@ -162,7 +162,7 @@ namespace JalreVoApi
 
         /// <summary>
         /// The shape of Models/Requests/UserInviteGetRequest.cs: the person fields describe the inviter,
-        /// whose name and picture the row shows (api.md I5).
+        /// whose name and picture the row shows.
         /// </summary>
         public static object ToInvitation(Invite invite, User inviter)
         {

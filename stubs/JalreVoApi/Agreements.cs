@@ -6,7 +6,7 @@ namespace JalreVoApi
 {
     /// <summary>
     /// An agreement. MemberIds are its members' user ids, the creator's included; FavoriteIds the
-    /// members who starred it, since a favourite is per user (api.md G1).
+    /// members who starred it, since a favourite is per user.
     /// </summary>
     public class Agreement
     {
@@ -61,7 +61,7 @@ namespace JalreVoApi
                     Func<Agreement, object> key = string.Equals(field, "Date", StringComparison.OrdinalIgnoreCase) ? a => a.StartDate
                         : string.Equals(field, "Status", StringComparison.OrdinalIgnoreCase) ? a => a.Status
                         : a => (a.Name ?? "").ToLowerInvariant();
-                    // OrderDirection 1 is ascending and 0 descending (api.md G1): newest first for Date.
+                    // OrderDirection 1 is ascending and 0 descending: newest first for Date.
                     var sorted = req.Query["OrderDirection"] == "1" ? mine.OrderBy(key) : mine.OrderByDescending(key);
                     return Server.Page(sorted.Select(a => ToRow(a, user, store)), req);
                 }

@@ -1,4 +1,4 @@
-// Stand-in for the JalreVo back end: the signed-in user's contact list (api.md §3.5 I4).
+// Stand-in for the JalreVo back end: the signed-in user's contact list.
 namespace JalreVoApi
 {
     /// <summary>
@@ -36,7 +36,7 @@ namespace JalreVoApi
                             || $"{r.Firstname} {r.Surname} {r.Username} {r.Organization}".Contains(search, StringComparison.OrdinalIgnoreCase));
                     // The sort menus send Name or Organization; any other field sorts by name.
                     Func<ContactRow, string> key = byOrganization ? r => r.Organization ?? "" : r => $"{r.Firstname} {r.Surname}";
-                    // OrderDirection 1 is ascending and 0 descending, the rule the agreements list uses (api.md G1).
+                    // OrderDirection 1 is ascending and 0 descending, the rule the agreements list uses.
                     var sorted = req.Query["OrderDirection"] == "1"
                         ? rows.OrderBy(key, StringComparer.CurrentCultureIgnoreCase)
                         : rows.OrderByDescending(key, StringComparer.CurrentCultureIgnoreCase);

@@ -1,4 +1,4 @@
-// Stand-in for the JalreVo back end: the signed-in user's profile routes (api.md §3.2).
+// Stand-in for the JalreVo back end: the signed-in user's profile routes.
 namespace JalreVoApi
 {
     public static class Profile

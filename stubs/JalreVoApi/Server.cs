@@ -13,7 +13,7 @@ namespace JalreVoApi
             var builder = WebApplication.CreateBuilder(args);
             // Per-request framework logs would drown the links printed for the user.
             builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
-            // The app puts text content and messages in the query string (api.md §1.3).
+            // The app puts text content and messages in the query string.
             builder.WebHost.ConfigureKestrel(o =>
             {
                 o.Limits.MaxRequestLineSize = 128 * 1024;
@@ -63,7 +63,7 @@ namespace JalreVoApi
         }
 
         /// <summary>
-        /// One page of a list as a bare array (api.md §1.4): PageIndex is 1-based and 0 counts as 1;
+        /// One page of a list as a bare array: PageIndex is 1-based and 0 counts as 1;
         /// the app always sends PageSize, 20 is only the fallback. Call it inside the store lock.
         /// </summary>
         public static IResult Page<T>(IEnumerable<T> items, HttpRequest request)

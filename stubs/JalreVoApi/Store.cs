@@ -44,7 +44,7 @@ namespace JalreVoApi
         };
 
         /// <summary>
-        /// The profile shape of Models/Requests/Member.cs (api.md §3.2); counters are ints. With the
+        /// The profile shape of Models/Requests/Member.cs; counters are ints. With the
         /// store, the counters and lists are counted from the user's agreements that are not deleted.
         /// </summary>
         public object ToProfile(Store store = null)
@@ -139,7 +139,7 @@ namespace JalreVoApi
         }
 
         /// <summary>
-        /// Long-lived (30 days) because the app compares the UTC-stored expiry with local time (api.md §2).
+        /// Long-lived (30 days) because the app compares the UTC-stored expiry with local time.
         /// </summary>
         public Token IssueToken(User user)
         {

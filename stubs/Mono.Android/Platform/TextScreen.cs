@@ -1,5 +1,5 @@
 // Stand-in for Android's renderer and touch screen (Xamarin.Forms.Platform.Android host): written
-// for DESIGN.md §3 from Xamarin.Forms 5's public API; not the real platform. It prints the visible
+// from Xamarin.Forms 5's public API; not the real platform. It prints the visible
 // page as text and plays the user's taps and typing.
 using System;
 using System.Collections;
