@@ -1,4 +1,8 @@
+using System;
+using System.Linq;
 using JalreVo.Helpers;
+using JalreVo.ViewModels;
+using Xamarin.Forms;
 using Xunit;
 
 namespace JalreVo.Tests
@@ -10,6 +14,8 @@ namespace JalreVo.Tests
         {
             using var host = new AppHost();
             host.Launch();
+            var viewModel = (QuickTourPageViewModel)Application.Current.MainPage.BindingContext;
+            Assert.Equal(Enum.GetValues<QuickTourStep>(), viewModel.Items.Select(item => item.Step));
 
             var first = host.Screen("show");
             Assert.Contains("1/7: [image quicktour_welcome.png]", first);
