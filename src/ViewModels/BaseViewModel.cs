@@ -1,12 +1,15 @@
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using Microsoft.AppCenter.Crashes;
+using Newtonsoft.Json;
 using Plugin.Media.Abstractions;
 using Prism.Mvvm;
 using Prism.Navigation;
 using Prism.Services;
 using JalreVo.Helpers;
+using JalreVo.Models.Requests;
 using JalreVo.Services;
 using Xamarin.Forms;
 
@@ -103,6 +106,15 @@ namespace JalreVo.ViewModels
             {
                 await PageDialogService.DisplayAlertAsync(AppResources.ErrorTitle, AppResources.ErrorLoadingData, AppResources.OkAlertButton);
             }
+        }
+
+        /// <summary>
+        /// Shows the first entry of the server's {"Errors":[…]} body, else the general load error.
+        /// </summary>
+        protected async Task ShowApiError(string response)
+        {
+            var errors = await Task.Run(() => JsonConvert.DeserializeObject<JalreVoApiError>(response));
+            await PageDialogService.DisplayAlertAsync(AppResources.ErrorTitle, errors?.Errors?.FirstOrDefault() ?? AppResources.ErrorLoadingData, AppResources.OkAlertButton);
         }
 
         /// <summary>

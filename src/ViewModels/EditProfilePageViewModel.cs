@@ -146,8 +146,7 @@ namespace JalreVo.ViewModels
         private async Task ShowError(string response)
         {
             AcrPageDialog.HideLoading();
-            var errors = await Task.Run(() => JsonConvert.DeserializeObject<JalreVoApiError>(response));
-            await PageDialogService.DisplayAlertAsync(AppResources.ErrorTitle, errors?.Errors?.FirstOrDefault() ?? AppResources.ErrorLoadingData, AppResources.OkAlertButton);
+            await ShowApiError(response);
         }
 
         /// <summary>

@@ -103,9 +103,7 @@ namespace JalreVo.ViewModels
             }
             else
             {
-                var errors = await Task.Run(() => JsonConvert.DeserializeObject<JalreVoApiError>(response));
-
-                await PageDialogService.DisplayAlertAsync(AppResources.ErrorTitle, errors?.Errors?.FirstOrDefault() ?? AppResources.ErrorLoadingData, AppResources.OkAlertButton);
+                await ShowApiError(response);
             }
         }
         #endregion

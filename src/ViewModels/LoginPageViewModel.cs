@@ -291,9 +291,7 @@ namespace JalreVo.ViewModels
         {
             AcrPageDialog.HideLoading();
 
-            var errors = await Task.Run(() => JsonConvert.DeserializeObject<JalreVoApiError>(response));
-
-            await PageDialogService.DisplayAlertAsync(AppResources.ErrorTitle, errors?.Errors?.FirstOrDefault() ?? AppResources.ErrorLoadingData, AppResources.OkAlertButton);
+            await ShowApiError(response);
         }
         #endregion
 

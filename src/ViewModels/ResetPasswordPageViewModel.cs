@@ -147,7 +147,7 @@ namespace JalreVo.ViewModels
             }
             else
             {
-                await ShowServerError(response);
+                await ShowApiError(response);
             }
         }
 
@@ -173,19 +173,10 @@ namespace JalreVo.ViewModels
             }
             else
             {
-                await ShowServerError(response);
+                await ShowApiError(response);
             }
         }
 
-        /// <summary>
-        /// Shows the first entry of the server's {"Errors":[…]} body.
-        /// </summary>
-        private async Task ShowServerError(string response)
-        {
-            var errors = await Task.Run(() => JsonConvert.DeserializeObject<JalreVoApiError>(response));
-
-            await PageDialogService.DisplayAlertAsync(AppResources.ErrorTitle, errors?.Errors?.FirstOrDefault() ?? AppResources.ErrorLoadingData, AppResources.OkAlertButton);
-        }
         #endregion
 
         #region Interface Implementation
