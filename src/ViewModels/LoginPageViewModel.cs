@@ -317,7 +317,7 @@ namespace JalreVo.ViewModels
         /// <summary>
         /// The part of the sign-in answer the app keeps.
         /// </summary>
-        private class UserAuthResponse
+        internal class UserAuthResponse
         {
             public string Token { get; set; }
 

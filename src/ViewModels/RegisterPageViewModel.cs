@@ -7,6 +7,7 @@ using Acr.UserDialogs;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 using Newtonsoft.Json;
+using Plugin.FileUploader.Abstractions;
 using Plugin.Media.Abstractions;
 using Prism.Commands;
 using Prism.Navigation;
@@ -29,6 +30,7 @@ namespace JalreVo.ViewModels
 
         private readonly IValidationService _validationService;
         private readonly IMedia _mediaService;
+        private readonly IFileUploader _fileUploader;
 
         /// <summary>
         /// Digits with an optional leading +, spaces, dashes and brackets, at least 7 in all.
@@ -141,13 +143,14 @@ namespace JalreVo.ViewModels
 
         #region Constructors
         public RegisterPageViewModel(INavigationService navigationService, IApiManager apiManager, IUserDialogs userDialogs, IPageDialogService pageDialogService,
-            IValidationService validationService, IMedia media)
+            IValidationService validationService, IMedia media, IFileUploader fileUploader)
             : base(navigationService, apiManager, userDialogs, pageDialogService)
         {
             Analytics.TrackEvent("User Navigated to Register Page");
 
             _validationService = validationService;
             _mediaService = media;
+            _fileUploader = fileUploader;
 
             // Messages that do not depend on the value are set once; the others in Validate.
             User.FirstNameField.NotValidMessageError = AppResources.FullNameValidation;
@@ -222,6 +225,11 @@ namespace JalreVo.ViewModels
             {
                 Analytics.TrackEvent("User Registered");
 
+                if (!string.IsNullOrEmpty(User.Image))
+                {
+                    await UploadPhoto();
+                }
+
                 // The account cannot be used for much until the e-mail is confirmed, so the user
                 // is told to do that and taken back to sign in.
                 await PageDialogService.DisplayAlertAsync(AppResources.RegisterSuccessTitle, AppResources.RegisterSuccessMessage, AppResources.OkAlertButton);
@@ -235,8 +243,32 @@ namespace JalreVo.ViewModels
         }
 
         /// <summary>
-        /// Only shows the chosen photo: uploading a profile picture needs a signed-in user, so it
-        /// is not sent with the registration.
+        /// The upload needs the new account's token, so it signs in once for it; the token is
+        /// not kept, and the user signs in afterwards as without a photo. A failed upload is told
+        /// and leaves the account as created.
+        /// </summary>
+        private async Task UploadPhoto()
+        {
+            var loginResponse = await _apiManager.PostUserAuthentication(new UserAuthRequest { Email = User.Email.Trim(), Password = User.Password });
+            var response = await loginResponse.Content.ReadAsStringAsync();
+            if (!loginResponse.IsSuccessStatusCode)
+            {
+                await ShowApiError(response);
+                return;
+            }
+
+            var token = JsonConvert.DeserializeObject<LoginPageViewModel.UserAuthResponse>(response);
+            var upload = await _fileUploader.UploadFileAsync(Config.JalreVoApiUrl + Config.UploadImageUrl,
+                new FilePathItem(AppConstants.UploadProfilePictureFilePath, User.Image),
+                new Dictionary<string, string> { { AppConstants.AuthorizationHeader, "Bearer " + token.Token } });
+            if (upload.StatusCode != 200)
+            {
+                await ShowApiError(upload.Message);
+            }
+        }
+
+        /// <summary>
+        /// Shows the chosen photo; it is uploaded once the account is created.
         /// </summary>
         private async Task ChoosePhoto()
         {

@@ -1,9 +1,12 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Net.Http;
 using JalreVo.Helpers;
 using JalreVo.Views;
 using JalreVoApi;
 using Microsoft.Extensions.DependencyInjection;
+using Plugin.Media;
 using Xamarin.Forms;
 using Xunit;
 
@@ -72,6 +75,31 @@ namespace JalreVo.Tests
             Assert.Equal("ann@x.example", user.Email);
             Assert.False(user.EmailConfirmed);
             Assert.Contains("== LoginPage", host.Screen("answer OK"));
+        }
+
+        [Fact]
+        public void RegisterWithAPhotoUploadsItAsTheProfilePictureAndLeavesTheUserSignedOut()
+        {
+            using var host = SignedOut();
+            var photo = Path.Combine(host.DataFolder, "me.png");
+            File.WriteAllBytes(photo, new byte[] { 0x89, 0x50, 0x4e, 0x47 });
+            Register(host, "ann@x.example");
+            CrossMedia.PhotoPath = photo;
+            try
+            {
+                host.Screen("tap profileImage");
+                host.Screen("answer Pick a photo");
+                Assert.Contains("Account created", host.Screen("tap CREATE ACCOUNT"));
+            }
+            finally
+            {
+                CrossMedia.PhotoPath = null;
+            }
+
+            Assert.Contains("== LoginPage", host.Screen("answer OK"));
+            Assert.Equal(string.Empty, Settings.UserAuthToken);
+            var user = StoreOf(host).Users.Single();
+            Assert.Equal(File.ReadAllBytes(photo), new HttpClient().GetByteArrayAsync(user.ProfilePicture).Result);
         }
 
         [Fact]
