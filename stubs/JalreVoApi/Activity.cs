@@ -143,10 +143,11 @@ namespace JalreVoApi
         }
 
         /// <summary>
-        /// A notification for userId about what the creator did; with an agreement it is of type 2
-        /// (Helpers/NotificationTypes.cs: Agreement) and names it in ResourceId, which the app opens.
+        /// A notification for userId about what the creator did, naming the agreement in ResourceId,
+        /// which the app opens; of type 2 (Helpers/NotificationTypes.cs: Agreement), or 1 (Message)
+        /// for a discussion-board message, which the app opens on the board.
         /// </summary>
-        public static void Notify(Store store, string userId, User creator, string agreementId, string description)
+        public static void Notify(Store store, string userId, User creator, string agreementId, string description, int notificationType = 2)
         {
             store.Notifications.Add(new Notification
             {
@@ -154,7 +155,7 @@ namespace JalreVoApi
                 User = store.FindUser(userId) is User u ? $"{u.Firstname} {u.Surname}" : null,
                 CreatorUser = $"{creator.Firstname} {creator.Surname}",
                 CreatorUserPicture = creator.ProfilePicture,
-                NotificationType = 2,
+                NotificationType = notificationType,
                 Description = description,
                 ResourceId = agreementId,
             });

@@ -46,7 +46,7 @@ namespace JalreVoApi
                     }
                     var message = Add(store, agreement, user, string.IsNullOrEmpty(picture) ? 1 : 2, text, picture);
                     agreement.MemberIds.Where(m => m != user.Id).ToList()
-                        .ForEach(m => Activity.Notify(store, m, user, agreement.Id, $"Has added a Message to the Discussion Board of '{agreement.Name}'"));
+                        .ForEach(m => Activity.Notify(store, m, user, agreement.Id, $"Has added a Message to the Discussion Board of '{agreement.Name}'", 1));
                     return Results.Json(ToMessage(store, message));
                 });
             });

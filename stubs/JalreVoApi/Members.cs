@@ -118,6 +118,7 @@ namespace JalreVoApi
         {
             var invite = new Invite { InviterId = inviter.Id, Email = email.Trim(), AgreementId = agreementId, Description = description };
             store.Invites.Add(invite);
+            Console.WriteLine($"Invitation for {invite.Email}: {Account.LinkBase}/acceptInvite/{invite.Id}");
             if (Contact(store, inviter.Id, invite.Email) == null)
             {
                 store.Contacts.Add(new Contact { OwnerId = inviter.Id, UserId = KeyOf(invite, store), Email = invite.Email, Firstname = firstname, Surname = surname });

@@ -7,9 +7,17 @@ namespace Syncfusion.Licensing
 {
     public static class SyncfusionLicenseProvider
     {
-        // The app passes a placeholder; nothing is checked.
+        private static bool told;
+
+        // The stand-in has no key it accepts, so the app runs unlicensed, as the vendor's controls
+        // do with a key that is not valid (they show a trial notice); it is said once.
         public static void RegisterLicense(string licenseKey)
         {
+            if (!told)
+            {
+                told = true;
+                System.Console.WriteLine("Syncfusion: the licence key is not valid; the controls run unlicensed (trial notice).");
+            }
         }
     }
 }

@@ -72,6 +72,25 @@ namespace JalreVo.Tests
         }
 
         [Fact]
+        public void AMessageNotificationOpensTheBoard()
+        {
+            var (host, store, agreement, bob) = WithBob();
+            using var _ = host;
+            PublishedForBob(host, bob);
+            host.Screen("tap Discussion");
+            host.Screen(Editor + "Hello Ann");
+            host.Screen("tap SEND");
+
+            SignInAs(host, store.Users[0]);
+            host.Screen("tap Activity");
+            host.Screen("tap Notifications");
+            var shown = host.Screen("tap Discussion Board");
+
+            Assert.Contains("== DiscussionBoardPage", shown);
+            Assert.Contains("Bob Roe | Hello Ann", shown);
+        }
+
+        [Fact]
         public void APushOrALinkOpensTheBoardAndAPushRefreshesIt()
         {
             var (host, store, agreement, bob) = WithBob();

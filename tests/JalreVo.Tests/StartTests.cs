@@ -1,5 +1,7 @@
 using JalreVo.Helpers;
+using JalreVo.Services;
 using JalreVo.Views;
+using Prism.Ioc;
 using Xamarin.Forms;
 using Xunit;
 
@@ -16,6 +18,15 @@ namespace JalreVo.Tests
 
             var navigation = Assert.IsType<NavigationPage>(Application.Current.MainPage);
             Assert.IsType<LoginPage>(navigation.CurrentPage);
+        }
+
+        [Fact]
+        public void TextMeterMeasuresWrappedTextTaller()
+        {
+            using var host = new AppHost();
+            var meter = host.Launch().Container.Resolve<ITextMeter>();
+
+            Assert.True(meter.MeasureTextSize("A sentence long enough to wrap", 200, 20) > meter.MeasureTextSize("Short", 200, 20));
         }
     }
 }

@@ -787,7 +787,7 @@ namespace Xamarin.Forms.Platform.Android
             var points = words.Reverse().TakeWhile(w => w.Contains(',')).Reverse()
                 .Select(w => w.Split(',').Select(n => double.Parse(n, CultureInfo.InvariantCulture)).ToArray()).ToList();
             var name = string.Join(" ", words.Take(words.Length - points.Count));
-            var view = (Find(name)?.Element ?? Look().Page?.FindByName<Element>(name)) as View ?? throw new ArgumentException("nothing named '" + name + "' here");
+            var view = Find(name)?.Element as View ?? throw new ArgumentException("nothing named '" + name + "' here");
             foreach (IPanGestureController pan in view.GestureRecognizers.OfType<PanGestureRecognizer>())
             {
                 pan.SendPanStarted(view, 1);
@@ -798,13 +798,8 @@ namespace Xamarin.Forms.Platform.Android
 
         private static void Tap(string name)
         {
+            // Only what is shown can be touched: a hidden view is not among the targets.
             var target = Find(name);
-            // "<name> is an x:Name, else the visible text": an x:Name reaches its view even while
-            // the view is hidden.
-            if (target == null && Look().Page?.FindByName<Element>(name) is Element named)
-            {
-                target = new Target { Element = named };
-            }
             if (target?.Kind == "row")
             {
                 Item(target.Element, target.Row);
