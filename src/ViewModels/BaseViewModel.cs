@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using Microsoft.AppCenter.Crashes;
 using Newtonsoft.Json;
+using Plugin.FileUploader.Abstractions;
 using Plugin.Media.Abstractions;
 using Prism.Mvvm;
 using Prism.Navigation;
@@ -116,6 +118,15 @@ namespace JalreVo.ViewModels
             var errors = await Task.Run(() => JsonConvert.DeserializeObject<JalreVoApiError>(response));
             await PageDialogService.DisplayAlertAsync(AppResources.ErrorTitle, errors?.Errors?.FirstOrDefault() ?? AppResources.ErrorLoadingData, AppResources.OkAlertButton);
         }
+
+        /// <summary>
+        /// Uploads the photo at the path as the profile picture of the account the bearer token
+        /// ("Bearer …") names.
+        /// </summary>
+        protected static Task<FileUploadResponse> UploadProfilePicture(IFileUploader fileUploader, string path, string bearerToken) =>
+            fileUploader.UploadFileAsync(Config.JalreVoApiUrl + Config.UploadImageUrl,
+                new FilePathItem(AppConstants.UploadProfilePictureFilePath, path),
+                new Dictionary<string, string> { { AppConstants.AuthorizationHeader, bearerToken } });
 
         /// <summary>
         /// Asks whether to take or pick a photo and returns it; null when the user backed out, has

@@ -128,9 +128,7 @@ namespace JalreVo.ViewModels
             // The picture goes up only with the saved profile, so cancelling the form drops it too.
             if (!string.IsNullOrEmpty(FilePath))
             {
-                var upload = await _fileUploader.UploadFileAsync(Config.JalreVoApiUrl + Config.UploadImageUrl,
-                    new FilePathItem(AppConstants.UploadProfilePictureFilePath, FilePath),
-                    new Dictionary<string, string> { { AppConstants.AuthorizationHeader, Settings.UserAuthBearerToken } });
+                var upload = await UploadProfilePicture(_fileUploader, FilePath, Settings.UserAuthBearerToken);
                 if (upload.StatusCode != 200)
                 {
                     await ShowError(upload.Message);

@@ -258,9 +258,7 @@ namespace JalreVo.ViewModels
             }
 
             var token = JsonConvert.DeserializeObject<LoginPageViewModel.UserAuthResponse>(response);
-            var upload = await _fileUploader.UploadFileAsync(Config.JalreVoApiUrl + Config.UploadImageUrl,
-                new FilePathItem(AppConstants.UploadProfilePictureFilePath, User.Image),
-                new Dictionary<string, string> { { AppConstants.AuthorizationHeader, "Bearer " + token.Token } });
+            var upload = await UploadProfilePicture(_fileUploader, User.Image, "Bearer " + token.Token);
             if (upload.StatusCode != 200)
             {
                 await ShowApiError(upload.Message);
