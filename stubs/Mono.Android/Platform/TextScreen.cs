@@ -32,7 +32,7 @@ namespace Xamarin.Forms.Platform.Android
 
         public static string Help =>
             "commands: type <name> <text> | tap <name> [n] | item <list> <n> | pick <name> <n|text> | date <name> <yyyy-mm-dd>\n" +
-            "          drag <name> <dx,dy>... | answer <button|text> | back | menu | link <uri> | push k=v... | pushopen k=v...\n" +
+            "          drag <name> <dx,dy>... | pull <list> | answer <button|text> | back | menu | link <uri> | push k=v... | pushopen k=v...\n" +
             "          sleep | resume | show | quit\n";
 
         /// <summary>Reads commands from input and prints the screen after each, until quit or end of input.</summary>
@@ -647,6 +647,11 @@ namespace Xamarin.Forms.Platform.Android
                     return;
                 case "drag":
                     Drag(rest);
+                    return;
+                case "pull":
+                    // A finger pulling the list down: the list refreshes only if pull-to-refresh is on.
+                    var pulled = Find(rest, "list")?.Element ?? throw new ArgumentException("nothing named '" + rest + "' here");
+                    ((IListViewController)(pulled as ListView ?? throw new ArgumentException("'" + rest + "' cannot be pulled"))).SendRefreshing();
                     return;
                 case "answer":
                     Answer(rest);
