@@ -48,9 +48,14 @@ namespace JalreVo
                 {
                     NavigationService.NavigateAsync(new Uri("/NavigationPage/LoginPage"));
                 }
+                else if (Settings.UserAuthTokenExpiration < DateTime.Now)
+                {
+                    Settings.UserAuthToken = string.Empty;
+                    NavigationService.NavigateAsync(new Uri("/NavigationPage/LoginPage"));
+                }
                 else
                 {
-                    // A stored token is not checked for expiry at launch. That check happens in
+                    // A stored token is checked for expiry at launch above and again in
                     // OnResume.
                     NavigationService.NavigateAsync(new Uri("/MasterDetailMenuPage/NavigationPage/HomePage"));
                 }
@@ -418,6 +423,11 @@ namespace JalreVo
                             break;
                         case "agreementDetails":
                             //Navigate to Agreement Details
+                            if (string.IsNullOrEmpty(Settings.UserAuthToken))
+                            {
+                                await NavigationService.NavigateAsync(new Uri("/NavigationPage/LoginPage", UriKind.Relative), navigationLogin);
+                                break;
+                            }
                             NavigationParameters _nd = new NavigationParameters();
                             AgreementGetResponse _e = new AgreementGetResponse()
                             {
@@ -429,6 +439,11 @@ namespace JalreVo
                             break;
                         case "discussionBoard":
                             //Navigate to Discussion Tab
+                            if (string.IsNullOrEmpty(Settings.UserAuthToken))
+                            {
+                                await NavigationService.NavigateAsync(new Uri("/NavigationPage/LoginPage", UriKind.Relative), navigationLogin);
+                                break;
+                            }
                             NavigationParameters _nb = new NavigationParameters();
                             AgreementGetResponse _f = new AgreementGetResponse()
                             {
@@ -450,7 +465,7 @@ namespace JalreVo
                     // A path of more than three segments carries a code and a user id, as in
                     // /resetPassword/{code}/{userId}.
                     var type = uri.Segments[1].Replace("/", "");
-                    var end = uri.PathAndQuery;
+                    var end = uri.AbsolutePath;
                     var slashCount = 0;
                     var slashPosition = 0;
                     // The loop stops at the second '/' in the path. That leaves slashPosition at

@@ -168,7 +168,7 @@ namespace JalreVo.Tests
             var user = StoreOf(host).Users.Single();
             Assert.NotNull(user.ResetCode);
 
-            var reset = host.Screen($"link https://app.jalrevo.example/resetPassword/{user.ResetCode}/{user.Id}");
+            var reset = host.Screen($"link https://app.jalrevo.example/resetPassword/{user.ResetCode}/{user.Id}?utm_source=mail");
             Assert.Contains("== ResetPasswordPage", reset);
             host.Screen("type New password New0pass1");
             host.Screen("type Confirm the new password New0pass1");
@@ -187,10 +187,11 @@ namespace JalreVo.Tests
         {
             using var host = new AppHost();
             Settings.IsFirstTime = false;
-            Settings.UserAuthToken = "expired";
-            Settings.UserAuthTokenExpiration = DateTime.Now.AddMinutes(-1);
+            Settings.UserAuthToken = "expiring";
+            Settings.UserAuthTokenExpiration = DateTime.Now.AddMinutes(1);
             host.Launch();
             Assert.IsType<MasterDetailMenuPage>(Application.Current.MainPage);
+            Settings.UserAuthTokenExpiration = DateTime.Now.AddMinutes(-1);
 
             host.Screen("sleep");
             var shown = host.Screen("resume");

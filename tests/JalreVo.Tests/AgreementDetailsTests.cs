@@ -3,6 +3,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using JalreVo.Controls;
+using JalreVo.Helpers;
 using JalreVo.ViewModels;
 using Xamarin.Forms;
 using JalreVoApi;
@@ -69,6 +70,9 @@ namespace JalreVo.Tests
             shown = host.Screen($"pushopen type=agreements agreement_id={store.Agreements[0].Id}");
             Assert.Contains("== AgreementDetailsPage", shown);
             Assert.Contains("Ann sells her bike", shown);
+
+            Settings.UserAuthToken = string.Empty;
+            Assert.Contains("== LoginPage", host.Screen($"link https://app.jalrevo.example/agreementDetails/{store.Agreements[1].Id}"));
         }
     
         [Fact]

@@ -1,3 +1,4 @@
+using System;
 using JalreVo.Helpers;
 using JalreVo.Services;
 using JalreVo.Views;
@@ -9,15 +10,20 @@ namespace JalreVo.Tests
 {
     public class StartTests
     {
-        [Fact]
-        public void LaterLaunchWithoutTokenShowsLoginInsideNavigationPage()
+        [Theory]
+        [InlineData("")]
+        [InlineData("expired")]
+        public void LaterLaunchWithoutAValidTokenShowsLoginInsideNavigationPage(string token)
         {
             using var host = new AppHost();
             Settings.IsFirstTime = false;
+            Settings.UserAuthToken = token;
+            Settings.UserAuthTokenExpiration = DateTime.Now.AddMinutes(-1);
             host.Launch();
 
             var navigation = Assert.IsType<NavigationPage>(Application.Current.MainPage);
             Assert.IsType<LoginPage>(navigation.CurrentPage);
+            Assert.Equal(string.Empty, Settings.UserAuthToken);
         }
 
         [Fact]
