@@ -74,9 +74,8 @@ namespace JalreVo.Droid.Managers
             Java.IO.File rootFolder = new Java.IO.File(global::Android.App.Application.Context.GetExternalFilesDir(null), root);
             if (rootFolder.Exists())
             {
-                // The directory is removed only when the delete call succeeds, and the result is
-                // not checked, so the folder can remain after this returns.
-                rootFolder.Delete();
+                // The directory is removed together with everything stored inside it.
+                System.IO.Directory.Delete(rootFolder.AbsolutePath, true);
             }
         }
 
@@ -115,7 +114,7 @@ namespace JalreVo.Droid.Managers
                 string documentSubType = uri.Segments[1].Replace("/", "");
                 rtn = GetPath(documentSubType, realEntityId, extension);
             }
-            else if(uri.Segments.Count() >= 2)
+            else if(uri.Segments.Count() >= 5)
             {
                 string extension = uri.Segments[3];
                 string realEntityId = uri.Segments[2].Replace("/", "");
