@@ -917,19 +917,6 @@ namespace JalreVo.Helpers
             "West Virginia",
             "Wisconsin",
             "Wyoming",
-            "Adjuntas",
-            "Aguada",
-            "Aguadilla",
-            "Aguas Buenas",
-            "Aibonito",
-            "Añasco",
-            "Arecibo",
-            "Arroyo",
-            "Barceloneta",
-            "Barranquitas",
-            "Bayamón",
-            "Cabo Rojo",
-            "Caguas",
         };
 
         /// <summary>
