@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.IO;
@@ -30,20 +31,24 @@ namespace JalreVo.Managers
     {
         protected IDownloadManager DownloadManager;
 
+        private readonly ConcurrentDictionary<string, string> _requestedPaths = new ConcurrentDictionary<string, string>();
+
         /// <inheritdoc/>
         public event EventHandler<MediaStatusEventArgs> MediaStatusChanged;
 
         protected BaseMediaManager(IDownloadManager downloadManager)
         {
             DownloadManager = downloadManager;
-            // This hook makes downloads save to GetPathFromUrl, the same path
-            // DownloadIfNeeded(url) checks, so a finished file is found on the next call.
+            // This hook makes downloads save to the same path
+            // DownloadIfNeeded checks, so a finished file is found on the next call.
             DownloadManager.CollectionChanged += this.DownloadCollectionChanged;
             DownloadManager.PathNameForDownloadedFile += this.GetPathNameForDownloadedFile;
         }
 
         private string GetPathNameForDownloadedFile(IDownloadFile file)
         {
+            if (_requestedPaths.TryGetValue(file.Url, out var requestedPath))
+                return requestedPath;
             return GetPathFromUrl(file.Url);
         }
 
@@ -90,8 +95,11 @@ namespace JalreVo.Managers
             if (!string.IsNullOrEmpty(path))
             {
                 if (!Exists(path))
+                {
                     //if not it will start the download
+                    _requestedPaths[url] = path;
                     Download(url);
+                }
             }
             else
                 //if not it will start the download
@@ -110,6 +118,7 @@ namespace JalreVo.Managers
             // Check if it already exists and is cached
             var path = string.Empty;
             path = GetPathFromUrl(url);
+            _requestedPaths.TryRemove(url, out _);
             if (!string.IsNullOrEmpty(path))
             {
                 if (!Exists(path))
