@@ -34,8 +34,8 @@ namespace JalreVo.Models.Requests
             // Falls back to the default agreement icon when no first add-on icon was sent.
             get => firstAddonIcon??"ic_agreements_buy_and_sell.png";
 
-            // The setter assigns the property to itself and recurses with no end condition.
-            set => Picture = value;
+            // The setter stores the value as the first add-on icon.
+            set => firstAddonIcon = value;
         }
 
         [JsonIgnore]
@@ -45,9 +45,8 @@ namespace JalreVo.Models.Requests
             {
                 if (!(Members is null))
                 {
-                    // First throws when no member matches the signed-in user, and a member with a
-                    // null UserId throws on Equals; a null Members list returns null instead.
-                    return Members.First(foundMember => foundMember.UserId.Equals(Settings.UserId));
+                    // Returns null when no member matches the signed-in user, as for a null Members list.
+                    return Members.FirstOrDefault(foundMember => Equals(foundMember.UserId, Settings.UserId));
                 }
                 return null;
             }
