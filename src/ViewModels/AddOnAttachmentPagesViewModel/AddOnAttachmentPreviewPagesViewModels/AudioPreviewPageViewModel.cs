@@ -123,14 +123,15 @@ namespace JalreVo.ViewModels.AddOnAttachmentPagesViewModel.AddOnAttachmentPrevie
         }
 
         /// <summary>
-        /// Runs on any completed media status; it resolves the path again and plays it without
-        /// setting IsPlaying.
+        /// Runs on any completed media status; it resolves the path again, sets IsPlaying and
+        /// plays it.
         /// </summary>
         void MediaStatusChanged(object sender, MediaStatusEventArgs e)
         {
             if (e.Status == MediaStatus.Completed)
             {
                 var filePath = _mediaManager.DownloadIfNeeded(Agreement.Path);
+                IsPlaying = true;
                 PlayAudio(filePath);
             }
         }
