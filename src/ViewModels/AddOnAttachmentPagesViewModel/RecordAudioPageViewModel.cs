@@ -318,6 +318,10 @@ namespace JalreVo.ViewModels.AddOnAttachmentPagesViewModel
         public void Destroy()
         {
             _mediaManager.MediaStatusChanged -= MediaStatusChanged;
+            if (_recorderService.IsRecording)
+            {
+                _ = _recorderService.StopRecording(false);
+            }
         }
 
         /// <summary>
