@@ -92,11 +92,15 @@ namespace JalreVo.ViewModels
         void OnAddMemberParticipation(AddOnInput input)
         {
             isFromParticipation = true;
+            isFromIdea = false;
+            isFromSpitball = false;
             OnAddMember(input);
         }
         void OnAddMemberSpitball(AddOnInput input)
         {
             isFromSpitball = true;
+            isFromParticipation = false;
+            isFromIdea = false;
             OnAddMember(input);
         }
 
@@ -110,12 +114,16 @@ namespace JalreVo.ViewModels
                 return;
 
             isFromIdea = true;
+            isFromParticipation = false;
+            isFromSpitball = false;
             OnAddMember(input);
         }
 
         void OnAddMemberGeneral(AddOnInput input)
         {
             isFromParticipation = false;
+            isFromIdea = false;
+            isFromSpitball = false;
             OnAddMember(input);
         }
 
@@ -228,7 +236,18 @@ namespace JalreVo.ViewModels
                 }
 
                 // LoadData(true) rebuilds the rows of every page except the first and last, so the
-                // chart row is added only after it returns.
+                // chart row is added only after it returns. Tasks and shares shown now are written
+                // into their inputs first so the rebuild keeps them.
+                for (int p = 1; p < AddonsPageList.Count - 1; p++)
+                {
+                    var taskInput = AddonsPageList[p].Inputs.FirstOrDefault(prop => prop.Type == AddOnSubType.addTask.ToString());
+                    if (taskInput != null)
+                        taskInput.Result = JsonConvert.SerializeObject(AddonsPageList[p].AddOnList.Where(prop => prop.SubType == AddOnSubType.taskList).Select(prop => prop.Data));
+
+                    var chartInput = AddonsPageList[p].Inputs.FirstOrDefault(prop => prop.Type == AddOnSubType.memberChartMultiPage.ToString());
+                    if (chartInput != null)
+                        chartInput.Result = JsonConvert.SerializeObject(AddonsPageList[p].AddOnList.Where(prop => prop.SubType == AddOnSubType.memberSpitballEditParticipation).Select(prop => prop.Data));
+                }
                 await LoadData(true);
 
                 // The chart page is always second to last. The last page is not a member page.
@@ -328,8 +347,9 @@ namespace JalreVo.ViewModels
                         AddonsPageList[i].AddOnList[j].Step = i;
                 }
 
-                // Taken after the removal, so it points at the chart page of the shortened list.
-                int idxPageChart = AddonsPageList.Count - 2;
+                // Taken after the removal, so on a multi-page form it points at the chart page of
+                // the shortened list. A single-page form keeps its chart on the member's page.
+                int idxPageChart = IsMultiPage ? AddonsPageList.Count - 2 : param.Step;
 
                 if (param.SubType == AddOnSubType.memberSpitballList)
                 {
@@ -379,6 +399,8 @@ namespace JalreVo.ViewModels
                 var list = AddOnList;
                 if (graphAddOnList != null)
                     list = graphAddOnList;
+
+                ActualChartTotal = 0;
 
                 foreach (var item in list)
                 {
@@ -707,8 +729,8 @@ namespace JalreVo.ViewModels
             if (_currentPage < AddonsPageList.Count - 1)
             {
                 _currentPage++;
-                // A copy of the page rows, so changes to AddOnList do not reach AddonsPageList.
-                AddOnList = new ObservableCollection<AddOnInput>(AddonsPageList[_currentPage].AddOnList);
+                // The page's own rows, so changes made by the commands show on screen.
+                AddOnList = AddonsPageList[_currentPage].AddOnList;
 
                 // StepSelected counts from 1, while _currentPage counts from 0.
                 StepSelected = _currentPage + 1;
@@ -766,6 +788,8 @@ namespace JalreVo.ViewModels
                         var selectedLocation = AddonsPageList[i].AddOnList.Where(prop => prop.SubType == AddOnSubType.location)?.Select(prop => prop.Data);
                         if (selectedLocation.Any())
                             location.First().Result = selectedLocation.First();
+                        else
+                            location.First().Result = null;
                     }
 
                     
@@ -864,7 +888,7 @@ namespace JalreVo.ViewModels
         {
             foreach (var input in inputs)
             {
-                if (input.Required && $"{input.Result}" == string.Empty)
+                if (input.Required && ($"{input.Result}" == string.Empty || (!(input.Result is string) && input.Result is System.Collections.IEnumerable list && !list.Cast<object>().Any())))
                 {
                     await PageDialogService.DisplayAlertAsync(AppResources.FielRequiredTitle, input.RequiredText ?? "", AppResources.OkAlertButton);
                     return false;
@@ -1418,7 +1442,7 @@ namespace JalreVo.ViewModels
                     }
                     else
                     {
-                        AddonsPageList[addOnSelected.Step].AddOnList.Insert(indexOfIndexImageToAdd + 1, new AddOnInput() { SubType = AddOnSubType.addPicturePreview, Data = imageModel });
+                        AddonsPageList[addOnSelected.Step].AddOnList.Insert(indexOfIndexImageToAdd + 1, new AddOnInput() { SubType = AddOnSubType.addPicturePreview, Data = imageModel, Step = addOnSelected.Step });
                     }
                     (AddonsPageList[addOnSelected.Step].AddOnList[indexOfIndexImageToAdd].Data as Input).Result = imageModel;
                 }
@@ -1537,6 +1561,9 @@ namespace JalreVo.ViewModels
                 return;
 
             IsBusy = true;
+
+            foreach (var item in AddonsPageList[param.Step].AddOnList.Where(prop => prop.SubType == AddOnSubType.ideaListWithMember))
+                (item.Data as IdeaMemberModel).Ideas.Remove(param.Data as IdeaModel);
 
             AddonsPageList[param.Step].AddOnList.Remove(param);
 
