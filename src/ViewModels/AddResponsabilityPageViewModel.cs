@@ -83,11 +83,14 @@ namespace JalreVo.ViewModels
 
             OnDoneCommand = new DelegateCommand(async () =>
             {
-                // With an empty list the page closes without saving, so removing every
-                // responsibility is never sent to the server.
+                // An empty list is saved as well, so removing every responsibility is sent to
+                // the server.
                 if (Responsibilities.Count < 1)
                 {
-                    await NavigationService.GoBackAsync();
+                    if (OnSaveUserResponsibilities.CanExecute())
+                    {
+                        OnSaveUserResponsibilities.Execute();
+                    }
 
                     return;
                 }
@@ -176,6 +179,8 @@ namespace JalreVo.ViewModels
             catch (Exception e)
             {
                 Crashes.TrackError(e);
+
+                await PageDialogService.DisplayAlertAsync(AppResources.ErrorTitle, AppResources.ResponsabilitiesUpdateError, AppResources.OkAlertButton);
             }
         }
 

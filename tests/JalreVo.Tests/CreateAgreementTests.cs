@@ -116,6 +116,11 @@ namespace JalreVo.Tests
             Assert.Contains("Deliver the bike", profile);
             Assert.DoesNotContain("Pay for it", profile);
             Assert.Equal(new[] { "Deliver the bike" }, agreement.Responsibilities[bob.Id]);
+
+            host.Screen("tap EditResponsibilities");
+            host.Screen("tap Delete 1");
+            Assert.Contains("== MemberProfilePage", host.Screen("tap " + AppResources.DoneButton));
+            Assert.Empty(agreement.Responsibilities[bob.Id]);
         }
 
         [Fact]
