@@ -301,7 +301,7 @@ namespace JalreVo.ViewModels
                     return;
 
                 // check if agreement have 2 members
-                if (!(AgreementDetails.Members is null) && AgreementDetails.Members.Count < 2)
+                if (AgreementDetails is null || (!(AgreementDetails.Members is null) && AgreementDetails.Members.Count < 2))
                 {
                     await PageDialogService.DisplayAlertAsync(AppResources.ErrorTitle, AppResources.AgreementCanvasPublishError, AppResources.OkAlertButton);
                     return;
@@ -417,9 +417,8 @@ namespace JalreVo.ViewModels
             }
             else
             {
-                // This compares against the localized resource, while LoadAddOns names the tile
-                // with a fixed English string. The two match only when that resource holds the
-                // same text.
+                // This compares against the localized resource, which LoadAddOns also uses to
+                // name the tile.
                 if (addon.Name.Equals(AppResources.AgreementCanvasBasicSettings))
                 {
                     var param = new NavigationParameters
@@ -451,7 +450,7 @@ namespace JalreVo.ViewModels
         /// </summary>
         void LoadAddOns()
         {
-            var basicSettings = new Addon { Name = "Basic Settings", Icon = "ic_canvas_basic_settings.png" };
+            var basicSettings = new Addon { Name = AppResources.AgreementCanvasBasicSettings, Icon = "ic_canvas_basic_settings.png" };
 
             var addIocn = new Addon { Icon = "ic_canvas_add_addon.png" };
 
