@@ -727,7 +727,7 @@ namespace JalreVo.ViewModels
                 {
                     { "Agreement", Agreement },
                     { "AgreementDetails", AgreementDetails },
-                    { "DiscussionBoard", AgreementDetails?.DiscussionBoards[0] }
+                    { "DiscussionBoard", AgreementDetails?.DiscussionBoards?.FirstOrDefault() }
                 };
 
                 await NavigationService.NavigateAsync("DiscussionBoardPage", navigationParam);
