@@ -45,6 +45,7 @@ namespace JalreVo.ViewModels
 
         private string _actualCalendarType = AppResources.Daily;
         private int _actualPage = 1;
+        private int _loadVersion;
 
         public string ActualCalendarType
         {
@@ -204,6 +205,7 @@ namespace JalreVo.ViewModels
 
             // The list is cleared before the request, so an error response leaves it empty and
             // HasNoData true.
+            var loadVersion = ++_loadVersion;
             Data = new ObservableCollection<AgreementGetResponse>();
 
             DateTime StartDate = DateSelected;
@@ -228,9 +230,14 @@ namespace JalreVo.ViewModels
 
             var response = await agreementsResponse.Content.ReadAsStringAsync();
 
+            if (loadVersion != _loadVersion)
+                return;
+
             if (agreementsResponse.IsSuccessStatusCode)
             {
                 var agreementsList = await System.Threading.Tasks.Task.Run(() => JsonConvert.DeserializeObject<List<AgreementGetResponse>>(response));
+                if (loadVersion != _loadVersion)
+                    return;
                 if (ActualCalendarType == AppResources.Daily)
                 {
                     // The daily view filters the month's results down to agreements starting on
