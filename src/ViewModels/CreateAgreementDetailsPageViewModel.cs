@@ -256,6 +256,9 @@ namespace JalreVo.ViewModels
 
 			OnGoToAgreementDetails = new DelegateCommand(async () =>
 			{
+				if (AgreementDetails == null)
+					return;
+
 				NavigationParameters parameters = new NavigationParameters();
 
 				// The next page receives a new AgreementGetResponse built from the loaded details,
@@ -332,7 +335,7 @@ namespace JalreVo.ViewModels
 				var response = await agreementResponse.Content.ReadAsStringAsync();
 
 				// The loading indicator is hidden before the status check; if the request throws,
-				// it stays visible because the catch does not hide it.
+				// the catch hides it.
 				AcrPageDialog.HideLoading();
 
 				if (agreementResponse.IsSuccessStatusCode)
@@ -349,6 +352,8 @@ namespace JalreVo.ViewModels
 			catch (Exception ex)
             {
                 Microsoft.AppCenter.Crashes.Crashes.TrackError(ex);
+				AcrPageDialog.HideLoading();
+				AcrPageDialog.Toast(AppResources.AgreementUserDeleteError, new TimeSpan(0, 0, 3));
             }
 
 			IsBusy = false;
