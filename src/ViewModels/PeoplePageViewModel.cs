@@ -258,7 +258,7 @@ namespace JalreVo.ViewModels
                 if (contactsResponse.IsSuccessStatusCode)
                 {
                     // Deserialising runs off the calling thread. A body of "null" gives a null
-                    // list, and the collection constructor below then throws; the catch swallows
+                    // list, and the collection constructor below then throws; the catch reports
                     // that.
                     var contactList = await Task.Run(() => JsonConvert.DeserializeObject<List<UserContactGetRequest>>(response));
 
@@ -305,6 +305,8 @@ namespace JalreVo.ViewModels
             }
             catch (Exception )
             {
+                HasNoData = (Data == null || Data.Count < 1);
+                AcrPageDialog.Toast(AppResources.LoadContactError, TimeSpan.FromSeconds(3));
             }
         }
 
