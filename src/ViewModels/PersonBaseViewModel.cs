@@ -958,7 +958,7 @@ namespace JalreVo.ViewModels
                 "Bayamón",
                 "Cabo Rojo",
                 "Caguas",
-            });
+            }.FindAll(s => !this.States.Contains(s)));
         }
     }
 }
