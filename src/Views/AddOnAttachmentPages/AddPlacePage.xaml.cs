@@ -26,10 +26,17 @@ namespace JalreVo.Views.AddOnAttachmentPages
             base.OnAppearing();
 
             // Runs on every appearance, so returning to the page re-centres the map; the async
-            // void means an exception from this call is not caught here.
-            Position position = await _geolocator.GetPositionAsync(timeout: TimeSpan.FromSeconds(10));
-            map.MoveToRegion(Xamarin.Forms.GoogleMaps.MapSpan.FromCenterAndRadius(
-                new Xamarin.Forms.GoogleMaps.Position(position.Latitude, position.Longitude), Xamarin.Forms.GoogleMaps.Distance.FromMiles(1)), true);
+            // void means an exception from this call must be caught here.
+            try
+            {
+                Position position = await _geolocator.GetPositionAsync(timeout: TimeSpan.FromSeconds(10));
+                map.MoveToRegion(Xamarin.Forms.GoogleMaps.MapSpan.FromCenterAndRadius(
+                    new Xamarin.Forms.GoogleMaps.Position(position.Latitude, position.Longitude), Xamarin.Forms.GoogleMaps.Distance.FromMiles(1)), true);
+            }
+            catch (Exception)
+            {
+                // No position is available; the map keeps its current region.
+            }
         }
     }
 }
