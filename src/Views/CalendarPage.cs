@@ -79,6 +79,8 @@ namespace JalreVo.Views {
                     if(calendar.SelectedDate.Value.Day == 1)
                         MoveCalendar(day);
                 }
+                else if(calendar.SelectedDate.Value.AddDays(1).Day == 1)
+                    MoveCalendar(day);
             }
             else
                 calendar.SelectedDate = calendar.SelectedDate.Value.AddMonths(day);            
