@@ -41,12 +41,12 @@ namespace JalreVo.Views.ContentViews
                 set { SetValue(SelectedItemProperty, value); }
             }
 
-            public static readonly BindableProperty SelectedItemProperty = BindableProperty.Create(nameof(SelectedItem), typeof(ListItemViewModel), typeof(UserNotificationsView), null, 0, BindingMode.TwoWay);
+            public static readonly BindableProperty SelectedItemProperty = BindableProperty.Create(nameof(SelectedItem), typeof(ListItemViewModel), typeof(UserNotificationsView), null, BindingMode.TwoWay);
 
             /// <summary>
             /// Typed as object so that any collection can be bound. Two-way, like the selection.
             /// </summary>
-            public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create(nameof(ItemsSource), typeof(object), typeof(UserNotificationsView), null, 0, BindingMode.TwoWay);
+            public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create(nameof(ItemsSource), typeof(object), typeof(UserNotificationsView), null, BindingMode.TwoWay);
 
             public object ItemsSource
             {
