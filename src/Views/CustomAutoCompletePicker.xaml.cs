@@ -376,7 +376,7 @@ namespace JalreVo.Views
             {
                 // Clearing the box restores every choice as a fresh copy. In drop-down mode it
                 // also closes the list, so it only appears while there is text to match.
-                FilteredItemSource = ItemSource.ToList<string>();
+                FilteredItemSource = (ItemSource ?? new List<string>()).ToList<string>();
                 if (!IsStaticSearchBar)
                 {
                     itemList.IsVisible = false;
@@ -386,9 +386,9 @@ namespace JalreVo.Views
             {
                 // Matching is case-insensitive because both sides are upper-cased, and it finds
                 // the text anywhere in a choice. For example, "an" matches "Banana" and "ANT".
-                // This branch and the empty-text branch both read ItemSource, so a list must be
-                // supplied before the user types.
-                FilteredItemSource = ItemSource.Where(p => p.ToUpper().Contains(searchBar.Text.ToUpper())).ToList();
+                // This branch and the empty-text branch both read ItemSource, and treat a list
+                // not yet supplied as empty.
+                FilteredItemSource = (ItemSource ?? new List<string>()).Where(p => p.ToUpper().Contains(searchBar.Text.ToUpper())).ToList();
                 if (!IsStaticSearchBar)
                 {
                     // An empty result hides the drop-down entirely rather than showing an empty
