@@ -33,7 +33,7 @@ namespace JalreVo.Views.Membership
         {
             // The command comes from the parent's view model, so the button stays without a
             // command until the cell is parented to one.
-            if (Parent.BindingContext is IMembership membershipViewModel)
+            if (Parent?.BindingContext is IMembership membershipViewModel)
             {
                 detailsButton.Command = membershipViewModel.OnMembershipDetails;
             }
