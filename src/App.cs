@@ -242,18 +242,18 @@ namespace JalreVo
                             // This route does not check UserAuthToken, unlike the contacts and
                             // default routes.
                             case "agreements":
-                                NavigationParameters _pn = new NavigationParameters();
+                                NavigationParameters detailsParameters = new NavigationParameters();
                                 // The page receives only an Id. The agreement itself has to be
                                 // loaded by the page.
-                                AgreementGetResponse _e = new AgreementGetResponse()
+                                AgreementGetResponse detailsAgreement = new AgreementGetResponse()
                                 {
                                     Id = agreementId,
                                 };
-                                _pn.Add("Agreement", _e);
+                                detailsParameters.Add("Agreement", detailsAgreement);
 
                                 // The absolute URI rebuilds the whole stack, so Back leads to
                                 // HomePage.
-                                await NavigationService.NavigateAsync(new Uri("/MasterDetailMenuPage/NavigationPage/HomePage/AgreementDetailsPage"), _pn);
+                                await NavigationService.NavigateAsync(new Uri("/MasterDetailMenuPage/NavigationPage/HomePage/AgreementDetailsPage"), detailsParameters);
                                 break;
                             case "contacts":
                                 //Navigate to People Tab
@@ -270,18 +270,18 @@ namespace JalreVo
                                 break;
                             case "discussion":
                                 //Navigate to Discussion Tab
-                                NavigationParameters _nd = new NavigationParameters();
-                                AgreementGetResponse _f = new AgreementGetResponse()
+                                NavigationParameters boardParameters = new NavigationParameters();
+                                AgreementGetResponse boardAgreement = new AgreementGetResponse()
                                 {
                                     Id = agreementId,
                                 };
-                                _nd.Add("Agreement", _f);
+                                boardParameters.Add("Agreement", boardAgreement);
                                 // The same object goes under both keys. The discussion board gets
                                 // the agreement, and the "LoadAgreement" key is passed along with
                                 // it.
-                                _nd.Add("LoadAgreement", _f);
+                                boardParameters.Add("LoadAgreement", boardAgreement);
 
-                                await NavigationService.NavigateAsync(new Uri("/MasterDetailMenuPage/NavigationPage/HomePage/AgreementDetailsPage/DiscussionBoardPage"), _nd);
+                                await NavigationService.NavigateAsync(new Uri("/MasterDetailMenuPage/NavigationPage/HomePage/AgreementDetailsPage/DiscussionBoardPage"), boardParameters);
                                 break;
                             default:
                                 //Navigate to Activity Tab
@@ -428,14 +428,14 @@ namespace JalreVo
                                 await NavigationService.NavigateAsync(new Uri("/NavigationPage/LoginPage", UriKind.Relative), navigationLogin);
                                 break;
                             }
-                            NavigationParameters _nd = new NavigationParameters();
-                            AgreementGetResponse _e = new AgreementGetResponse()
+                            NavigationParameters detailsParameters = new NavigationParameters();
+                            AgreementGetResponse detailsAgreement = new AgreementGetResponse()
                             {
                                 Id = value,
                             };
-                            _nd.Add("Agreement", _e);
+                            detailsParameters.Add("Agreement", detailsAgreement);
 
-                            await NavigationService.NavigateAsync(new Uri("/MasterDetailMenuPage/NavigationPage/HomePage/AgreementDetailsPage"), _nd);
+                            await NavigationService.NavigateAsync(new Uri("/MasterDetailMenuPage/NavigationPage/HomePage/AgreementDetailsPage"), detailsParameters);
                             break;
                         case "discussionBoard":
                             //Navigate to Discussion Tab
@@ -444,15 +444,15 @@ namespace JalreVo
                                 await NavigationService.NavigateAsync(new Uri("/NavigationPage/LoginPage", UriKind.Relative), navigationLogin);
                                 break;
                             }
-                            NavigationParameters _nb = new NavigationParameters();
-                            AgreementGetResponse _f = new AgreementGetResponse()
+                            NavigationParameters boardParameters = new NavigationParameters();
+                            AgreementGetResponse boardAgreement = new AgreementGetResponse()
                             {
                                 Id = value,
                             };
-                            _nb.Add("Agreement", _f);
-                            _nb.Add("LoadAgreement", _f);
+                            boardParameters.Add("Agreement", boardAgreement);
+                            boardParameters.Add("LoadAgreement", boardAgreement);
 
-                            await NavigationService.NavigateAsync(new Uri("/MasterDetailMenuPage/NavigationPage/HomePage/AgreementDetailsPage/DiscussionBoardPage"), _nb);
+                            await NavigationService.NavigateAsync(new Uri("/MasterDetailMenuPage/NavigationPage/HomePage/AgreementDetailsPage/DiscussionBoardPage"), boardParameters);
                             break;
                         // Any path this app does not handle is handed back to the system to open.
                         default:
@@ -465,15 +465,15 @@ namespace JalreVo
                     // A path of more than three segments carries a code and a user id, as in
                     // /resetPassword/{code}/{userId}.
                     var type = uri.Segments[1].Replace("/", "");
-                    var end = uri.AbsolutePath;
+                    var path = uri.AbsolutePath;
                     var slashCount = 0;
                     var slashPosition = 0;
                     // The loop stops at the second '/' in the path. That leaves slashPosition at
                     // the slash that ends the type segment. For "/resetPassword/abc/42",
                     // slashPosition is 14.
-                    for (var i = 0; i < end.Length; i++)
+                    for (var i = 0; i < path.Length; i++)
                     {
-                        if (end[i].Equals('/'))
+                        if (path[i].Equals('/'))
                         {
                             slashCount += 1;
                             slashPosition = i;
@@ -489,12 +489,12 @@ namespace JalreVo
                     // "/resetPassword/abc/42": endIndex 18, startPoint 19, length 19 - 14 - 2 = 3.
                     // So userId is "42" and code is "abc". With more segments, any inner slashes
                     // stay inside code.
-                    var endIndex = end.LastIndexOf('/');
+                    var endIndex = path.LastIndexOf('/');
                     var startPoint = endIndex + 1;
                     var length = startPoint - slashPosition - 2;
 
-                    var userId = end.Substring(startPoint);
-                    var code = end.Substring((slashPosition + 1), length);
+                    var userId = path.Substring(startPoint);
+                    var code = path.Substring((slashPosition + 1), length);
 
                     // Both requests are built from the same userId and code. The switch below
                     // decides which one is passed on.
