@@ -20,7 +20,7 @@ using Xamarin.Essentials;
 using System.IO;
 using System.Threading.Tasks;
 using System.Net.Http;
-using Msla2 = Microsoft.AppCenter.Analytics;
+using Microsoft.AppCenter.Analytics;
 using Xamarin.Forms;
 using Color = Xamarin.Forms.Color;
 
@@ -207,8 +207,8 @@ namespace JalreVo.ViewModels
             {
                 // Template for the per-member deliverables page: a heading, the member row and an
                 // add-task button.
-                var test = "{\"inputs\":[{\"label\":\"DELIVERABLES\",\"subLabel\":\"\",\"placeholder\":\"\",\"type\":\"simpleText\",\"source\":\"\",\"layout\":\"\",\"required\":false,\"validationRegEx\":\"\",\"options\":[],\"Config\":{\"aligment\":\"center\"}},{\"label\":\"\",\"placeholder\":\"\",\"type\":\"memberSpitballList\",\"source\":\"\",\"layout\":\"\",\"required\":false,\"validationRegEx\":\"\",\"options\":[]},{\"label\":\"ADD TASK\",\"placeholder\":\"\",\"type\":\"addTask\",\"source\":\"\",\"layout\":\"\",\"required\":false,\"validationRegEx\":\"\",\"options\":[]}]}";
-                var rootComponent = await Task.Run(() => { return JsonConvert.DeserializeObject<DeliverablesModel>(test.ToUnescapedJson()); });
+                var deliverablesPageTemplate = "{\"inputs\":[{\"label\":\"DELIVERABLES\",\"subLabel\":\"\",\"placeholder\":\"\",\"type\":\"simpleText\",\"source\":\"\",\"layout\":\"\",\"required\":false,\"validationRegEx\":\"\",\"options\":[],\"Config\":{\"aligment\":\"center\"}},{\"label\":\"\",\"placeholder\":\"\",\"type\":\"memberSpitballList\",\"source\":\"\",\"layout\":\"\",\"required\":false,\"validationRegEx\":\"\",\"options\":[]},{\"label\":\"ADD TASK\",\"placeholder\":\"\",\"type\":\"addTask\",\"source\":\"\",\"layout\":\"\",\"required\":false,\"validationRegEx\":\"\",\"options\":[]}]}";
+                var rootComponent = await Task.Run(() => { return JsonConvert.DeserializeObject<DeliverablesModel>(deliverablesPageTemplate.ToUnescapedJson()); });
                 
                 AddonsPageList[CurrentPage].AddOnList.Insert(AddonsPageList[CurrentPage].AddOnList.IndexOf(lastSpitballInputSelected), new AddOnInput()
                 {
@@ -520,7 +520,7 @@ namespace JalreVo.ViewModels
         /// Restores the two members of an agreement between two people. The first replaces the add
         /// button and the second goes at the end. Returns false when the page has no add button.
         /// </summary>
-        private async Task<bool> EditFormAggrementBetween(string json, int page)
+        private async Task<bool> EditFormAgreementBetween(string json, int page)
         {
             string jsonFormatted = json.ToString().Remove(0, 0).Remove(json.ToString().Length - (2), 0);
             var agreementBetween = await Task.Run(() => { return JsonConvert.DeserializeObject<AgreementBetweenModel>(jsonFormatted); });
@@ -911,10 +911,10 @@ namespace JalreVo.ViewModels
                 Title = AddOn.Name.ToUpper();
                 Icon = AddOn.Icon;
 
-                var pagessToLoad = loadPages ? 1 : 0;
+                var firstPageToLoad = loadPages ? 1 : 0;
                 var pagesToLoadEnd = loadPages ? AddonsPageList.Count -1 : AddonsPageList.Count;
 
-                var i = pagessToLoad;
+                var i = firstPageToLoad;
                 while (i < pagesToLoadEnd)
                 {
                     AddonsPageList[i].Step = i;
@@ -1152,7 +1152,7 @@ namespace JalreVo.ViewModels
                         {
                             if (item.Result != null)
                             {
-                                isMemberAdded = await EditFormAggrementBetween(item.Result.ToString(), input.Step);
+                                isMemberAdded = await EditFormAgreementBetween(item.Result.ToString(), input.Step);
                             }
                         }
 
@@ -1250,7 +1250,7 @@ namespace JalreVo.ViewModels
                 AddOn = parameters["AddOnType"] as AddOnsByTypeGetResponse;
 
                 Data = await Task.Run(() => { return JsonConvert.DeserializeObject<RootComponent>(AddOn.Components.ToUnescapedJson()); });
-                Msla2.Analytics.TrackEvent("User Navigated to Add Addons Page", new Dictionary<string, string> {
+                Analytics.TrackEvent("User Navigated to Add Addons Page", new Dictionary<string, string> {
                     { "Addon", AddOn.Name ?? ""}});
 
                 // A form counts as multi-page only with more than one page.
@@ -1279,7 +1279,7 @@ namespace JalreVo.ViewModels
             {
                 var data = parameters["AddOnEdit"] as Addon;
                 Data = await Task.Run(() => { return JsonConvert.DeserializeObject<RootComponent>(data.Answers.ToUnescapedJson()); });
-                Msla2.Analytics.TrackEvent("User Navigated to Edit Addon Page", new Dictionary<string, string> { 
+                Analytics.TrackEvent("User Navigated to Edit Addon Page", new Dictionary<string, string> { 
                     { "Addon", data.Name ?? ""}});
 
                 IsMultiPage = Data?.Pages?.Count > 1;
@@ -1433,18 +1433,18 @@ namespace JalreVo.ViewModels
                 {
                     var imageModel = new AttachmentOption(imageSelected, false);
 
-                    int indexOfIndexImageToAdd = AddonsPageList[addOnSelected.Step].AddOnList.IndexOf(addOnSelected);
+                    int pictureInputIndex = AddonsPageList[addOnSelected.Step].AddOnList.IndexOf(addOnSelected);
                     // A preview right after the input is reused, so each picture input shows at
                     // most one preview.
-                    if (indexOfIndexImageToAdd + 1 < AddonsPageList[addOnSelected.Step].AddOnList.Count - 1 && AddonsPageList[addOnSelected.Step].AddOnList[indexOfIndexImageToAdd + 1].SubType == AddOnSubType.addPicturePreview)
+                    if (pictureInputIndex + 1 < AddonsPageList[addOnSelected.Step].AddOnList.Count - 1 && AddonsPageList[addOnSelected.Step].AddOnList[pictureInputIndex + 1].SubType == AddOnSubType.addPicturePreview)
                     {
-                        AddonsPageList[addOnSelected.Step].AddOnList[indexOfIndexImageToAdd + 1].Data = imageModel;
+                        AddonsPageList[addOnSelected.Step].AddOnList[pictureInputIndex + 1].Data = imageModel;
                     }
                     else
                     {
-                        AddonsPageList[addOnSelected.Step].AddOnList.Insert(indexOfIndexImageToAdd + 1, new AddOnInput() { SubType = AddOnSubType.addPicturePreview, Data = imageModel, Step = addOnSelected.Step });
+                        AddonsPageList[addOnSelected.Step].AddOnList.Insert(pictureInputIndex + 1, new AddOnInput() { SubType = AddOnSubType.addPicturePreview, Data = imageModel, Step = addOnSelected.Step });
                     }
-                    (AddonsPageList[addOnSelected.Step].AddOnList[indexOfIndexImageToAdd].Data as Input).Result = imageModel;
+                    (AddonsPageList[addOnSelected.Step].AddOnList[pictureInputIndex].Data as Input).Result = imageModel;
                 }
             }
             catch (MediaPermissionException)
@@ -1482,10 +1482,10 @@ namespace JalreVo.ViewModels
             IsBusy = true;
 
             // The preview sits right after its picture input, so the input is one row before it.
-            int indexOfIndexImageToRemove = AddonsPageList[addOnSelected.Step].AddOnList.IndexOf(addOnSelected) - 1;
+            int pictureInputIndex = AddonsPageList[addOnSelected.Step].AddOnList.IndexOf(addOnSelected) - 1;
 
             AddonsPageList[addOnSelected.Step].AddOnList.Remove(addOnSelected);
-            (AddonsPageList[addOnSelected.Step].AddOnList[indexOfIndexImageToRemove].Data as Input).Result = null;
+            (AddonsPageList[addOnSelected.Step].AddOnList[pictureInputIndex].Data as Input).Result = null;
 
             IsBusy = false;
         }
@@ -1496,20 +1496,20 @@ namespace JalreVo.ViewModels
         /// </summary>
         public async Task<bool> DeleteImageSelected(AddOnInput addOnSelected)
         {
-            int indexOfImageToInsert = AddonsPageList[addOnSelected.Step].AddOnList.IndexOf(addOnSelected) - 1;
-            AddonsPageList[addOnSelected.Step].AddOnList[indexOfImageToInsert].IsBusy = true;
+            int pictureInputIndex = AddonsPageList[addOnSelected.Step].AddOnList.IndexOf(addOnSelected) - 1;
+            AddonsPageList[addOnSelected.Step].AddOnList[pictureInputIndex].IsBusy = true;
 
-            var fileData = (AddonsPageList[addOnSelected.Step].AddOnList[indexOfImageToInsert].Data as Input).Result as FileUploadResponseData;
+            var fileData = (AddonsPageList[addOnSelected.Step].AddOnList[pictureInputIndex].Data as Input).Result as FileUploadResponseData;
 
             var addonsResponse = await _apiManager.DeleteAgreementAttachment(fileData.Id);
-            AddonsPageList[addOnSelected.Step].AddOnList[indexOfImageToInsert].IsBusy = false;
+            AddonsPageList[addOnSelected.Step].AddOnList[pictureInputIndex].IsBusy = false;
 
 
             var addonResult = await addonsResponse.Content.ReadAsStringAsync();
             if (addonsResponse.IsSuccessStatusCode)
             {
                 AddonsPageList[addOnSelected.Step].AddOnList.Remove(addOnSelected);
-                (AddonsPageList[addOnSelected.Step].AddOnList[indexOfImageToInsert].Data as Input).Result = null;
+                (AddonsPageList[addOnSelected.Step].AddOnList[pictureInputIndex].Data as Input).Result = null;
                 return true;
             }
             else

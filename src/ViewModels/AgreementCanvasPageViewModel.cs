@@ -249,7 +249,7 @@ namespace JalreVo.ViewModels
             IUserDialogs userDialogs,
             IPageDialogService pageDialogService) : base(navigationService, apiManager, userDialogs, pageDialogService)
         {
-            // Track a user navigation in Xamarin Analytics
+            // Track a user navigation in App Center Analytics
             Analytics.TrackEvent("User Navigated to Agreement Canvas Page");
 
             // Initialize Commands
@@ -452,7 +452,7 @@ namespace JalreVo.ViewModels
         {
             var basicSettings = new Addon { Name = AppResources.AgreementCanvasBasicSettings, Icon = "ic_canvas_basic_settings.png" };
 
-            var addIocn = new Addon { Icon = "ic_canvas_add_addon.png" };
+            var addIcon = new Addon { Icon = "ic_canvas_add_addon.png" };
 
             // A new collection is assigned instead of clearing the old one, so the view rebinds to
             // the new collection through the property change.
@@ -469,7 +469,7 @@ namespace JalreVo.ViewModels
             AddOns.Insert(0, basicSettings);
                 
             if(!AgreementDetails.Status.Equals(7))
-                AddOns.Add(addIocn);
+                AddOns.Add(addIcon);
         }
         #endregion
 

@@ -1089,9 +1089,9 @@ namespace JalreVo.ViewModels
 
                     // First throws when the current user is not among the members. A waiting
                     // agreement therefore requires the signed-in user to be a member.
-                    var statusValue = AgreementDetails.Members.First(x => x.UserId.Equals(Settings.UserId));
+                    var currentMember = AgreementDetails.Members.First(x => x.UserId.Equals(Settings.UserId));
                     
-                    if (statusValue.UserAgreementStatus.Equals(4))
+                    if (currentMember.UserAgreementStatus.Equals(4))
                     {
                         // CanEdit decides which waiting-state action bar is shown: the creator's
                         // or the regular member's.

@@ -132,15 +132,15 @@ namespace JalreVo.ViewModels
             }
         }
 
-        private DelegateCommand _onLoadInvitationDetailsCommand;
+        private DelegateCommand _onLoadHistoryLogDetailsCommand;
         private DelegateCommand OnLoadHistoryLogDetailsCommand
         {
-            get => _onLoadInvitationDetailsCommand;
+            get => _onLoadHistoryLogDetailsCommand;
             set
             {
-                if (Equals(_onLoadInvitationDetailsCommand, value))
+                if (Equals(_onLoadHistoryLogDetailsCommand, value))
                     return;
-                _onLoadInvitationDetailsCommand = value;
+                _onLoadHistoryLogDetailsCommand = value;
                 RaisePropertyChanged(nameof(OnLoadHistoryLogDetailsCommand));
             }
         }

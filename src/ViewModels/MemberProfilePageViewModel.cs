@@ -176,7 +176,7 @@ namespace JalreVo.ViewModels
             IUserDialogs userDialogs,
             IPageDialogService pageDialogService) : base(navigationService, apiManager, userDialogs, null)
         {
-            // Track a user navigation in Xamarin Analytics
+            // Track a user navigation in App Center Analytics
             Analytics.TrackEvent("User Navigated to Agreement Member Profile Page");
 
             _pageDialogService = pageDialogService;

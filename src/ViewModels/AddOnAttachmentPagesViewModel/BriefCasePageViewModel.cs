@@ -205,8 +205,8 @@ namespace JalreVo.ViewModels.AddOnAttachmentPagesViewModel
             if (selection.Equals(AppResources.AttachmentListSortByType))
             {
                 // OrderBy is stable, so items of equal Type keep their loaded order.
-                var ssd = Data?.OrderBy(temp => temp.Type);
-                Data = new ObservableCollection<AttachmentGetResponse>(ssd);
+                var sortedByType = Data?.OrderBy(temp => temp.Type);
+                Data = new ObservableCollection<AttachmentGetResponse>(sortedByType);
             }
         }
         public void OnNavigatedFrom(INavigationParameters parameters)
