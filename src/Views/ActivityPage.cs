@@ -40,15 +40,15 @@ namespace JalreVo.Views
 			}
 		}
 
-        ActivityPageViewModel wv;
+        ActivityPageViewModel context;
 		public ActivityPageViewModel Context
 		{
-			get { return this.wv; }
+			get { return this.context; }
 			set
 			{
 				// Assigning the same view model again raises no PropertyChanged event.
-				if (object.Equals(this.wv, value)) return;
-				this.wv = value;
+				if (object.Equals(this.context, value)) return;
+				this.context = value;
 				this.OnPropertyChanged(nameof(Context));
 			}
 		}

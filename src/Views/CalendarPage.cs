@@ -60,35 +60,35 @@ namespace JalreVo.Views {
                 calendar.MoveToDate = calendar.SelectedDate.Value;
         }
 
-        void UpdateDate(int day)
+        void UpdateDate(int offset)
         {
             if (calendar == null)
                 return;
             
             if (segment.ItemSelected == AppResources.Yearly)
             {
-                calendar.SelectedDate = calendar.SelectedDate.Value.AddYears(day);
-                calendar.MoveToDate = calendar.DisplayDate.AddYears(day);
+                calendar.SelectedDate = calendar.SelectedDate.Value.AddYears(offset);
+                calendar.MoveToDate = calendar.DisplayDate.AddYears(offset);
             }            
             else if(segment.ItemSelected == AppResources.Daily)
             {
-                calendar.SelectedDate = calendar.SelectedDate.Value.AddDays(day);
-                calendar.MoveToDate = calendar.DisplayDate.AddDays(day);
-                if(day == 1)
+                calendar.SelectedDate = calendar.SelectedDate.Value.AddDays(offset);
+                calendar.MoveToDate = calendar.DisplayDate.AddDays(offset);
+                if(offset == 1)
                 {
                     if(calendar.SelectedDate.Value.Day == 1)
-                        MoveCalendar(day);
+                        MoveCalendar(offset);
                 }
                 else if(calendar.SelectedDate.Value.AddDays(1).Day == 1)
-                    MoveCalendar(day);
+                    MoveCalendar(offset);
             }
             else
-                calendar.SelectedDate = calendar.SelectedDate.Value.AddMonths(day);            
+                calendar.SelectedDate = calendar.SelectedDate.Value.AddMonths(offset);            
         }
 
-        void MoveCalendar(int day)
+        void MoveCalendar(int direction)
         {
-            if (day == 1)
+            if (direction == 1)
                 calendar.Forward();
             else
                 calendar.Backward();

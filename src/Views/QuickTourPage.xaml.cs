@@ -19,22 +19,22 @@ namespace JalreVo.Views
 
 			CarouselQuicktour.CurrentItemChanged += (sender, args) =>
 			{
-				var vm = args.CurrentItem as Models.QuickTourItem;
+				var item = args.CurrentItem as Models.QuickTourItem;
 				// Items that are not QuickTourItem change nothing.
-				if (vm == null) return;
+				if (item == null) return;
 
-				if (!vm.Step.Equals(QuickTourStep.Welcome))
+				if (!item.Step.Equals(QuickTourStep.Welcome))
 				{
 					if (Device.RuntimePlatform == Device.Android)
 					{
 						// On Android, Step2 gets a white carousel background; other non-welcome
 						// pages use the Primary resource.
 						CarouselQuicktour.BackgroundColor =
-							vm.Step.Equals(QuickTourStep.Step2) ?
+							item.Step.Equals(QuickTourStep.Step2) ?
 							Color.White : (Color)Application.Current.Resources["Primary"];
 					}
 
-					if (vm.Step.Equals(QuickTourStep.Finish))
+					if (item.Step.Equals(QuickTourStep.Finish))
 						SetFinishButtonsVisible(true);
 					else
 						SetFinishButtonsVisible(false);

@@ -17,8 +17,8 @@ namespace JalreVo.Views.AddOnAttachmentPages
             if (parameters.ContainsKey("AttachmentPreview"))
             {
                 ((AttachmentPreviewPageViewModel)BindingContext).Agreement = parameters["AttachmentPreview"] as AttachmentGetResponse;
-                AttachmentGetResponse paramAgreementDetail = ((AttachmentPreviewPageViewModel)BindingContext).Agreement;
-                Title = paramAgreementDetail.Text;
+                AttachmentGetResponse attachment = ((AttachmentPreviewPageViewModel)BindingContext).Agreement;
+                Title = attachment.Text;
             }
         }
     }

@@ -20,9 +20,9 @@ namespace JalreVo.Views.AddOnAttachmentPages
                 (BindingContext as AttachmentPreviewPageViewModel).Agreement = parameters["AttachmentPreview"] as AttachmentGetResponse;
                 // Requires BindingContext to be an AttachmentPreviewPageViewModel and the
                 // parameter to be an AttachmentGetResponse.
-                AttachmentGetResponse agreement = (BindingContext as AttachmentPreviewPageViewModel).Agreement;
-                Title = agreement.Text;
-                image.Source = agreement.Path;
+                AttachmentGetResponse attachment = (BindingContext as AttachmentPreviewPageViewModel).Agreement;
+                Title = attachment.Text;
+                image.Source = attachment.Path;
             }
         }
     }

@@ -82,10 +82,10 @@ namespace JalreVo.Views.AddOns
             this.headerDataTemplate = new DataTemplate(typeof(MemberHeaderTemplateCell));
             this.memberDataTemplate = new DataTemplate(typeof(MemberTemplateCell));
             this.addMemberTemplate = new DataTemplate(typeof(AddMemberTemplateCell));
-            this.editPariticationMemberTemplate = new DataTemplate(typeof(EditParticipationMemberTemplateCell));
+            this.editParticipationMemberTemplate = new DataTemplate(typeof(EditParticipationMemberTemplateCell));
             this.memberSpitballEditParticipation = new DataTemplate(typeof(EditMemberSpitballParticipationTemplaceCell));
             this.simpleTextTemplateCell = new DataTemplate(typeof(SimpleTextTemplateCell));
-            this.addPicturTemplate = new DataTemplate(typeof(AddPictureTemplateCell));
+            this.addPictureTemplate = new DataTemplate(typeof(AddPictureTemplateCell));
             this.editorTemplate = new DataTemplate(typeof(EditorTemplateCell));
             this.pickerTemplate = new DataTemplate(typeof(PickerTemplateCell));
             this.timeFrameTemplate = new DataTemplate(typeof(TimeFrameTemplateCell));
@@ -116,10 +116,10 @@ namespace JalreVo.Views.AddOns
         private DataTemplate headerDataTemplate;
         private DataTemplate memberDataTemplate;
         private DataTemplate addMemberTemplate;
-        private DataTemplate editPariticationMemberTemplate;
+        private DataTemplate editParticipationMemberTemplate;
         private DataTemplate memberSpitballEditParticipation;
         private DataTemplate simpleTextTemplateCell;
-        private DataTemplate addPicturTemplate;
+        private DataTemplate addPictureTemplate;
         private DataTemplate editorTemplate;
         private DataTemplate pickerTemplate;
         private DataTemplate timeFrameTemplate;
@@ -171,11 +171,11 @@ namespace JalreVo.Views.AddOns
                 case Helpers.AddOnSubType.memberChartMultiPage:
                     return headerDataTemplate;
                 case Helpers.AddOnSubType.memberEditParticipation:
-                    return editPariticationMemberTemplate;
+                    return editParticipationMemberTemplate;
                 case Helpers.AddOnSubType.simpleText:
                     return simpleTextTemplateCell;
                 case Helpers.AddOnSubType.addPicture:
-                    return addPicturTemplate;
+                    return addPictureTemplate;
                 case Helpers.AddOnSubType.editor:
                     return editorTemplate;
                 case Helpers.AddOnSubType.picker:

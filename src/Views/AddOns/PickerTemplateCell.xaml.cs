@@ -22,8 +22,8 @@ namespace JalreVo.Views.AddOns
 			if (e.PropertyName == Picker.SelectedIndexProperty.PropertyName && picker.SelectedIndex > -1)
 			{
 				//get back bindingContext Data
-				var biding = (picker.BindingContext as AddOnInput);
-				var data = (biding.Data as Models.Input);
+				var binding = (picker.BindingContext as AddOnInput);
+				var data = (binding.Data as Models.Input);
 
 				data.Result = data.Options[picker.SelectedIndex];
 			}

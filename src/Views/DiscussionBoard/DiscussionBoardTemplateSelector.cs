@@ -26,13 +26,13 @@ namespace JalreVo.Views.DiscussionBoard
 		protected override DataTemplate OnSelectTemplate(object item, BindableObject container)
 		{
 			// Items that are not a DiscussionBoardMessage get no template.
-			var DiscussionBoardMessage = item as DiscussionBoardMessage;
-			if (DiscussionBoardMessage == null)
+			var message = item as DiscussionBoardMessage;
+			if (message == null)
 			{
 				return null;
 			}
 
-			switch (DiscussionBoardMessage.MessageType)
+			switch (message.MessageType)
 			{
 				//AgreedToAgreement
 				case 5:

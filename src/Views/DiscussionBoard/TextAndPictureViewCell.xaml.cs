@@ -9,7 +9,7 @@ namespace JalreVo.Views.DiscussionBoard {
             this.InitializeComponent();
             // The profile picture is cached for only three seconds, so a changed user photo shows
             // up soon instead of being served from the image cache.
-            userProfilePicture.CacheDuration = new System.TimeSpan?(TimeSpan.FromSeconds(3));
+            userProfilePicture.CacheDuration = TimeSpan.FromSeconds(3);
         }
     }
 }

@@ -23,9 +23,9 @@ namespace JalreVo.Views.AddOnAttachmentPages.AddOnAttachmentPreviewPages
             if (parameters.ContainsKey("AttachmentPreview"))
             {
                 ((AttachmentPreviewPageViewModel)BindingContext).Agreement = parameters["AttachmentPreview"] as AttachmentGetResponse;
-                AttachmentGetResponse paramAgreementDetail = ((AttachmentPreviewPageViewModel)BindingContext).Agreement;
-                Title = paramAgreementDetail.Text;
-                path = paramAgreementDetail.Path;
+                AttachmentGetResponse attachment = ((AttachmentPreviewPageViewModel)BindingContext).Agreement;
+                Title = attachment.Text;
+                path = attachment.Path;
             }
         }
 

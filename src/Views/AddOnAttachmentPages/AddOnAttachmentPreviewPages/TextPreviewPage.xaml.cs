@@ -21,9 +21,9 @@ namespace JalreVo.Views.AddOnAttachmentPages.AddOnAttachmentPreviewPages
                 (BindingContext as AttachmentPreviewPageViewModel).Agreement = parameters["AttachmentPreview"] as Models.Requests.AttachmentGetResponse;
                 // This needs the BindingContext to be an AttachmentPreviewPageViewModel and the
                 // parameter to be an AttachmentGetResponse; otherwise the 'as' casts yield null.
-                var agreement = (BindingContext as AttachmentPreviewPageViewModel).Agreement;
-                Title = agreement.Text;
-                text.Text = agreement.Name;
+                var attachment = (BindingContext as AttachmentPreviewPageViewModel).Agreement;
+                Title = attachment.Text;
+                text.Text = attachment.Name;
             }
         }
     }

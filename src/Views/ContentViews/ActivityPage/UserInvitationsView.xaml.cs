@@ -13,7 +13,7 @@ namespace JalreVo.Views.ContentViews.ActivityPage
 		/// </summary>
 		void OnIconTapped(object sender, EventArgs args)
 		{
-			((ViewCell)((sender as StackLayout).Parent.Parent as ViewCell)).ForceUpdateSize();
+			((sender as StackLayout).Parent.Parent as ViewCell).ForceUpdateSize();
 		}
 	}
 }
