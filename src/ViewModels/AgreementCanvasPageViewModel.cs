@@ -10,6 +10,7 @@ using Newtonsoft.Json;
 using Prism.Commands;
 using Prism.Navigation;
 using Prism.Services;
+using JalreVo.Helpers;
 using JalreVo.Models;
 using JalreVo.Models.Requests;
 using JalreVo.Services;
@@ -445,7 +446,7 @@ namespace JalreVo.ViewModels
 
         /// <summary>
         /// Rebuilds AddOns from the current details. The result is the basic-settings tile first,
-        /// then the agreement's add-ons, then an "add" tile unless Status equals 7.
+        /// then the agreement's add-ons, then an "add" tile unless the agreement is suspended.
         /// AgreementDetails must be non-null here.
         /// </summary>
         void LoadAddOns()
@@ -468,7 +469,7 @@ namespace JalreVo.ViewModels
             // follow.
             AddOns.Insert(0, basicSettings);
                 
-            if(!AgreementDetails.Status.Equals(7))
+            if(!AgreementDetails.Status.Equals((int)AgreementStatus.Suspended))
                 AddOns.Add(addIcon);
         }
         #endregion

@@ -1070,7 +1070,7 @@ namespace JalreVo.ViewModels
             {
                 // Status codes are the server's numbers. Anything not listed here is shown as a
                 // draft.
-                case 1: // Published
+                case (int)AgreementStatus.Active:
                     StatusOfAgreement = "ACTIVE";
                     StatusColor = Color.FromHex("#2CB34B");
                     StatusTextColor = Color.White;
@@ -1078,7 +1078,7 @@ namespace JalreVo.ViewModels
                     EditButtonText = "";
                     CanEdit = false;
                     break;
-                case 2: // Waiting/Pending
+                case (int)AgreementStatus.Waiting:
                     StatusOfAgreement = "WAITING";
                     // IsMember is read from IsOwner and IsSuspended as they stand at this point,
                     // so both must already be set.
@@ -1091,7 +1091,7 @@ namespace JalreVo.ViewModels
                     // agreement therefore requires the signed-in user to be a member.
                     var currentMember = AgreementDetails.Members.First(x => x.UserId.Equals(Settings.UserId));
                     
-                    if (currentMember.UserAgreementStatus.Equals(4))
+                    if (currentMember.UserAgreementStatus.Equals((int)AgreementUserStatus.Created))
                     {
                         // CanEdit decides which waiting-state action bar is shown: the creator's
                         // or the regular member's.
@@ -1103,7 +1103,7 @@ namespace JalreVo.ViewModels
 
                     IsSuspended = false;
                     break;
-                case 3: // Expired
+                case (int)AgreementStatus.Expired:
                     StatusOfAgreement = "EXPIRED";
                     StatusColor = Color.Gray;
                     StatusTextColor = Color.White;
@@ -1111,7 +1111,7 @@ namespace JalreVo.ViewModels
                     EditButtonText = "";
                     CanEdit = false;
                     break;
-                case 4:
+                case (int)AgreementStatus.Countered:
                     StatusOfAgreement = "COUNTERED";
                     StatusColor = Color.FromHex("#BF5563");
                     StatusTextColor = Color.White;
@@ -1120,7 +1120,7 @@ namespace JalreVo.ViewModels
                     IsAvailableToPublish = IsOwner;
                     
                     break;
-                case 7:
+                case (int)AgreementStatus.Suspended:
                     StatusOfAgreement = "SUSPENDED";
                     StatusColor = Color.FromHex("#BF5563");
                     StatusTextColor = Color.White;

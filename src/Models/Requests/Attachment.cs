@@ -1,5 +1,6 @@
 using System;
 using Newtonsoft.Json;
+using JalreVo.Helpers;
 
 namespace JalreVo.Models.Requests
 {
@@ -20,21 +21,21 @@ namespace JalreVo.Models.Requests
         {
             get
             {
-                // Types 1 and 3 share the pdf icon. Type 4 uses its own Path as the icon, so the
+                // Files and PDFs share the pdf icon. A picture uses its own Path as the icon, so the
                 // image itself is shown. Unknown types get the text icon.
                 switch (this.Type)
                 {
-                    case 1:
+                    case (int)AgreementAttachmentType.File:
                         return "ic_agreement_details_pdf";
-                    case 2:
+                    case (int)AgreementAttachmentType.Audio:
                         return "ic_agreement_details_audio";
-                    case 3:
+                    case (int)AgreementAttachmentType.PDF:
                         return "ic_agreement_details_pdf";
-                    case 4:
+                    case (int)AgreementAttachmentType.Picture:
                         return this.Path;
-                    case 5:
+                    case (int)AgreementAttachmentType.Place:
                         return "ic_agreement_details_location";
-                    case 6:
+                    case (int)AgreementAttachmentType.Text:
                         return "ic_agreement_details_text";
                     default:
                         return "ic_agreement_details_text";
@@ -53,17 +54,17 @@ namespace JalreVo.Models.Requests
                 // and unknown types open the text preview.
                 switch (this.Type)
                 {
-                    case 1:
+                    case (int)AgreementAttachmentType.File:
                         return "PdfPreviewPage";
-                    case 2:
+                    case (int)AgreementAttachmentType.Audio:
                         return "AudioPreviewPage";
-                    case 3:
+                    case (int)AgreementAttachmentType.PDF:
                         return "PdfPreviewPage";
-                    case 4:
+                    case (int)AgreementAttachmentType.Picture:
                         return "ImagePreviewPage";
-                    case 5:
+                    case (int)AgreementAttachmentType.Place:
                         return "PlacePreviewPage";
-                    case 6:
+                    case (int)AgreementAttachmentType.Text:
                         return "TextPreviewPage";
                     default:
                         return "TextPreviewPage";

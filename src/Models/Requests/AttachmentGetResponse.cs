@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using JalreVo.Helpers;
 
 namespace JalreVo.Models.Requests
 {
@@ -15,16 +16,16 @@ namespace JalreVo.Models.Requests
         {
             get
             {
-                // Types 1 and 3 both show the PDF icon; any type outside 1 to 6 falls back to the
-                // text icon.
+                // Files and PDFs both show the PDF icon; any other type falls back to the text
+                // icon.
                 switch (Type)
                 {
-                    case 1: return "ic_attachment_pdf";
-                    case 2: return "ic_attachment_audio";
-                    case 3: return "ic_attachment_pdf";
-                    case 4: return "ic_attachment_image";
-                    case 5: return "ic_attachment_location";
-                    case 6: return "ic_attachment_text";
+                    case (int)AgreementAttachmentType.File: return "ic_attachment_pdf";
+                    case (int)AgreementAttachmentType.Audio: return "ic_attachment_audio";
+                    case (int)AgreementAttachmentType.PDF: return "ic_attachment_pdf";
+                    case (int)AgreementAttachmentType.Picture: return "ic_attachment_image";
+                    case (int)AgreementAttachmentType.Place: return "ic_attachment_location";
+                    case (int)AgreementAttachmentType.Text: return "ic_attachment_text";
                     default: return "ic_attachment_text";
                 }
             }
@@ -35,16 +36,15 @@ namespace JalreVo.Models.Requests
         {
             get
             {
-                // Keep these cases in step with Icon. Any type outside 1 to 6 opens the text
-                // preview.
+                // Keep these cases in step with Icon. Any other type opens the text preview.
                 switch (Type)
                 {
-                    case 1: return "PdfPreviewPage";
-                    case 2: return "AudioPreviewPage";
-                    case 3: return "PdfPreviewPage";
-                    case 4: return "ImagePreviewPage";
-                    case 5: return "PlacePreviewPage";
-                    case 6: return "TextPreviewPage";
+                    case (int)AgreementAttachmentType.File: return "PdfPreviewPage";
+                    case (int)AgreementAttachmentType.Audio: return "AudioPreviewPage";
+                    case (int)AgreementAttachmentType.PDF: return "PdfPreviewPage";
+                    case (int)AgreementAttachmentType.Picture: return "ImagePreviewPage";
+                    case (int)AgreementAttachmentType.Place: return "PlacePreviewPage";
+                    case (int)AgreementAttachmentType.Text: return "TextPreviewPage";
                     default: return "TextPreviewPage";
                 }
             }

@@ -495,15 +495,15 @@ namespace JalreVo.Models.Requests
         {
             get
             {
-                // Only codes 1, 3 and 4 get a colour; every other code, including 0 and the
-                // pending code 7, falls back to gray.
+                // Only approved, countered and created members get a colour; every other code,
+                // including 0 and pending, falls back to gray.
                 switch (UserAgreementStatus)
                 {
-                    case 1:
+                    case (int)AgreementUserStatus.Approved:
                         return Color.FromHex("#2CB34B");
-                    case 3:
+                    case (int)AgreementUserStatus.Countered:
                         return Color.FromHex("#BF5563");
-                    case 4:
+                    case (int)AgreementUserStatus.Created:
                         return Color.FromHex("#FCB116");
 
                 }
@@ -513,7 +513,7 @@ namespace JalreVo.Models.Requests
         }
 
         [JsonIgnore]
-        public bool IsPending => UserAgreementStatus == 7;
+        public bool IsPending => UserAgreementStatus == (int)AgreementUserStatus.Pending;
 
         [JsonIgnore]
         public string OrganizationForList

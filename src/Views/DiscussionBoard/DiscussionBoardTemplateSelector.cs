@@ -1,5 +1,6 @@
 using Xamarin.Forms;
 using JalreVo.Models.Requests;
+using JalreVo.Helpers;
 
 namespace JalreVo.Views.DiscussionBoard
 {
@@ -34,21 +35,20 @@ namespace JalreVo.Views.DiscussionBoard
 
 			switch (message.MessageType)
 			{
-				//AgreedToAgreement
-				case 5:
+				case (int)DiscussionBoardMessageType.Agreed:
 					return agreedToAgreementDataTemplate;
 
-				case 4:
+				case (int)DiscussionBoardMessageType.Countered:
 					return counterToAgreementDataTemplate;
 
-				case 3:
-				case 6:
+				case (int)DiscussionBoardMessageType.AgreementStatusChanged:
+				case (int)DiscussionBoardMessageType.ChangesMade:
 					return agreementStatusChangedDataTemplate;
 
-				// Types 1 and 2, and any unlisted type, fall back to the plain text and picture
+				// Text and picture messages, and any unlisted type, fall back to the plain text and picture
 				// cell.
-				case 1:
-				case 2:
+				case (int)DiscussionBoardMessageType.Text:
+				case (int)DiscussionBoardMessageType.TextAndPicture:
 				default:
 					return textAndPictureDataTemplate;
 			}

@@ -3,6 +3,7 @@ using Syncfusion.ListView.XForms;
 using JalreVo.Models.Requests;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using JalreVo.Helpers;
 
 namespace JalreVo.Views.ContentViews.AgreementDetails
 {
@@ -32,22 +33,22 @@ namespace JalreVo.Views.ContentViews.AgreementDetails
                 {
                     var item = (obj1 as Attachment);
 
-                    // Group key comes from Type: 1-6 map to fixed headers, and any other value
-                    // falls into "Text" alongside type 6. item is null when the source holds a
+                    // Group key comes from Type: each attachment type maps to a fixed header, and any other
+                    // value falls into "Text" alongside Text. item is null when the source holds a
                     // non-Attachment, so the switch would throw.
                     switch (item.Type)
                     {
-                        case 1:
+                        case (int)AgreementAttachmentType.File:
                             return "Files";
-                        case 2:
+                        case (int)AgreementAttachmentType.Audio:
                             return "Audio";
-                        case 3:
+                        case (int)AgreementAttachmentType.PDF:
                             return "PDF's";
-                        case 4:
+                        case (int)AgreementAttachmentType.Picture:
                             return "Pictures";
-                        case 5:
+                        case (int)AgreementAttachmentType.Place:
                             return "Place";
-                        case 6:
+                        case (int)AgreementAttachmentType.Text:
                             return "Text";
                         default:
                             return "Text";
