@@ -10,8 +10,7 @@ namespace JalreVo.Helpers
         {
             get
             {
-                string JalreVoApiHostName = Regex.Replace(JalreVoApiUrl, @"^(?:http(?:s)?:\/\/)?(?:www(?:[0-9]+)?\.)?", string.Empty, RegexOptions.IgnoreCase).Replace(@"/", string.Empty);
-                return JalreVoApiHostName;
+                return Regex.Replace(JalreVoApiUrl, @"^(?:http(?:s)?:\/\/)?(?:www(?:[0-9]+)?\.)?", string.Empty, RegexOptions.IgnoreCase).Replace(@"/", string.Empty);
             }
         }
 
@@ -30,7 +29,7 @@ namespace JalreVo.Helpers
         public static string UploadDiscussionBoardImageMessage = "/api/DiscussionBoardMessages/AddMessage";
         public static string UploadSignatureUrl = "/api/UserProfile/UploadSignature";
 
-        public static string GoogleMapAkiKey = "<GOOGLE_MAPS_API_KEY>";
+        public static string GoogleMapApiKey = "<GOOGLE_MAPS_API_KEY>";
         /// <summary>
         /// Host of the Places web service that GoogleMapsApiService asks, with no trailing slash.
         /// </summary>

@@ -18,8 +18,8 @@ namespace JalreVo.Helpers
             }
             else
             {
-                var Regex = new Regex(@"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,24})+)$"); //-- Here The Set Min & Max Length for TLDs.
-                Match match = Regex.Match(InputEmail);
+                var emailPattern = new Regex(@"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,24})+)$"); //-- Here The Set Min & Max Length for TLDs.
+                Match match = emailPattern.Match(InputEmail);
                 if (match.Success)
                 {
                     return true;
@@ -41,8 +41,8 @@ namespace JalreVo.Helpers
             {
                 // Needs 8+ characters, a digit, and a letter or symbol. "abcdefg1" passes,
                 // "12345678" fails, and an underscore anywhere fails.
-                var Regex = new Regex(@"^(?=.*[A-Za-z\W])(?=.*\d)[A-Za-z\d\W]{8,}$");
-                Match match = Regex.Match(InputPassword);
+                var passwordPattern = new Regex(@"^(?=.*[A-Za-z\W])(?=.*\d)[A-Za-z\d\W]{8,}$");
+                Match match = passwordPattern.Match(InputPassword);
                 if (match.Success)
                 {
                     return true;

@@ -90,8 +90,7 @@ namespace JalreVo.Managers
         public string DownloadIfNeeded(string url, string root, string folder, string filename)
         {
             // Check if it already exists and is cached
-            var path = string.Empty;
-            path = GetPath(root, folder, filename);
+            var path = GetPath(root, folder, filename);
             if (!string.IsNullOrEmpty(path))
             {
                 if (!Exists(path))
@@ -116,8 +115,7 @@ namespace JalreVo.Managers
                 return string.Empty;
 
             // Check if it already exists and is cached
-            var path = string.Empty;
-            path = GetPathFromUrl(url);
+            var path = GetPathFromUrl(url);
             _requestedPaths.TryRemove(url, out _);
             if (!string.IsNullOrEmpty(path))
             {

@@ -46,7 +46,7 @@ namespace JalreVo.Services
 
         public Task<HttpResponseMessage> PostRegisterUser(UserRegisterRequest userRegisterRequest) => Api.RegisterUser(userRegisterRequest);
 
-        public Task<HttpResponseMessage> PostForgotPassword(ForgotPasswordPostRequest email) => Api.ForgotPassword(email);
+        public Task<HttpResponseMessage> PostForgotPassword(ForgotPasswordPostRequest forgotPasswordPostRequest) => Api.ForgotPassword(forgotPasswordPostRequest);
 
         public Task<HttpResponseMessage> GetUserProfile() => Api.GetUserProfile(Token);
 
@@ -195,7 +195,7 @@ namespace JalreVo.Services
 
         public Task<HttpResponseMessage> GetTimesheetAgreement(string agreementId) => Api.GetTimesheetAgreement(agreementId, Token);
 
-        public Task<HttpResponseMessage> PostSetPassword(SetPasswordRequest resetPassword) => Api.PostSetPassword(resetPassword, Token);
+        public Task<HttpResponseMessage> PostSetPassword(SetPasswordRequest setPasswordRequest) => Api.PostSetPassword(setPasswordRequest, Token);
 
         public Task<HttpResponseMessage> DeleteAgrementUser(string agreementId, string userEmail) => Api.DeleteAgrementUser(agreementId, userEmail, Token);
 

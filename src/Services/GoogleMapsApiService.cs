@@ -18,7 +18,7 @@ namespace JalreVo.Services
 
         public async Task<GooglePlaceAutoCompleteResult> GetPlaces(string text)
         {
-            var json = JObject.Parse(await Client.GetStringAsync($"{Config.GooglePlacesApiUrl}/maps/api/place/autocomplete/json?input={Uri.EscapeDataString(text)}&key={Config.GoogleMapAkiKey}"));
+            var json = JObject.Parse(await Client.GetStringAsync($"{Config.GooglePlacesApiUrl}/maps/api/place/autocomplete/json?input={Uri.EscapeDataString(text)}&key={Config.GoogleMapApiKey}"));
             return new GooglePlaceAutoCompleteResult
             {
                 AutoCompletePlaces = json["predictions"].Select(p => new GooglePlaceAutoCompletePrediction { Description = (string)p["description"], PlaceId = (string)p["place_id"] }).ToList()
@@ -27,7 +27,7 @@ namespace JalreVo.Services
 
         public async Task<GooglePlace> GetPlaceDetails(string placeId)
         {
-            var json = JObject.Parse(await Client.GetStringAsync($"{Config.GooglePlacesApiUrl}/maps/api/place/details/json?placeid={Uri.EscapeDataString(placeId)}&key={Config.GoogleMapAkiKey}"));
+            var json = JObject.Parse(await Client.GetStringAsync($"{Config.GooglePlacesApiUrl}/maps/api/place/details/json?placeid={Uri.EscapeDataString(placeId)}&key={Config.GoogleMapApiKey}"));
             var result = json["result"];
             return new GooglePlace
             {

@@ -18,10 +18,7 @@ namespace JalreVo.Services
         Task<HttpResponseMessage> PostAuthenticateGoogleAndroidUser(UserSocialAuthRequest userSocialAuthRequest);
         Task<HttpResponseMessage> PostAuthenticateLinkedInUser(UserSocialAuthRequest userSocialAuthRequest);
         Task<HttpResponseMessage> PostRegisterUser(UserRegisterRequest userRegisterRequest);
-        /// <summary>
-        /// Takes a ForgotPasswordPostRequest even though the parameter is named email.
-        /// </summary>
-        Task<HttpResponseMessage> PostForgotPassword(ForgotPasswordPostRequest email);
+        Task<HttpResponseMessage> PostForgotPassword(ForgotPasswordPostRequest forgotPasswordPostRequest);
         Task<HttpResponseMessage> GetUserProfile();
         Task<HttpResponseMessage> PostUserProfile(UserProfilePostRequest userProfilePostRequest);
         Task<HttpResponseMessage> PostChangePassword(ChangePasswordRequest changePasswordPostRequest);
@@ -99,7 +96,7 @@ namespace JalreVo.Services
         Task<HttpResponseMessage> PostResetPassword(ResetPasswordPostRequest resetPassword);
         Task<HttpResponseMessage> PostConfirmEmail(string userId, string code);
         Task<HttpResponseMessage> GetTimesheetAgreement(string agreementId); 
-        Task<HttpResponseMessage> PostSetPassword(SetPasswordRequest resetPassword);
+        Task<HttpResponseMessage> PostSetPassword(SetPasswordRequest setPasswordRequest);
         Task<HttpResponseMessage> DeleteAgrementUser(string agreementId, string userEmail);
 
     }

@@ -37,7 +37,7 @@ namespace JalreVo.Services
         Task<HttpResponseMessage> RegisterUser([Body] UserRegisterRequest userRegisterRequest);
 
         [Post("/api/Account/ForgotPassword")]
-        Task<HttpResponseMessage> ForgotPassword([Body] ForgotPasswordPostRequest email);
+        Task<HttpResponseMessage> ForgotPassword([Body] ForgotPasswordPostRequest forgotPasswordPostRequest);
 
         /// <summary>
         /// The token string is sent exactly as given. Any scheme prefix the server expects must
@@ -252,6 +252,6 @@ namespace JalreVo.Services
         /// Unlike reset-password, setting a password requires an authenticated token.
         /// </summary>
         [Post("/api/Account/SetPassword")]
-        Task<HttpResponseMessage> PostSetPassword([Body] SetPasswordRequest resetPassword, [Header("Authorization")] string token);
+        Task<HttpResponseMessage> PostSetPassword([Body] SetPasswordRequest setPasswordRequest, [Header("Authorization")] string token);
     }
 }

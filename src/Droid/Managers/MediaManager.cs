@@ -69,7 +69,6 @@ namespace JalreVo.Droid.Managers
 
         protected override void ClearPath(string root)
         {
-            string rtn = string.Empty;
             ///storage / sdcard1 / Android / data / JalreVo.JalreVo / files / JalreVo / IMG-20200228-WA0003.jpg
             Java.IO.File rootFolder = new Java.IO.File(global::Android.App.Application.Context.GetExternalFilesDir(null), root);
             if (rootFolder.Exists())
@@ -96,29 +95,29 @@ namespace JalreVo.Droid.Managers
             // ".../a/b/c.jpg" becomes root "a", folder "b", file "c.jpg".
             if(uri.Segments.Count() == 8)
             {
-                string extension = uri.Segments[7];
+                string fileName = uri.Segments[7];
                 string realEntityId = uri.Segments[6].Replace("/","");
                 string documentSubType = uri.Segments[5].Replace("/","");
-                rtn = GetPath(documentSubType, realEntityId, extension);
+                rtn = GetPath(documentSubType, realEntityId, fileName);
             }
             else if (uri.Segments.Count() == 7)
             {
-                string extension = uri.Segments[6];
+                string fileName = uri.Segments[6];
                 string realEntityId = uri.Segments[5].Replace("/", "");
-                rtn = GetPath(realEntityId, extension);
+                rtn = GetPath(realEntityId, fileName);
             }
             else if (uri.Segments.Count() == 4)
             {
-                string extension = uri.Segments[3];
+                string fileName = uri.Segments[3];
                 string realEntityId = uri.Segments[2].Replace("/", "");
                 string documentSubType = uri.Segments[1].Replace("/", "");
-                rtn = GetPath(documentSubType, realEntityId, extension);
+                rtn = GetPath(documentSubType, realEntityId, fileName);
             }
             else if(uri.Segments.Count() >= 5)
             {
-                string extension = uri.Segments[3];
+                string fileName = uri.Segments[3];
                 string realEntityId = uri.Segments[2].Replace("/", "");
-                rtn = GetPath(realEntityId, extension);
+                rtn = GetPath(realEntityId, fileName);
             }
             return rtn;
         }

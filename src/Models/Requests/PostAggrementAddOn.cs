@@ -5,10 +5,10 @@ namespace JalreVo.Models.Requests
     /// </summary>
     public class PostAggrementAddOn
     {
-        public PostAggrementAddOn(string  addOnId, string aggrementId, string answers)
+        public PostAggrementAddOn(string  addOnId, string agreementId, string answers)
         {
             AddonId = addOnId;
-            AgreementId = aggrementId;
+            AgreementId = agreementId;
             Answers = answers;
         }
 
