@@ -1054,8 +1054,7 @@ namespace JalreVo.ViewModels
                             // something to bind to.
                             if (item.Result != null && !string.IsNullOrEmpty(item.Result.ToString()))
                             {
-                                var it = item;
-                                it.Result = await Task.Run(() =>
+                                item.Result = await Task.Run(() =>
                                 {
                                     return JsonConvert.DeserializeObject<TimeFrameModel>(item.Result.ToString());
                                 });
@@ -1084,8 +1083,7 @@ namespace JalreVo.ViewModels
                         {
                             if (item.Result != null && !string.IsNullOrEmpty(item.Result.ToString()))
                             {
-                                var it = item;
-                                it.Result = await Task.Run(() =>
+                                item.Result = await Task.Run(() =>
                                 {
                                     return JsonConvert.DeserializeObject<TimespanModel>(item.Result.ToString());
                                 });
@@ -1101,8 +1099,7 @@ namespace JalreVo.ViewModels
                         {
                             if (item.Result != null && !string.IsNullOrEmpty(item.Result.ToString()))
                             {
-                                var it = item;
-                                it.Result = await Task.Run(() =>
+                                item.Result = await Task.Run(() =>
                                 {
                                     return JsonConvert.DeserializeObject<TogglePickerModel>(item.Result.ToString());
                                 });
@@ -1118,8 +1115,7 @@ namespace JalreVo.ViewModels
                         {
                             if (item.Result != null && !string.IsNullOrEmpty(item.Result.ToString()))
                             {
-                                var it = item;
-                                it.Result = await Task.Run(() =>
+                                item.Result = await Task.Run(() =>
                                 {
                                     return JsonConvert.DeserializeObject<FrequencyModel>(item.Result.ToString());
                                 });
