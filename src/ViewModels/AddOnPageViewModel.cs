@@ -888,7 +888,7 @@ namespace JalreVo.ViewModels
         {
             foreach (var input in inputs)
             {
-                if (input.Required && ($"{input.Result}" == string.Empty || (!(input.Result is string) && input.Result is System.Collections.IEnumerable list && !list.Cast<object>().Any())))
+                if (input.Required && ($"{input.Result}" == string.Empty || (input.Result is System.Collections.IEnumerable list && !list.Cast<object>().Any())))
                 {
                     await PageDialogService.DisplayAlertAsync(AppResources.FielRequiredTitle, input.RequiredText ?? "", AppResources.OkAlertButton);
                     return false;

@@ -83,20 +83,9 @@ namespace JalreVo.ViewModels
 
             OnDoneCommand = new DelegateCommand(async () =>
             {
-                // An empty list is saved as well, so removing every responsibility is sent to
-                // the server.
-                if (Responsibilities.Count < 1)
-                {
-                    if (OnSaveUserResponsibilities.CanExecute())
-                    {
-                        OnSaveUserResponsibilities.Execute();
-                    }
-
-                    return;
-                }
-
                 // Blank entries, such as ones added with OnAddCommand and left unfilled, block
-                // saving.
+                // saving. An empty list is saved as well, so removing every responsibility is
+                // sent to the server.
                 if (Responsibilities.Any(temp => string.IsNullOrEmpty(temp.Description)))
                 {
                     await PageDialogService.DisplayAlertAsync(AppResources.ErrorTitle, AppResources.EmptyResponsabilityError, AppResources.OkAlertButton);
