@@ -1,6 +1,7 @@
 // Stand-in for Syncfusion.SfCalendar.XForms: written from the app's calls (CalendarPage, its CalendarView
 // and CalendarPageViewModel); not the real package. Nothing is drawn: the calendar keeps the shown
-// month and the selected day, moves between months, and says when the user picks a day. For the
+// month and the selected day, moves between months, and says when the user picks a day. The shown
+// month's view holds 42 days (six weeks, Sun to Sat) from the last Sunday before its first day. For the
 // text screen it holds a date picker (the day the user taps) and a line naming the shown month and
 // its days that carry an event marker.
 using System;
@@ -27,10 +28,10 @@ namespace Syncfusion.SfCalendar.XForms
                 defaultValueCreator: b => new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1),
                 propertyChanged: (b, o, n) => ((SfCalendar)b).Show());
 
-        // Shows the month that holds the date.
+        // A day of the shown month's view keeps that month; any other date shows the month that holds it.
         public static readonly BindableProperty MoveToDateProperty =
             BindableProperty.Create(nameof(MoveToDate), typeof(DateTime), typeof(SfCalendar), default(DateTime),
-                propertyChanged: (b, o, n) => ((SfCalendar)b).DisplayDate = new DateTime(((DateTime)n).Year, ((DateTime)n).Month, 1));
+                propertyChanged: (b, o, n) => ((SfCalendar)b).MoveTo((DateTime)n));
 
         public static readonly BindableProperty MonthViewSettingsProperty =
             BindableProperty.Create(nameof(MonthViewSettings), typeof(MonthViewSettings), typeof(SfCalendar));
@@ -117,6 +118,16 @@ namespace Syncfusion.SfCalendar.XForms
         public void Backward()
         {
             DisplayDate = DisplayDate.AddMonths(-1);
+        }
+
+        private void MoveTo(DateTime date)
+        {
+            var dayBefore = DisplayDate.AddDays(-1);
+            var viewStart = dayBefore.AddDays(-(int)dayBefore.DayOfWeek);
+            if (date.Date < viewStart || date.Date >= viewStart.AddDays(42))
+            {
+                DisplayDate = new DateTime(date.Year, date.Month, 1);
+            }
         }
 
         private void Watch(CalendarEventCollection old, CalendarEventCollection events)

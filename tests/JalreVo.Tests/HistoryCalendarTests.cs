@@ -82,6 +82,12 @@ namespace JalreVo.Tests
             Assert.Contains(today.AddYears(1).ToString("yyyy"), next);
             Assert.Contains("Next year", Rows(next).Last());
             Assert.DoesNotContain("This month", next);
+
+            // Daily, one day back from a month's first day shows the month before, once; next shows it again.
+            host.Screen("tap " + AppResources.Daily);
+            host.Screen("date day 2027-03-01");
+            Assert.Contains("February 2027: ", host.Screen("tap previous"));
+            Assert.Contains("March 2027: ", host.Screen("tap next"));
         }
         /// <summary>
         /// The range takes both its days and only the caller's agreements that are not deleted; the
