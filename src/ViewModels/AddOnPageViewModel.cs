@@ -300,7 +300,7 @@ namespace JalreVo.ViewModels
             {
                 if (param.SubType == AddOnSubType.memberList)
                 {
-                    AddonsPageList[param.Step].AddOnList.Insert(AddOnList.IndexOf(param), new AddOnInput()
+                    AddonsPageList[param.Step].AddOnList.Insert(AddonsPageList[param.Step].AddOnList.IndexOf(param), new AddOnInput()
                     {
                         SubType = AddOnSubType.addMember,
                         Step = param.Step
